@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Pathfinding.Ionic.Zip;
+using Ionic.Zip;
 using UnityEngine;
 using Zero.Plugins.Common;
 using Zero.Plugins.IO;

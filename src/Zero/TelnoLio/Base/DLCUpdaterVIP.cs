@@ -1,5 +1,5 @@
 using System;
-using Pathfinding.Ionic.Zip;
+using Ionic.Zip;
 using UnityEngine;
 using Zero.Plugins.Common;
 using Zero.Plugins.IO;

@@ -9,7 +9,7 @@ namespace Zero.TelnoLio.Base
         /// Progress is measured by compressed bytes, not file count. Ignored entries still count in
         /// the total, so progress can jump before the final 1.0.
         /// </summary>
-        public static void ExtractAllEx(this Pathfinding.Ionic.Zip.ZipFile zip, string targetDir, Action<float> onProgress = null, Dictionary<string, bool> ignoreFiles = null)
+        public static void ExtractAllEx(this Ionic.Zip.ZipFile zip, string targetDir, Action<float> onProgress = null, Dictionary<string, bool> ignoreFiles = null)
         {
             try
             {
@@ -93,7 +93,7 @@ namespace Zero.TelnoLio.Base
         /// Returns null if the entry is missing. StreamReader detects the encoding from a BOM and
         /// otherwise assumes UTF-8.
         /// </summary>
-        public static string GetEntryStrContent(this Pathfinding.Ionic.Zip.ZipFile zip, string entryName)
+        public static string GetEntryStrContent(this Ionic.Zip.ZipFile zip, string entryName)
         {
             var entry = zip[entryName];
             if (null == entry)

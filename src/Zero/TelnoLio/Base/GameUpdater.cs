@@ -88,7 +88,7 @@ namespace Zero.TelnoLio.Base
             {
                 try
                 {
-                    Pathfinding.Ionic.Zip.ZipFile zipRead = Pathfinding.Ionic.Zip.ZipFile.Read(pkgMS);
+                    Ionic.Zip.ZipFile zipRead = Ionic.Zip.ZipFile.Read(pkgMS);
                     string verPath = pkgFilePath.Replace(".zip", ".txt");
 
                     var extractOption = new Dictionary<string, bool>();

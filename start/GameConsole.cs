@@ -1,0 +1,39 @@
+// The start's console: each line is the device's input (keys, touches, focus, ...) or a look at the screen.
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace TelnoLio.Start
+{
+    public class GameConsole
+    {
+        readonly TextWriter _out;
+
+        public GameConsole(TextWriter output)
+        {
+            _out = output;
+        }
+
+        public void Run(string line)
+        {
+            line = line.Trim();
+            int sp = line.IndexOf(' ');
+            string cmd = sp < 0 ? line : line.Substring(0, sp);
+            string arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            switch (cmd)
+            {
+                case "": break;
+                case "help":
+                    _out.WriteLine("key <KeyCode> | touch <count> | focus on|off | pause on|off | frames <n> | quit");
+                    break;
+                case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+                case "touch": Input.touchCount = int.Parse(arg); break;
+                case "focus": Host.Focus(arg == "on"); break;
+                case "pause": Host.Pause(arg == "on"); break;
+                case "frames": Host.Frames(int.Parse(arg)); break;
+                case "quit": Host.Quit(); break;
+                default: _out.WriteLine("unknown command: " + cmd + " (type 'help')"); break;
+            }
+        }
+    }
+}

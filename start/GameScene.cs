@@ -1,0 +1,33 @@
+// The host's part of the start: the scene the client looks up, the settings it reads, then UMain.
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TelnoLio.Start
+{
+    public static class GameScene
+    {
+        // builds the scene; persistentPath is where the device keeps the client's files
+        public static GameObject Build(string persistentPath)
+        {
+            Host.Clear();
+            Application.persistentDataPath = persistentPath;
+            Directory.CreateDirectory(persistentPath);
+            LayerMask.LoadTable(Path.Combine(Application.dataPath, "Settings", "Layers.txt"));
+
+            var mainCamera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            var uRoot = new GameObject("URoot");
+            var uiCamera = new GameObject("UICamera", typeof(Camera));
+            uiCamera.transform.SetParent(uRoot.transform, false);
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler)) { layer = LayerMask.NameToLayer("UI") };
+            canvas.transform.SetParent(uRoot.transform, false);
+            var nickLayer = new GameObject("NickLayer", typeof(RectTransform));
+            nickLayer.transform.SetParent(canvas.transform, false);
+            new GameObject("EventSystem", typeof(EventSystem));
+
+            var main = new GameObject("UMain");
+            return main;
+        }
+    }
+}

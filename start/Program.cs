@@ -1,0 +1,34 @@
+// The start: builds the scene, runs frames and reads console lines as the device's input.
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+namespace TelnoLio.Start
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            GameScene.Build(Path.Combine(Application.dataPath, "..", ".run", "persistent"));
+            var console = new GameConsole(Console.Out);
+            var lines = new System.Collections.Concurrent.BlockingCollection<string>();
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.In.ReadLine()) != null) lines.Add(line);
+                lines.Add("quit");
+            }) { IsBackground = true };
+            reader.Start();
+            Console.WriteLine("TelnoLio client started; type 'help' for the commands.");
+            while (!Application.isQuitting)
+            {
+                Host.Frame();
+                while (lines.TryTake(out string line))
+                    console.Run(line);
+                Thread.Sleep((int)(Time.frameStep * 1000));
+            }
+            return 0;
+        }
+    }
+}

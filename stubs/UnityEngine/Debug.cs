@@ -1,0 +1,36 @@
+// Stand-in for the Unity engine: Debug. Prints to the console and raises Application.logMessageReceived. Not the engine.
+using System;
+
+namespace UnityEngine
+{
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static partial class Debug
+    {
+        public static void Log(object message) { Write(message, LogType.Log); }
+        public static void LogWarning(object message) { Write(message, LogType.Warning); }
+        public static void LogError(object message) { Write(message, LogType.Error); }
+        public static void LogException(Exception exception) { Write(exception, LogType.Exception); }
+        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Log); }
+        public static void LogWarningFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Warning); }
+        public static void LogErrorFormat(string format, params object[] args) { Write(string.Format(format, args), LogType.Error); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void Assert(bool condition, object message = null) { if (!condition) Write(message ?? "Assertion failed", LogType.Assert); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
+
+        public static bool quiet;
+
+        static void Write(object message, LogType type)
+        {
+            string text = message == null ? "Null" : message.ToString();
+            if (!quiet)
+            {
+                var writer = type == LogType.Log ? Console.Out : Console.Error;
+                writer.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            }
+            Application.RaiseLog(text, type == LogType.Log ? "" : Environment.StackTrace, type);
+        }
+    }
+}

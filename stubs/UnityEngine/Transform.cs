@@ -1,0 +1,179 @@
+// Stand-in for the Unity engine: Transform hierarchy with local and world position, rotation and scale. Not the engine.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public partial class Transform : Component, IEnumerable
+    {
+        internal List<Transform> children = new List<Transform>();
+        Transform _parent;
+
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+        public bool hasChanged { get; set; }
+
+        public Transform parent { get { return _parent; } set { SetParent(value); } }
+        public int childCount => children.Count;
+        public Transform root => _parent == null ? this : _parent.root;
+
+        public Vector3 position
+        {
+            get { return _parent == null ? localPosition : _parent.TransformPoint(localPosition); }
+            set { localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
+            set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+        }
+
+        public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
+        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
+        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+        public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
+        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+
+        public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 local = Quaternion.Inverse(rotation) * (p - position);
+            Vector3 s = lossyScale;
+            return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
+        }
+
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
+        {
+            this.position = position;
+            this.rotation = rotation;
+        }
+
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+        {
+            position += relativeTo == Space.World ? translation : TransformDirection(translation);
+        }
+
+        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
+
+        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = localRotation * q;
+            else rotation = q * rotation;
+        }
+
+        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
+        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) { RotateAround(position, relativeTo == Space.Self ? TransformDirection(axis) : axis, angle); }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 dir = worldPosition - position;
+            if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, worldUp);
+        }
+
+        public void SetParent(Transform parent) { SetParent(parent, true); }
+
+        public void SetParent(Transform parent, bool worldPositionStays)
+        {
+            if (parent == _parent) return;
+            bool wasActive = gameObject != null && gameObject.activeInHierarchy;
+            Vector3 pos = position;
+            Quaternion rot = rotation;
+            Vector3 scale = lossyScale;
+            _parent?.children.Remove(this);
+            _parent = parent;
+            _parent?.children.Add(this);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = _parent == null ? Vector3.one : _parent.lossyScale;
+                localScale = new Vector3(ps.x == 0 ? 0 : scale.x / ps.x, ps.y == 0 ? 0 : scale.y / ps.y, ps.z == 0 ? 0 : scale.z / ps.z);
+            }
+            if (gameObject != null && !gameObject.destroyed && wasActive != gameObject.activeInHierarchy)
+                Host.ActivationChanged(this, gameObject.activeInHierarchy);
+        }
+
+        public Transform GetChild(int index) { return children[index]; }
+
+        public Transform Find(string n)
+        {
+            Transform t = this;
+            foreach (var part in n.Split('/'))
+            {
+                t = t.children.Find(c => c.gameObject.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+
+        public Transform FindChild(string n) { return Find(n); }
+
+        public bool IsChildOf(Transform parent)
+        {
+            for (var t = this; t != null; t = t._parent)
+                if (t == parent) return true;
+            return false;
+        }
+
+        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (_parent == null) return;
+            _parent.children.Remove(this);
+            _parent.children.Insert(Mathf.Clamp(index, 0, _parent.children.Count), this);
+        }
+
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
+        public void DetachChildren()
+        {
+            foreach (var child in children.ToArray()) child.SetParent(null);
+        }
+
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+
+        internal override Component CloneComponent()
+        {
+            var copy = (Transform)base.CloneComponent();
+            copy.children = new List<Transform>();
+            copy._parent = null;
+            return copy;
+        }
+
+        internal void CopyFrom(Transform other)
+        {
+            localPosition = other.localPosition;
+            localRotation = other.localRotation;
+            localScale = other.localScale;
+            _parent = other._parent;
+            if (_parent != null) _parent.children[_parent.children.IndexOf(other)] = this;
+            children.AddRange(other.children);
+            foreach (var c in children) c._parent = this;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for XLua: the marker attributes and GenFlag the project uses. Not XLua.
+using System;
+
+namespace XLua
+{
+    public enum GenFlag { No = 0, GCOptimize = 1 }
+
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
+    public partial class LuaCallCSharpAttribute : Attribute
+    {
+        public GenFlag Flag { get; }
+        public LuaCallCSharpAttribute(GenFlag flag = GenFlag.No) { Flag = flag; }
+    }
+
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
+    public partial class CSharpCallLuaAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
+    public partial class ReflectionUseAttribute : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public partial class MonoPInvokeCallbackAttribute : Attribute
+    {
+        public MonoPInvokeCallbackAttribute(Type type) { }
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for XLua: a Lua function callable from C#. Not XLua.
+using System;
+
+namespace XLua
+{
+    public partial class LuaFunction : LuaBase
+    {
+        public LuaFunction(int reference, LuaEnv luaenv) : base(reference, luaenv) { }
+
+        // Results: null when there are none; integers as long, other numbers as double. Lua errors throw LuaException.
+        public object[] Call(params object[] args) => luaEnv.translator.Call(this, args ?? new object[0]);
+
+        internal object CallForDelegate(Type returnType, object[] args)
+        {
+            var results = Call(args);
+            return ObjectTranslator.ConvertTo(results == null ? null : results[0], returnType);
+        }
+
+        public override string ToString() => "function :" + luaReference;
+    }
+}
