@@ -32,6 +32,7 @@ public class DynamicLoadMgr : MonoBehaviour
     /// instance exists. A key is never removed, so each prefab is loaded once.
     /// </summary>
     private Dictionary<string, GameObject> _loadedOrLoadingSet = new Dictionary<string, GameObject>();
+    private HashSet<string> _failedSet = new HashSet<string>();
     private GameObject _loadedPrefabsGO;
     private int _loadingCnt = 0;
 
@@ -205,8 +206,11 @@ public class DynamicLoadMgr : MonoBehaviour
                 {
                     _loadingCnt--;
                     // The loaded asset is queued even if it is not a GameObject. The instantiate
-                    // step discards null entries.
-                    if(null != _instantiatePendingQueue)
+                    // step discards null entries. A failed load is remembered so that its objects
+                    // are dropped from the activation queue.
+                    if (null == res.item)
+                        _failedSet.Add(prefabName);
+                    else if(null != _instantiatePendingQueue)
                         _instantiatePendingQueue.Enqueue(res.item.res as GameObject);
                 }
                 , null
@@ -247,9 +251,11 @@ public class DynamicLoadMgr : MonoBehaviour
         while (_activePendingQueue.count > 0 && cnt < MaxActivationPerFrame)
         {
             var data = _activePendingQueue.TryPeek();
+            if (null != data && _failedSet.Contains(data.prefabName))
+                _activePendingQueue.TryDequeue();
             // The head entry is only peeked at. If its prefab is not instantiated yet it stays at
             // the front and blocks the entries behind it.
-            if (null != data && _loadedOrLoadingSet.ContainsKey(data.prefabName))
+            else if (null != data && _loadedOrLoadingSet.ContainsKey(data.prefabName))
             {
                 var pgo = _loadedOrLoadingSet[data.prefabName];
                 if (null != pgo)
@@ -263,7 +269,7 @@ public class DynamicLoadMgr : MonoBehaviour
                         if (!go.activeSelf)
                         {
                             go.SetActive(true);
-                            if (data.lightmapIndex > 0)
+                            if (data.lightmapIndex >= 0)
                             {
                                 // 设置烘培光照信息
                                 var r = go.GetComponent<MeshRenderer>();

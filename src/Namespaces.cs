@@ -1,8 +1,6 @@
 // Namespaces that files import with a using line but that hold none of the types the code uses.
 namespace ClientNet { }
-namespace DuckEngine.AB { }
 namespace ProtoRef.UI { }
-namespace Zero.Plugins.Extend { }
 namespace Zero.Plugins.IO { }
 namespace Zero.Plugins.Security { }
 namespace Zero.Plugins.UI { }
@@ -19,7 +17,6 @@ namespace Zero.TelnoLio.Misc { }
 namespace Zero.TelnoLio.Model { }
 namespace Zero.TelnoLio.Network { }
 namespace Zero.TelnoLio.Resource { }
-namespace Zero.TelnoLio.Utils { }
 namespace Zero.ZeroProtocol { }
 namespace Zero.ZeroXLua { }
 namespace Zero.ZeroXLua.GAME { }

@@ -25,6 +25,7 @@ namespace TelnoLio.Start
                 case "": break;
                 case "help":
                     _out.WriteLine("key <KeyCode> | touch <count> | focus on|off | pause on|off | frames <n> | quit");
+                    _out.WriteLine("native <callback> [data] | answer ok|cancel");
                     break;
                 case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
                 case "touch": Input.touchCount = int.Parse(arg); break;
@@ -32,6 +33,11 @@ namespace TelnoLio.Start
                 case "pause": Host.Pause(arg == "on"); break;
                 case "frames": Host.Frames(int.Parse(arg)); break;
                 case "quit": Host.Quit(); break;
+                case "native":
+                    int nsp = arg.IndexOf(' ');
+                    AndroidDevice.SendMessage(nsp < 0 ? arg : arg.Substring(0, nsp), nsp < 0 ? "" : arg.Substring(nsp + 1));
+                    break;
+                case "answer": AndroidDevice.Answer(arg != "cancel"); break;
                 default: _out.WriteLine("unknown command: " + cmd + " (type 'help')"); break;
             }
         }

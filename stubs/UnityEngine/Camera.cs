@@ -22,6 +22,29 @@ namespace UnityEngine
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
 
+        // projection: screen pixels with z = depth in front of the camera
+        Vector2 HalfView(float depth)
+        {
+            float h = orthographic ? orthographicSize : depth * (float)System.Math.Tan(fieldOfView * Mathf.PI / 360f);
+            return new Vector2(h * aspect, h);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            Vector2 half = HalfView(l.z);
+            return new Vector3((l.x / half.x + 1f) * 0.5f * pixelWidth, (l.y / half.y + 1f) * 0.5f * pixelHeight, l.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 s)
+        {
+            Vector2 half = HalfView(s.z);
+            Vector3 l = new Vector3((s.x / pixelWidth * 2f - 1f) * half.x, (s.y / pixelHeight * 2f - 1f) * half.y, s.z);
+            return transform.position + transform.rotation * l;
+        }
+
+        public RenderTexture targetTexture { get; set; }
+
         float[] _layerCullDistances = new float[32];
 
         // a copy, as the engine gives

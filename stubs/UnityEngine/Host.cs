@@ -107,6 +107,7 @@ namespace UnityEngine
                 if (i.Item1) Message(i.Item1, i.Item2);
             }
             StepCoroutines(false);
+            SceneManagement.SceneManager.Update();
             Each("LateUpdate");
             Each("OnPreCull", mb => mb.GetComponent<Camera>() != null);
             BeginGUI();
@@ -159,6 +160,8 @@ namespace UnityEngine
             _behaviours.Clear();
             _toDestroy.Clear();
             _invokes.Clear();
+            SceneManagement.SceneManager.Clear();
+            AI.NavMesh.RemoveAllNavMeshData();
             Time.Reset();
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: RectTransform (anchored position, size, pivot; rect from size). Not the engine.
+// Stand-in for the Unity engine: RectTransform (anchored position, size, pivot; rect from size and anchors). Not the engine.
 namespace UnityEngine
 {
     public partial class RectTransform : Transform
@@ -19,7 +19,16 @@ namespace UnityEngine
 
         public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
 
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+        // the size is sizeDelta plus the parent's size between the anchors
+        public Rect rect
+        {
+            get
+            {
+                Vector2 size = sizeDelta;
+                if (parent is RectTransform p) size += Vector2.Scale(p.rect.size, anchorMax - anchorMin);
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
+            }
+        }
 
         public Vector2 offsetMin
         {

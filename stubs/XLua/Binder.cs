@@ -130,9 +130,9 @@ namespace XLua
 
         static int Construct(ObjectTranslator tr, Type type, IntPtr L)
         {
-            if (type.IsAbstract && type.IsSealed) return LuaAPI.luaL_error(L, type.FullName + " does not have a constructor!");
             if (type.IsValueType && S(L).GetTop() == 1) { tr.PushAny(L, Activator.CreateInstance(type)); return 1; }
-            return Invoke(tr, L, type.GetConstructors(), 2);
+            var ctors = type.IsAbstract ? new ConstructorInfo[0] : type.GetConstructors();
+            return ctors.Length == 0 ? LuaAPI.luaL_error(L, type.FullName + " does not have a constructor!") : Invoke(tr, L, ctors, 2);
         }
 
         // Picks the overload that best fits the Lua arguments from index first on (instance methods take self there).

@@ -137,6 +137,7 @@ namespace XLua
         internal object[] Call(LuaBase function, object[] args)
         {
             IntPtr L = luaEnv.L;
+            if (L == IntPtr.Zero) throw new ObjectDisposedException(nameof(LuaEnv));
             var s = S(L);
             int top = s.GetTop();
             s.CheckStack(args.Length + 4);

@@ -47,7 +47,8 @@ namespace MMO.NickUI
             length = 3;
             commonScale = 2;
             superScale = 2.25f;
-            resPath = new int[2];
+            // StrForCS ids of the two pad prefabs, by pad type.
+            resPath = new int[] { 8001, 8002 };
             // Indexed by pad type in GetNickPad, so entry i must build a pad of type i.
             genAction = new GenAction[] { NickPad.Gen, NickPad1.Gen };
 

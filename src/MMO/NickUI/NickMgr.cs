@@ -183,7 +183,6 @@ namespace MMO.NickUI
             if (this.main.enabled && this.ui.enabled)
             {
                 NickOne one = GetNickOne();
-                _updateOneList.Add(one);
 
                 one.GetNum(value, preIndex, super);
 
@@ -195,6 +194,7 @@ namespace MMO.NickUI
                 if (Mathf.Abs(dir.y) < Mathf.Abs(dir.x)) dir *= 2;
 
                 one.Fly(from, dir, level, scale);
+                _updateOneList.Add(one);
             }
         }
 

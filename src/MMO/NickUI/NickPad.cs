@@ -121,12 +121,12 @@ namespace MMO.NickUI
 
             if (_done)
             {
-                // Slots 5 and 6 stay unready because they wait on a new icon or effect load; slot
-                // 3, 4 and 8 flags are cleared by the fresh array.
+                // Slots 5 and 6 stay unready because they wait on a new icon or effect load.
                 _ready[0] = true;//默认显示血条
                 _ready[1] = true;//默认显示Text
                 _ready[2] = true;//默认显示Text2
                 _ready[7] = true;//默认显示装饰
+                _ready[3] = _ready[4] = _ready[8] = true;
                 _text.text = "";
                 _textRect.sizeDelta = Vector2.zero;
                 _text2.text = "";
@@ -646,6 +646,8 @@ namespace MMO.NickUI
             if (_done)
             {
                 _ready[6] = false;
+                if (_effect != null)
+                    GameObject.DestroyImmediate(_effect);
                 if (_effectItem != null)
                     _effectItem.Dispose();
                 _effectItem = new LoadGoItem(StrForCS.GetStr(effectIndex), EffectOK);
@@ -656,8 +658,8 @@ namespace MMO.NickUI
         }
 
         /// <summary>
-        /// The effect is parented under the icon slot, so it moves with slot 5, and takes the pad
-        /// layer so the UI camera renders it.
+        /// The effect is parented under slot 6, the effect slot, and takes the pad layer so the UI
+        /// camera renders it.
         /// </summary>
         private void EffectOK(UnityEngine.Object go)
         {
@@ -665,7 +667,7 @@ namespace MMO.NickUI
             if (_effect != null)
             {
                 _ready[6] = true;
-                _effect.transform.SetParent(_pad.transform.GetChild(5));
+                _effect.transform.SetParent(_pad.transform.GetChild(6));
                 _effect.transform.localScale = Vector3.one;
                 _effect.transform.localPosition = Vector3.zero;
                 DuckUtils.ApplyLayer(_effect.transform, _pad.layer);

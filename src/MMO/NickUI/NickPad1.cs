@@ -118,9 +118,10 @@ namespace MMO.NickUI
 
             if (_done)
             {
-                // Slots 0, 1, 2 and 7 stay ready on reuse. The others become ready only when their
-                // content is set or loaded again.
+                // Slots 0, 1, 2, 3, 4, 7 and 8 stay ready on reuse. The icon and effect become ready
+                // only when they are loaded again.
                 _ready[0] = true; _ready[1] = true; _ready[2] = true; _ready[7] = true;
+                _ready[3] = _ready[4] = _ready[8] = true;
                 _text.text = ""; _textRect.sizeDelta = Vector2.zero;
                 _text2.text = ""; _textRect2.sizeDelta = Vector2.zero;
                 _text3.text = ""; _textRect3.sizeDelta = Vector2.zero;
@@ -605,9 +606,9 @@ namespace MMO.NickUI
         {
             if (_done)
             {
-                // This clears slot 5, the icon, not slot 6, the effect. The effect slot becomes
-                // ready in EffectOK.
-                _ready[5] = false;
+                // The effect slot becomes ready again in EffectOK.
+                _ready[6] = false;
+                if (_effect != null) GameObject.DestroyImmediate(_effect);
                 if (_effectItem != null) _effectItem.Dispose();
                 _effectItem = new LoadGoItem(effectIndex.GetStr(), EffectOK);
                 _effectItem.StartLoad();
@@ -617,7 +618,7 @@ namespace MMO.NickUI
         }
 
         /// <summary>
-        /// The loaded effect is parented under child 5, the icon slot, and takes the pad's layer so
+        /// The loaded effect is parented under child 6, the effect slot, and takes the pad's layer so
         /// the UI camera renders it.
         /// </summary>
         void EffectOK(UnityEngine.Object go)
@@ -626,7 +627,7 @@ namespace MMO.NickUI
             if (_effect != null)
             {
                 _ready[6] = true;
-                _effect.transform.SetParent(_pad.transform.GetChild(5));
+                _effect.transform.SetParent(_pad.transform.GetChild(6));
                 _effect.transform.localScale = Vector3.one;
                 _effect.transform.localPosition = Vector3.zero;
                 DuckUtils.ApplyLayer(_effect.transform, _pad.layer);

@@ -75,6 +75,7 @@ namespace Zero.TelnoLio.Base
             catch (Exception ex)
             {
                 ZLogger.Error(string.Format("解压zip出现异常，message: {0}", ex.Message));
+                throw;
             }
         }
 

@@ -85,7 +85,7 @@ namespace Zero.TelnoLio.Base
 
         public override string ToVersionStr()
         {
-            return string.Format("{0},{1},{2},{3}", _filePath, _version, _byteSize, _svnVersion);
+            return string.Format("{0},{1},{2},{3},{4}", _filePath, _version, _byteSize, _svnVersion, _resType);
         }
 
         public static GameResVerEntry CreateFromStr(string str)
@@ -157,7 +157,7 @@ namespace Zero.TelnoLio.Base
 
         public override string ToVersionStr()
         {
-            return string.Format("#{0},{1},{2}", _filePath, _version, _byteSize);
+            return string.Format("#{0},{1},{2},0", _filePath, _version, _byteSize);
         }
 
         public static GameUpdatePkgVerEntry CreateFromStr(string str)

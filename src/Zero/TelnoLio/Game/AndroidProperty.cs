@@ -66,9 +66,10 @@ namespace Zero.TelnoLio.Game
             {
                 string retStr = NativeProxy.Instance.CommonCallNative("UtilsManager.getWifiInfo", "");
                 string[] strs = retStr.Split(':');
-                DeviceInfo.WifiName = strs[0];
-                DeviceInfo.WifiSpeed = int.Parse(strs[1]);
-                DeviceInfo.WifiStrength = int.Parse(strs[2]);
+                int n = strs.Length;
+                DeviceInfo.WifiName = string.Join(":", strs, 0, n - 2);
+                DeviceInfo.WifiSpeed = int.Parse(strs[n - 2]);
+                DeviceInfo.WifiStrength = int.Parse(strs[n - 1]);
             }
         }
 
@@ -102,6 +103,8 @@ namespace Zero.TelnoLio.Game
         /// </summary>
         public override int GetCurCpuFreq()
         {
+            if (Application.platform != RuntimePlatform.Android)
+                return 0;
             string retStr = NativeProxy.Instance.CommonCallNative("UtilsManager.getCurCpuFreq", "");
             return int.Parse(retStr);
         }
@@ -110,6 +113,8 @@ namespace Zero.TelnoLio.Game
         /// </summary>
         public override int GetMinCpuFreq()
         {
+            if (Application.platform != RuntimePlatform.Android)
+                return 0;
             string retStr = NativeProxy.Instance.CommonCallNative("UtilsManager.getMinCpuFreq", "");
             return int.Parse(retStr);
         }
@@ -118,6 +123,8 @@ namespace Zero.TelnoLio.Game
         /// </summary>
         public override int GetMaxCpuFreq()
         {
+            if (Application.platform != RuntimePlatform.Android)
+                return 0;
             string retStr = NativeProxy.Instance.CommonCallNative("UtilsManager.getMaxCpuFreq", "");
             return int.Parse(retStr);
         }
@@ -134,6 +141,8 @@ namespace Zero.TelnoLio.Game
         /// </summary>
         public override int GetFreeMem()
         {
+            if (Application.platform != RuntimePlatform.Android)
+                return 0;
             string retStr = NativeProxy.Instance.CommonCallNative("UtilsManager.getFreeMem", "");
             return int.Parse(retStr);
         }
@@ -142,6 +151,8 @@ namespace Zero.TelnoLio.Game
         /// </summary>
         public override int GetTotalPrivateDirtyMem()
         {
+            if (Application.platform != RuntimePlatform.Android)
+                return 0;
             string retStr = NativeProxy.Instance.CommonCallNative("UtilsManager.getTotalPrivateDirtyMem", "");
             int retInt = int.Parse(retStr) / 1024;
             return retInt;

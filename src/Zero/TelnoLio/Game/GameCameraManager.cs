@@ -350,7 +350,7 @@ namespace Zero.TelnoLio.Game
 				if (state == CameraState.肩扛模式) OffsetDir = cameraCasterT.rotation * OffsetDir;
 				if (state == CameraState.聚焦模式) OffsetDir = Quaternion.LookRotation(cameraTargetT.position - cameraCasterT.position, Vector3.up) * OffsetDir;
 
-				if (cs == CameraState.肩扛模式) OffsetDir = Quaternion.Inverse(cameraTargetT.rotation) * OffsetDir;
+				if (cs == CameraState.肩扛模式) OffsetDir = Quaternion.Inverse(cameraCasterT.rotation) * OffsetDir;
 				if (cs == CameraState.聚焦模式)
 				{
 					OffsetDir = Quaternion.Inverse(Quaternion.LookRotation(cameraTargetT.position - cameraCasterT.position, Vector3.up)) * OffsetDir;
@@ -483,7 +483,7 @@ namespace Zero.TelnoLio.Game
 		#region 结合运动
 		public void Translate_RotateSelf(Vector3 offset, Vector3 to, float x_angle, float y_angle, float z_angle, float fov, float len, float time = 0f, float pow = 1f, Action callback = null)
 		{
-			StopGameCameraAction();
+			gca = null;
 			cat = new CameraAction();
 			cat.toCs = CameraState.默认;
 			cat.cat = CameraAction.CameraActionType.移动_自旋;
@@ -504,7 +504,7 @@ namespace Zero.TelnoLio.Game
 		}
 		private void _GlobalRotate_RotateSelf(Vector3 to, Vector3 offset, float x_angle, float y_angle, float z_angle, float fov, float len, float time = 0f, float pow = 1f, bool otherCenter = false, Transform centerT = null, Vector3 centerV = new Vector3(), Action callback = null)
 		{
-			StopGameCameraAction();
+			gca = null;
 			cat = new CameraAction();
 			cat.toCs = CameraState.默认;
 			cat.cat = CameraAction.CameraActionType.公旋_自旋;
@@ -558,6 +558,14 @@ namespace Zero.TelnoLio.Game
 		private void Cat()
 		{
 			if (cat == null) return;
+			
+			// The state changes with keep true and no refresh. OffsetDir is converted so the
+			// camera keeps its place, and GCMUpdate is not re-entered from inside itself. It comes
+			// before the start values are taken, so fromOffset is already in the new frame.
+			if (state != cat.toCs)
+			{
+				_SetCameraState(cat.toCs, true, false);
+			}
 			
 			// The start values are taken on the first update, not when the action is created. A
 			// move queued now starts from wherever the camera is on its next update.
@@ -632,13 +640,6 @@ namespace Zero.TelnoLio.Game
 				}
 			}
 			
-			// The state changes with keep true and no refresh. OffsetDir is converted so the
-			// camera keeps its place, and GCMUpdate is not re-entered from inside itself.
-			if (state != cat.toCs)
-			{
-				_SetCameraState(cat.toCs, true, false);
-			}
-			
 			float v = 1f;
 			bool finish = false;
 			
@@ -708,7 +709,6 @@ namespace Zero.TelnoLio.Game
 		{
 			sa = null;
 			_shakeTime = _shakeTimer = 0;
-			shakeVec = Vector3.zero;
 		}
 		private void delayShake()
 		{
@@ -942,6 +942,8 @@ namespace Zero.TelnoLio.Game
 			_SetCameraState(State, reset: false);
 			
 			GameCameraActionUpdate();
+			pos -= shakeVec;
+			shakeVec = Vector3.zero;
 			Cat();
 			
 			// An action may have switched state inside Cat, so the public copy is synced back.
@@ -997,8 +999,8 @@ namespace Zero.TelnoLio.Game
 			}
 			ShakeActionUpdate();
 
-			// The shake is added after the placement, so it never builds up in the stored
-			// parameters. It is recomputed every frame.
+			// The shake is added after the placement and taken off again before the next one, so
+			// it never builds up, not even in 默认/锁定 where pos is not recomputed.
 			pos += shakeVec;
 			Vector3 tempPos = pos;
 			Vector3 tempPosRole = cameraCaster.gameObject.transform.position;

@@ -149,7 +149,7 @@ namespace Zero.TelnoLio.Game
 
             if(sameScene>1)
             {
-                ZLogger.Error("More than one same scene, sceneName is {0}", sameScene);
+                ZLogger.Error("More than one same scene, sceneName is {0}", _sceneName);
             }
         }
 
@@ -359,17 +359,14 @@ namespace Zero.TelnoLio.Game
             HideObstacles();
             CombineMeshesUtil.InitCombineMeshes();
 
-            if (_action != null)
+            // 延迟回调
+            if (_sameMap)
             {
-                // 延迟回调
-                if (_sameMap)
-                {
-                    CoroutineHelper.Instance.StartCoroutine(DelaySceneCb());
-                }
-                else
-                {
-                    FinishLoad();
-                }
+                CoroutineHelper.Instance.StartCoroutine(DelaySceneCb());
+            }
+            else
+            {
+                FinishLoad();
             }
         }
 
@@ -380,7 +377,8 @@ namespace Zero.TelnoLio.Game
 
             var cb = _action;
             _action = null;
-            cb();
+            if (cb != null)
+                cb();
         }
 
         System.Collections.IEnumerator DelaySceneCb()
@@ -529,7 +527,7 @@ namespace Zero.TelnoLio.Game
         {
             if (false == _obstacles.ContainsKey(id))
             {
-                ZLogger.Warning("Already has obstacle with id {0}", id);
+                ZLogger.Warning("Update Obstacle fail, id is {0}", id);
             }
             else
             {

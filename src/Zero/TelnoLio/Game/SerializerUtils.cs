@@ -53,7 +53,7 @@ namespace Zero.TelnoLio.Game
                 MemoryStream stream = new MemoryStream();
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Serialize(stream, obj);
-                b = stream.GetBuffer();
+                b = stream.ToArray();
                 stream.Close();
                 stream.Dispose();
                 ZLogger.Info("序列化对象成功");

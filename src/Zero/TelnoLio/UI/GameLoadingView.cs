@@ -462,11 +462,12 @@ namespace Zero.TelnoLio.UI
         private System.Collections.IEnumerator _DelayTimeChange(string[] noticeList, float delayTime)
         {
             // The loop stops when the notice text is disabled or the view is marked inactive.
-            // Calling SetNotice from here would normally stop this coroutine, but _changeNotice is
-            // still being assigned at that moment. noticeList must be non-empty.
+            // The text is set directly: SetNotice would stop this coroutine. noticeList must be
+            // non-empty.
             while (IsShowNotice() && _isActive)
             {
-                SetNotice(noticeList[UnityEngine.Random.Range(0, noticeList.Length)]);
+                _noticeContent = noticeList[UnityEngine.Random.Range(0, noticeList.Length)];
+                if (null != _noticeText) _noticeText.text = _noticeContent;
                 yield return new UnityEngine.WaitForSeconds(delayTime);
             }
             yield return true;
@@ -489,12 +490,11 @@ namespace Zero.TelnoLio.UI
             while (true)
             {
                 curTime = Time.unscaledTime;
-                // Once the time budget has elapsed, the task is marked complete in the dictionary.
-                // The displayed total is only refreshed by the catch-up block below, and only if
-                // steps were missed.
+                // Once the time budget has elapsed, the task is marked complete and the total shown.
                 if (curTime - startTime >= time)
                 {
                     _curSubProgDict[taskType] = 1;
+                    UpdateTotalProgress(taskType, 1.0f);
                     break;
                 }
 

@@ -18,10 +18,7 @@ public class UIImageAnimation : MonoBehaviour
 	private bool bPlay = false;
 	private string _atlasName = "Global_Common";
 	private string[] _nameArr = null;
-    /// <summary>
-    /// Static, so every instance shares the most recently set interval.
-    /// </summary>
-    private static float _intervalTime = 0.25f;
+    private float _intervalTime = 0.25f;
 
     private Image curImg;
 
@@ -39,7 +36,7 @@ public class UIImageAnimation : MonoBehaviour
         _nameArr = nameList;
         _intervalTime = intervalTime;
         loop = isLoop;
-        curIndex = 0;
+        curIndex = -1; // Update advances before showing, so the first frame shown is 0.
 		Play();
     }
 

@@ -178,9 +178,6 @@ public class UPhotoShow : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         if (!inRec)
             return Vector2.zero;
 
-        // Every path returns zero, so dragging leaves the content where it was when the drag
-        // began.
-        loc = Vector2.zero;
         return loc;
     }
 

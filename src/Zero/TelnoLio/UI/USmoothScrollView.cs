@@ -106,7 +106,7 @@ public class USmoothScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler,
         }
         else
         {
-            content.transform.localPosition = new Vector3(mCurPos, prePos.y, prePos.z);
+            content.transform.localPosition = new Vector3(2 * contentInitPos - mCurPos, prePos.y, prePos.z);
         }
     }
 
@@ -147,9 +147,9 @@ public class USmoothScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler,
         else
         {
             // Horizontal delta is reversed relative to vertical, so a leftward swipe counts as
-            // positive.
+            // positive, and x is mirrored about its start so advancing increases on both axes.
             delta = eventData.pressPosition.x - eventData.position.x;
-            StartScroll(content.transform.localPosition.x, delta / mDragTime);
+            StartScroll(2 * contentInitPos - content.transform.localPosition.x, delta / mDragTime);
         }
 
     }
@@ -198,8 +198,8 @@ public class USmoothScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler,
 
 
             // Stops the fling so the content's bottom does not pass the bottom of the view.
-            if (mFinalPos > content.sizeDelta.y + (contentInitPos - (transform as RectTransform).sizeDelta.y))
-                mFinalPos = content.sizeDelta.y + (contentInitPos - (transform as RectTransform).sizeDelta.y);
+            if (mFinalPos > contentInitPos + Overflow())
+                mFinalPos = contentInitPos + Overflow();
         }
         else
         {
@@ -251,9 +251,9 @@ public class USmoothScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler,
                 mCurPos = contentInitPos;
                 mDuration = curTime;
             }
-            else if (mCurPos > content.sizeDelta.y - (transform as RectTransform).sizeDelta.y)
+            else if (mCurPos > contentInitPos + Overflow())
             {
-                mCurPos = content.sizeDelta.y - (transform as RectTransform).sizeDelta.y;
+                mCurPos = contentInitPos + Overflow();
                 mDuration = curTime;
             }
         }
@@ -263,6 +263,15 @@ public class USmoothScrollView : MonoBehaviour, IBeginDragHandler, IDragHandler,
             mFinished = true;
         }
         return true;
+    }
+
+    /// <summary>
+    /// How far the content is longer than the view along the scroll axis.
+    /// </summary>
+    private float Overflow()
+    {
+        Vector2 view = (transform as RectTransform).sizeDelta;
+        return vertical ? content.sizeDelta.y - view.y : content.sizeDelta.x - view.x;
     }
 
     /// <summary>

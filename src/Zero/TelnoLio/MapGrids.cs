@@ -1,0 +1,9 @@
+namespace Zero.TelnoLio
+{
+    /// <summary>
+    /// Named by GMPanel_Performance's aliases only; nothing uses it.
+    /// </summary>
+    public class MapGrids
+    {
+    }
+}

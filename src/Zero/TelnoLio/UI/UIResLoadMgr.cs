@@ -1,0 +1,91 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+using Zero.TelnoLio.Base;
+
+namespace Zero.TelnoLio.UI
+{
+    /// <summary>
+    /// Loads the UI font and the first loading view at start, before the rest of the resources.
+    /// </summary>
+    public class UIResLoadMgr
+    {
+        private static UIResLoadMgr _instance = null;
+
+        public static UIResLoadMgr Instance
+        {
+            get
+            {
+                if (null == _instance)
+                {
+                    _instance = new UIResLoadMgr();
+                }
+                return _instance;
+            }
+        }
+
+        private ResItem _fontItem = null;
+        private ResItem _viewItem = null;
+
+        /// <summary>
+        /// The UI font, given to every view text that has none.
+        /// </summary>
+        public Font font
+        {
+            get { return null != _fontItem ? _fontItem.res as Font : null; }
+        }
+
+        public IEnumerator IEPrepareFont(string fontPath)
+        {
+            bool done = false;
+            ResManager.Instance.LoadRes(fontPath, (r) =>
+            {
+                _fontItem = r.item;
+                done = true;
+            }, null, LoadPriority.High);
+            while (!done)
+            {
+                yield return null;
+            }
+        }
+
+        /// <summary>
+        /// Puts an instance of the view under URoot/Canvas and hands it to GameLoadingView, with the callback
+        /// for when the view hides itself.
+        /// </summary>
+        public IEnumerator IEPrepareLoadView(string viewPath, Action autoHideCallback)
+        {
+            bool done = false;
+            ResManager.Instance.LoadRes(viewPath, (r) =>
+            {
+                _viewItem = r.item;
+                done = true;
+            }, null, LoadPriority.High);
+            while (!done)
+            {
+                yield return null;
+            }
+
+            GameObject prefab = null != _viewItem ? _viewItem.res as GameObject : null;
+            if (null == prefab)
+            {
+                ZLogger.Error("UIResLoadMgr: no loading view {0}", viewPath);
+                yield break;
+            }
+
+            GameObject canvas = GameObject.Find("URoot/Canvas");
+            GameObject view = (GameObject)UnityEngine.Object.Instantiate(prefab, null != canvas ? canvas.transform : null);
+            view.name = prefab.name;
+            foreach (var text in view.GetComponentsInChildren<Text>(true))
+            {
+                if (null == text.font)
+                {
+                    text.font = font;
+                }
+            }
+            GameLoadingView.Instance.SetViewGO(view);
+            GameLoadingView.Instance.SetAutoHideCallback(autoHideCallback);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine: NavMeshDataInstance. Not the engine.
+namespace UnityEngine.AI
+{
+    public partial struct NavMeshDataInstance
+    {
+        internal NavMeshData data;
+
+        public bool valid => data != null && NavMesh.datas.Contains(data);
+        public void Remove() { NavMesh.RemoveNavMeshData(this); }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Unity engine: RenderTexture (size stored; nothing is rendered into it). Not the engine.
+namespace UnityEngine
+{
+    public partial class RenderTexture : Texture
+    {
+        public static RenderTexture active { get; set; }
+
+        public int depth { get; set; }
+
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+            this.depth = depth;
+        }
+
+        public void Release() { }
+    }
+}

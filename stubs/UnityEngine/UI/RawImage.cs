@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: UI RawImage (texture stored). Not the engine.
+namespace UnityEngine.UI
+{
+    public partial class RawImage : Graphic
+    {
+        public Texture texture { get; set; }
+        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+    }
+}

@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using Zero.Plugins.Utils;
+using Zero.TelnoLio.Base;
+using Zero.TelnoLio.Game;
+
+namespace TelnoLio.Tests
+{
+    public class ResourceTests : TestScene
+    {
+        static void Bundle(string resPath, string entry, string text)
+        {
+            string dir = FileUtils.resRoot + "/" + resPath + ".assetbundle";
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(dir + "/" + entry, text);
+        }
+
+        [Fact]
+        public void LoadsDependencyFirstCachesWithReferencesAndSweepsWhenUnused()
+        {
+            Bundle("T/Main", "Main.txt", "main");
+            Bundle("T/Dep", "Dep.txt", "dep");
+            var rm = ResManager.Instance;
+            rm.resDepender.SetDependInfo(new Dictionary<string, List<string>> { { "T/Main", new List<string> { "T/Dep" } } });
+
+            var got = new List<ResItem>();
+            rm.LoadRes("T/Main", r => got.Add(r.item), null, LoadPriority.Normal);
+            rm.LoadRes("T/Main", r => got.Add(r.item), null, LoadPriority.Normal);
+            ResManager.LoadFinished cancelled = r => got.Add(null);
+            rm.LoadRes("T/Main", cancelled, null, LoadPriority.Normal);
+            rm.CancelLoadRes("T/Main", cancelled);
+            Assert.Empty(got);                          // asynchronous
+            Host.Frames(2);
+
+            Assert.Equal(2, got.Count);
+            Assert.Same(got[0], got[1]);                // the second load is a cache hit
+            Assert.Equal("main", ((TextAsset)got[0].res).text);
+            Assert.Equal(2, got[0].refCount);
+            ResItem dep = got[0].depItems[0];
+            Assert.Equal("dep", ((TextAsset)dep.res).text);
+            Assert.Equal(1, dep.refCount);              // held by the main item
+
+            ResCachePool.SetUpdateParam(1f, 10, 0f, 20, 2f);
+            try
+            {
+                got[0].ReleaseRef();
+                got[0].ReleaseRef();
+                for (int i = 0; i < 150; i++)
+                {
+                    Host.Frame();
+                    TimeHelper.Update();
+                    rm.Update();
+                }
+                Assert.Null(got[0].res);                // freed by the sweep, and with it the dependency
+                Assert.Equal(0, dep.refCount);
+                Assert.Null(dep.res);
+            }
+            finally
+            {
+                ResCachePool.SetUpdateParam(30f, 10, 0.3f, 20, 60f);
+                rm.resDepender.SetDependInfo(new Dictionary<string, List<string>>());
+            }
+        }
+
+        [Fact]
+        public void PackagedDependencyListReadsBackAndSerializesToTheSameBytes()
+        {
+            TextAsset list = null;
+            ResManager.Instance.SimLoadRes(GameCommPaths.ABDepListFileResPath, a => list = (TextAsset)a);
+            Host.Frames(2);
+
+            var deps = (Dictionary<string, List<string>>)SerializerUtils.BinaryDerialize(list.bytes);
+            Assert.Equal(new[] { "Zero/Font/FZY4JW" }, deps[GameCommPaths.FirstLoadViewFileResPath]);
+            Assert.Equal(list.bytes, SerializerUtils.BinarySerialize(deps));    // no padding after the data
+        }
+    }
+}
