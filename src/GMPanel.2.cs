@@ -138,8 +138,8 @@ public partial class GMPanel : MonoBehaviour
     // AI
     private bool mCloseAI = true;
 
-    LuaTable mLuaG;
-    LuaTable mMapCourse;
+    LuaTable mLuaG { get { return MMO.LuaModule.CurEnvGlobal(); } }
+    LuaTable mMapCourse { get { return mLuaG.Get<LuaTable>("MapCourse"); } }
 
     // render textures
     Dictionary<Camera, RenderTexture> mRenderTextures;
@@ -231,7 +231,7 @@ public partial class GMPanel : MonoBehaviour
 
         if (mShrink)
         {
-            if (GUI.Button(mShrinkRect, "展开")) mShrink = false;
+            if (GUI.Button(mShrinkRect, "展开")) { mShrink = false; UpdateEventSys(); }
         }
         else
         {
@@ -296,6 +296,7 @@ public partial class GMPanel : MonoBehaviour
             }
 
             mCurInput = "";
+            mCurItemIndex = -1;
         }
 
         GUILayout.EndHorizontal();
@@ -348,7 +349,7 @@ public partial class GMPanel : MonoBehaviour
                         mCurInput = item.defaultInput;
                         if (item.onGUICallback != null) mCurItem = item;
 
-                        if (item.type == GMItemType.EXCUTE_IMMEDIATELY)
+                        if (item.type == GMItemType.INSTANT_BTN)
                             ExecuteCurNode(i);
                         else
                         {
@@ -367,6 +368,7 @@ public partial class GMPanel : MonoBehaviour
                     {
                         mNodeStack.Add(mCurNode);
                         mCurNode = children[i];
+                        mCurItemIndex = -1;
                     }
                 }
             }

@@ -43,11 +43,6 @@ partial class GMPanel
 
         AddItem("单机模式/添加虎兽（小怪）", AddMonster, "AddMonster 0");
         AddItem("单机模式/添加释帝（Boss）", AddBoss, "AddBoss 0");
-
-        // Lua globals are read once when the menu is built; Offline entries then use these cached
-        // tables.
-        mLuaG = MMO.LuaModule.CurEnvGlobal();
-        mMapCourse = mLuaG.Get<LuaTable>("MapCourse");
     }
 
     void EnterOfflineScene()

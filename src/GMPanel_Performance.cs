@@ -286,10 +286,10 @@ partial class GMPanel
         foreach (Transform tran in trans)
         {
             GameObject go = tran.gameObject;
-            // The panel, cameras and the debug manager are kept so the scene can still be viewed
-            // and controlled.
+            // The panel, cameras with their parents and the debug manager are kept so the scene
+            // can still be viewed and controlled.
             if (go.GetComponent<GMPanel>() != null) continue;
-            if (go.GetComponent<Camera>() != null) continue;
+            if (go.GetComponentInChildren<Camera>(true) != null) continue;
             if (go.GetComponent<DebugMgr>() != null) continue;
             Destroy(tran.gameObject);
         }

@@ -26,6 +26,7 @@ namespace TelnoLio.Start
                 case "help":
                     _out.WriteLine("key <KeyCode> | touch <count> | focus on|off | pause on|off | frames <n> | quit");
                     _out.WriteLine("native <callback> [data] | answer ok|cancel");
+                    _out.WriteLine("click <label> | type <text> | screen");
                     break;
                 case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
                 case "touch": Input.touchCount = int.Parse(arg); break;
@@ -38,6 +39,16 @@ namespace TelnoLio.Start
                     AndroidDevice.SendMessage(nsp < 0 ? arg : arg.Substring(0, nsp), nsp < 0 ? "" : arg.Substring(nsp + 1));
                     break;
                 case "answer": AndroidDevice.Answer(arg != "cancel"); break;
+                case "click": GUI.Click(arg); break;
+                case "type": GUI.Type(arg); break;
+                case "screen":
+                    // the IMGUI controls of the last frame, then the texts of the active UI
+                    foreach (string l in GUI.Screen()) _out.WriteLine(l);
+                    foreach (var t in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+                        if (t.isActiveAndEnabled) _out.WriteLine("Text " + t.name + ": " + t.text);
+                    foreach (var t in UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>())
+                        if (t.isActiveAndEnabled) _out.WriteLine("TMP " + t.name + ": " + t.text);
+                    break;
                 default: _out.WriteLine("unknown command: " + cmd + " (type 'help')"); break;
             }
         }

@@ -1,10 +1,14 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using Zero.Plugins.Base;
 using Zero.Plugins.Utils;
 using Zero.TelnoLio.Base;
 using Zero.TelnoLio.Game;
+using Zero.TelnoLio.UI;
 
 namespace TelnoLio.Tests
 {
@@ -74,6 +78,54 @@ namespace TelnoLio.Tests
             var deps = (Dictionary<string, List<string>>)SerializerUtils.BinaryDerialize(list.bytes);
             Assert.Equal(new[] { "Zero/Font/FZY4JW" }, deps[GameCommPaths.FirstLoadViewFileResPath]);
             Assert.Equal(list.bytes, SerializerUtils.BinarySerialize(deps));    // no padding after the data
+        }
+
+        static IEnumerator ShowFirstView(System.Action autoHide)
+        {
+            yield return UIResLoadMgr.Instance.IEPrepareFont(GameCommPaths.FontFileResPath);
+            yield return UIResLoadMgr.Instance.IEPrepareLoadView(GameCommPaths.FirstLoadViewFileResPath, autoHide);
+        }
+
+        [Fact]
+        public void LoadingViewShowsWeightedTaskProgressRotatesNoticesAndHidesWhenDone()
+        {
+            Camera.main.gameObject.AddComponent<GameCameraManager>().AwakeProc();    // a hide resets its frame texture
+            var view = GameLoadingView.Instance;
+            view.Init();
+            bool autoHidden = false;
+            CoroutineHelper.Instance.StartCoroutine(ShowFirstView(() => autoHidden = true));
+            Host.Frames(4);
+
+            GameObject go = GameObject.Find("URoot/Canvas/UFirstLoadView");
+            Assert.Same(go, view.gameObject);
+            var slider = go.transform.Find("SldLoading").GetComponent<Slider>();
+            var text = go.transform.Find("SldLoading/Text").GetComponent<Text>();
+            Assert.Equal("FZY4JW", text.font.name);
+
+            view.SetTaskProgresses(new[] { GameLoadingTaskType.ResDepFile, GameLoadingTaskType.ShaderList, GameLoadingTaskType.GameCritRes, GameLoadingTaskType.GameInit },
+                new[] { 0.1f, 0.1f, 0.6f, 0.2f });
+            EventDispatcher.TriggerEvent(GameLoadingEvent.TaskProgUpdated, GameLoadingTaskType.ResDepFile, 1f);
+            EventDispatcher.TriggerEvent(GameLoadingEvent.TaskProgUpdated, GameLoadingTaskType.GameCritRes, 0.5f);
+            Assert.Equal(0.4f, slider.value, 3);
+            Assert.Equal("初始化游戏 40%", text.text);
+
+            var notice = go.transform.Find("NoticePanel/Text").GetComponent<Text>();
+            view.DelayTimeChangeNotice(new[] { "A" }, 0.1f);
+            Host.Frames(30);
+            notice.text = "x";
+            Host.Frames(6);
+            Assert.Equal("A", notice.text);             // still rotating after the second notice
+
+            view.isAutoShowHide = true;
+            EventDispatcher.TriggerEvent(GameLoadingEvent.TaskProgUpdated, GameLoadingTaskType.ShaderList, 1f);
+            EventDispatcher.TriggerEvent(GameLoadingEvent.TaskProgUpdated, GameLoadingTaskType.GameCritRes, 1f);
+            EventDispatcher.TriggerEvent(GameLoadingEvent.TaskProgUpdated, GameLoadingTaskType.GameInit, 1f);
+            Assert.Equal("初始化游戏 100%", text.text);
+            Assert.True(autoHidden);
+            Assert.False(go.activeSelf);
+
+            view.isAutoShowHide = false;
+            view.SetActive(true);
         }
     }
 }

@@ -20,6 +20,7 @@ namespace TelnoLio.Tests
         public virtual void Dispose()
         {
             Host.Clear();
+            Zero.TelnoLio.Base.ResManager.Instance.Clearup();   // unreferenced cached bundles came from this device
             try { Directory.Delete(device, true); } catch (IOException) { }
         }
     }

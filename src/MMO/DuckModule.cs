@@ -28,8 +28,9 @@ namespace MMO
         public override void Update( )
         {
 		    easy_instance.Update();
-		    // Both managers get the delta from TimeHelper, which BaseModule advances each frame.
+		    // The managers get the delta from TimeHelper, which BaseModule advances each frame.
 		    load_instance.Update(TimeHelper.curDeltaTime);
+		    SC.SCVMgr.Instance.Update(TimeHelper.curDeltaTime);
 		    nick_instance.Update(TimeHelper.curDeltaTime);
 	    }
 		    

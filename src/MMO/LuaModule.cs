@@ -68,9 +68,8 @@ namespace MMO
         void RegisterLuaDll( LuaEnv _env )
         {
             _env.AddBuildin("pbc", Loadpbc);
-            // The name cjson is bound to the safe variant, so Lua code requiring cjson gets the
-            // safe open function.
-            _env.AddBuildin("cjson", LoadCjsonSafe);
+            _env.AddBuildin("cjson", LoadCjson);
+            _env.AddBuildin("cjson.safe", LoadCjsonSafe);
         }
         
         //lua全局表

@@ -53,8 +53,7 @@ namespace MMO
 
         void RecordLogMessage(string message, string stackTrace, LogType type)
         {
-            // Each message overwrites the last, so only the final log of a run is returned.
-            _recordStr = " [" + type + "]: " + message;
+            _recordStr += " [" + type + "]: " + message;
         }
     }
 }

@@ -2,7 +2,7 @@
 // .prefab = JSON tree { "name", "layer", "tag", "active", "components": [ "Slider" | { "type": "Text", field: value } ],
 // "children": [...] }; .mat = JSON { "shader", "color": [r,g,b,a], "renderQueue" }; .png/.jpg/.sprite = blank
 // placeholder (Texture2D + Sprite; the file may hold "width height"); .shader = Shader (the file may hold its name);
-// .ttf/.otf = Font; .unity = a scene for SceneManager (a JSON array of root objects as in .prefab);
+// .controller = RuntimeAnimatorController (see there); .ttf/.otf = Font; .unity = a scene for SceneManager (a JSON array of root objects as in .prefab);
 // .navmesh = NavMeshData (its fields in JsonUtility's form); anything else = TextAsset.
 using System;
 using System.Collections;
@@ -44,6 +44,8 @@ namespace UnityEngine
                     var nav = new AI.NavMeshData { name = name };
                     JsonUtility.FromJsonOverwrite(Encoding.UTF8.GetString(bytes), nav);
                     return new Object[] { nav };
+                case ".controller":
+                    return new Object[] { new RuntimeAnimatorController(name, bytes) };
                 case ".ttf":
                 case ".otf":
                     return new Object[] { new Font(name) };

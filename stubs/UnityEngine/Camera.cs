@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         public static Camera main => allCameras.FirstOrDefault(c => c.CompareTag("MainCamera"));
         public static Camera current => main;
-        public static Camera[] allCameras => FindObjectsOfType<Camera>();
+        public static Camera[] allCameras => FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
         public static int allCamerasCount => allCameras.Length;
 
         public float fieldOfView { get; set; } = 60f;
@@ -44,6 +44,8 @@ namespace UnityEngine
         }
 
         public RenderTexture targetTexture { get; set; }
+        public DepthTextureMode depthTextureMode { get; set; }
+        public bool useOcclusionCulling { get; set; } = true;
 
         float[] _layerCullDistances = new float[32];
 

@@ -156,7 +156,11 @@ namespace UnityEngine
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
-            return new GameObject(type.ToString());
+            // a primitive carries a mesh of its name and a renderer with the default material
+            var go = new GameObject(type.ToString(), typeof(MeshFilter), typeof(MeshRenderer));
+            go.GetComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard") ?? new Shader("Standard"));
+            return go;
         }
 
         internal GameObject CloneTree(Dictionary<Object, Object> map)

@@ -31,5 +31,31 @@ namespace UnityEngine
             }
             return hits.ToArray();
         }
+
+        // the queries with a layer mask hit only colliders on the mask's layers
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
+        {
+            return Array.FindAll(RaycastAll(ray.origin, ray.direction, maxDistance), h => (layerMask & (1 << h.collider.gameObject.layer)) != 0);
+        }
+
+        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { return RaycastAll(ray, maxDistance, layerMask).Length > 0; }
+
+        // a sphere cast is tested as a thin ray: the radius is not used
+        public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask) { return RaycastAll(ray, maxDistance, layerMask); }
+        public static bool SphereCast(Ray ray, float radius, float maxDistance, int layerMask) { return Raycast(ray, maxDistance, layerMask); }
+
+        // the colliders whose box comes within the radius of the point
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+        {
+            var found = new List<Collider>();
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                Vector3 min = c.bounds.min, max = c.bounds.max;
+                var p = new Vector3(Math.Clamp(position.x, min.x, max.x), Math.Clamp(position.y, min.y, max.y), Math.Clamp(position.z, min.z, max.z));
+                if ((p - position).sqrMagnitude <= radius * radius) found.Add(c);
+            }
+            return found.ToArray();
+        }
     }
 }

@@ -3,8 +3,10 @@ using System;
 
 namespace UnityEngine
 {
-    public static partial class SystemInfo
+    public partial class SystemInfo
     {
+        public static string graphicsDeviceName => "Stand-in GPU";
+        public static int graphicsMemorySize => 0;
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
         public static bool SupportsTextureFormat(TextureFormat format) { return true; }
     }

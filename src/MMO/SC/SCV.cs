@@ -90,15 +90,9 @@ namespace MMO.SC
             // The collider is built lazily, on first use only. Later calls just rename it.
             if (_collider == null)
             {
-                _headGo = DuckLoadMgr.Instance.GetEmptyGo();
-                _headGo.transform.SetParent(_gameObject.transform);
                 // The head object sits at the top, and the capsule center is moved down by half
                 // the height, so the capsule spans from the ground to the head.
-                _headGo.transform.localPosition = new Vector3(0f, _height, 0f);
-                _headGo.transform.localRotation = Quaternion.identity;
-                _headGo.transform.localScale = Vector3.one;
-
-                _collider = _headGo.AddComponent<CapsuleCollider>();
+                _collider = headGo.AddComponent<CapsuleCollider>();
                 _collider.radius = _radius;
                 _collider.height = _height;
                 _collider.center = -Vector3.up * _height / 2;
@@ -154,7 +148,19 @@ namespace MMO.SC
         /// </summary>
         public GameObject headGo
         {
-            get { return _headGo; }
+            get
+            {
+                // Built on first use, so a head pad can follow it before any BindCollider.
+                if (_headGo == null)
+                {
+                    _headGo = DuckLoadMgr.Instance.GetEmptyGo();
+                    _headGo.transform.SetParent(_gameObject.transform);
+                    _headGo.transform.localPosition = new Vector3(0f, _height, 0f);
+                    _headGo.transform.localRotation = Quaternion.identity;
+                    _headGo.transform.localScale = Vector3.one;
+                }
+                return _headGo;
+            }
         }
 
         public BaseNickPad myPad
@@ -392,6 +398,8 @@ namespace MMO.SC
         public virtual void Del()
         {
             _callback = null;
+            // The head pad goes with its unit, so a reused SCV never drives the old pad.
+            if (_myPad != null) _myPad.Del();
 
             // The head object is recycled before the collider is destroyed. The collider sits on
             // the head object, so the reference is still cleared afterwards.

@@ -193,14 +193,15 @@ namespace MMO.SC
         }
         /// <summary>
         /// Returns early when the state is unchanged, so a caller that must re-apply the current
-        /// state flips _inRide first (see _Combine). With no mount loaded, only the flag changes.
+        /// state flips _inRide first (see _Combine). With no mount, or no back bone on it, only
+        /// the flag changes.
         /// </summary>
         public void Ride(bool value)
         {
             if (_inRide == value)
                 return;
             _inRide = value;
-            if (_rideGo!=null)
+            if (_backTr != null)
             {
                 if (_inRide)
                 {
@@ -372,7 +373,7 @@ namespace MMO.SC
                 if (_wingGo != null)
                 {
                     // Each mount point is looked up by its main name, then by the alternate one.
-                    // If neither exists, Crash is called and that part stays unattached.
+                    // If neither exists, the error is logged and that part stays unattached.
                     tr = _model.transform.FindTr(SCDefine.back);
                     if (tr == null)
                     {
@@ -388,7 +389,7 @@ namespace MMO.SC
                     }
                     else
                     {
-                        Crash("找不到挂载点" + _model.name + " " + SCDefine.back);
+                        ZLogger.Error("找不到挂载点" + _model.name + " " + SCDefine.back);
                     }
                 }
                 if (_weaponGo1 != null)
@@ -406,7 +407,7 @@ namespace MMO.SC
                     }
                     else
                     {
-                        Crash("找不到挂载点" + _model.name + " " + SCDefine.oneWeapon);
+                        ZLogger.Error("找不到挂载点" + _model.name + " " + SCDefine.oneWeapon);
                     }
                 }
                 if (_weaponGo2 != null)
@@ -425,7 +426,7 @@ namespace MMO.SC
                     }
                     else
                     {
-                        Crash("找不到挂载点" + _model.name + " " + SCDefine.twoWeapon);
+                        ZLogger.Error("找不到挂载点" + _model.name + " " + SCDefine.twoWeapon);
                     }
                 }
                 if (_weaponGo3 != null)
@@ -444,7 +445,7 @@ namespace MMO.SC
                     }
                     else
                     {
-                        Crash("找不到挂载点" + _model.name + " " + SCDefine.threeWeapon);
+                        ZLogger.Error("找不到挂载点" + _model.name + " " + SCDefine.threeWeapon);
                     }
                 }
                 if (_rideGo != null)
@@ -472,7 +473,7 @@ namespace MMO.SC
                     }
                     else
                     {
-                        Crash("找不到挂载点" + _rideGo.name + " " + SCDefine.rideBack);
+                        ZLogger.Error("找不到挂载点" + _rideGo.name + " " + SCDefine.rideBack);
                     }
                 }
                 else
@@ -519,7 +520,6 @@ namespace MMO.SC
             // nothing combines halfway through.
             _loading = false;
             _count = 0;
-            base.ReadyToWork(ob);
             _weapon1.ReadyToWork(ob.oneWeaponPath, ob.oneWeaponMatPath);
             _weapon2.ReadyToWork(ob.twoWeaponPath, ob.twoWeaponMatPath);
             _weapon3.ReadyToWork(ob.threeWeaponPath, ob.threeWeaponMatPath);
@@ -532,6 +532,8 @@ namespace MMO.SC
             _rideAnim.ReadyToWork(ob.rideAnimPath);
             _hair.ReadyToWork(ob.hairPath, ob.hairMatPath);
             _baseBone.ReadyToWork(ob.modelBaseBonePath, ob.modelBaseBoneMatPath);
+            // Last: the base class recycles the OB.
+            base.ReadyToWork(ob);
             _loading = true;
             _Done();
         }

@@ -251,11 +251,11 @@ namespace MMO.SC.Flag
         /// </summary>
         public void SetBurn(int shader, float time, float delay)
         {
-            // Needs both the model and a material. Otherwise it does nothing, because DisappearPro
-            // drives this flag's material.
+            // Needs both the model and a material. Otherwise it does nothing, because BurnPro
+            // drives this flag's material, burning with the material's own _BurnTex.
             if (_mat != null && _model != null)
             {
-                _model.AddComponent<DisappearPro>().Init(this, shader, time, delay);
+                _model.AddComponent<BurnPro>().Init(this, shader, _mat.GetTexture(BurnPro.burnName), time, delay);
             }
         }
 
@@ -325,9 +325,11 @@ namespace MMO.SC.Flag
             {
                 _model = _modelDr.ob as GameObject;
 
-                if (_matDr.ob != null)
+                // Without a material the model keeps its own, and its renderer, animator and size
+                // are still found.
+                if (_matDr.ob == null || _matDr.ob is Material)
                 {
-                    if (_matDr.ob is Material)
+                    if (_matDr.ob != null)
                     {
                         if (_shader == 0)
                         {
@@ -337,6 +339,7 @@ namespace MMO.SC.Flag
                         {
                             _mat = _matDr.duckMat.GetShaderMaterial(StrForCS.GetStr(_shader), _shared);
                         }
+                    }
 
                         // AvatarInfo caches the renderer, animator and size on the model, so a
                         // reused model skips the search and the bounds math.
@@ -361,7 +364,7 @@ namespace MMO.SC.Flag
 
                         if (_render != null)
                         {
-                            _render.sharedMaterial = _mat;
+                            if (_mat != null) _render.sharedMaterial = _mat;
 
                             // Size is measured only when the AvatarInfo was just added, meaning
                             // the first time this model object is seen.
@@ -405,12 +408,11 @@ namespace MMO.SC.Flag
                             _iLoad.Crash();
                             Logger.Error("({0}) no render", _modelDr.using_path);
                         }
-                    }
-                    else
-                    {
-                        _iLoad.Crash();
-                        Logger.Error("({0}) is not Material", _matDr.using_path);
-                    }
+                }
+                else
+                {
+                    _iLoad.Crash();
+                    Logger.Error("({0}) is not Material", _matDr.using_path);
                 }
             }
             else
@@ -500,10 +502,16 @@ namespace MMO.SC.Flag
                 {
                     Object.DestroyImmediate(disappear);
                 }
+                BurnPro burn = _model.GetComponent<BurnPro>();
+                if (burn != null)
+                {
+                    Object.DestroyImmediate(burn);
+                }
             }
 
             _model = null;
             _render = null;
+            _anim = null;
             _mat = null;
         }
 

@@ -143,7 +143,7 @@ namespace MMO.SC.Flag
             _scv = null;
             _callback = null;
 
-            SCVMgr.Instance.RecycleMoveFlag(this);
+            SCVMgr.Instance.RecycleJumpFlag(this);
         }
     }
 }

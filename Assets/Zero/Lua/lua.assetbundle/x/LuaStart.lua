@@ -1,0 +1,49 @@
+-- x.LuaStart: the client's Lua entry. LuaModule binds the frame functions and calls StartGame, ExitGame and DestroyGame.
+local cjson = require "cjson"
+local GameLoadingView = CS.Zero.TelnoLio.UI.GameLoadingView
+local GameLoadingTaskType = CS.Zero.Plugins.Base.GameLoadingTaskType
+local NativeProxy = CS.Zero.TelnoLio.Game.NativeProxy
+
+GameTime = { time = 0, frames = 0 }
+
+function Update(time, unscaledTime, deltaTime, unscaledDeltaTime)
+    GameTime.time = time
+    GameTime.frames = GameTime.frames + 1
+end
+
+function FixedUpdate(fixedDeltaTime)
+end
+
+function LateUpdate()
+end
+
+function OnApplicationFocusProc(focus)
+    print("OnApplicationFocusProc " .. tostring(focus))
+end
+
+function OnApplicationPauseProc(pause)
+    print("OnApplicationPauseProc " .. tostring(pause))
+end
+
+-- the device's calls come as JSON: {"func": name, ...}
+NativeInterface = {}
+function NativeInterface.HandleNativeCall(json)
+    local call = cjson.decode(json)
+    NativeInterface.lastCall = call
+    print("HandleNativeCall " .. tostring(call and call.func))
+end
+
+function StartGame()
+    GameLoadingView.Instance:SetTaskProg(GameLoadingTaskType.GameInit, 1)
+    print("StartGame")
+end
+
+function ExitGame()
+    NativeProxy.Instance:showConfirm("提示", "确定退出游戏吗?", "确定", "取消", function()
+        NativeProxy.Instance:exit()
+    end, nil)
+end
+
+function DestroyGame()
+    print("DestroyGame")
+end

@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine: LightmapSettings (the stored lightmap list; null reads as empty). Not the engine.
+namespace UnityEngine
+{
+    public sealed partial class LightmapSettings : Object
+    {
+        static LightmapData[] _lightmaps = new LightmapData[0];
+
+        public static LightmapData[] lightmaps
+        {
+            get { return _lightmaps; }
+            set { _lightmaps = value ?? new LightmapData[0]; }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in for the Unity engine: SkinQuality. Not the engine.
+namespace UnityEngine
+{
+    public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
+}

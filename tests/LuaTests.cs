@@ -1,0 +1,100 @@
+using System.IO;
+using MMO;
+using UnityEngine;
+using Xunit;
+using XLua;
+using Zero.Plugins.Common;
+using Zero.Plugins.Utils;
+using Zero.TelnoLio.Base;
+
+namespace TelnoLio.Tests
+{
+    public class LuaTests : TestScene
+    {
+        LuaModule _lua;
+
+        LuaModule StartLua()
+        {
+            bool done = false;
+            LuaFileManager.Instance.Init((ok, p) => done = true);
+            for (int i = 0; i < 50 && !done; i++) Host.Frame();
+            _lua = new LuaModule();
+            _lua.Init();
+            return _lua;
+        }
+
+        string Console(string code)
+        {
+            return LuaModule.CurEnvGlobal().Get<LuaModuleLogRecord>("CS_logRecord").DoString(code);
+        }
+
+        public override void Dispose()
+        {
+            _lua?.Destroy();
+            base.Dispose();
+        }
+
+        [Fact]
+        public void ShippedStartModuleRunsAndGetsTheFrameCalls()
+        {
+            StartLua();
+            _lua.Update();
+            _lua.Update();
+            Assert.Equal(2, LuaModule.CurEnvGlobal().Get<LuaTable>("GameTime").Get<int>("frames"));
+        }
+
+        [Fact]
+        public void ConsoleReturnsEveryLogAndTheResults()
+        {
+            StartLua();
+            string ret = Console("print('one') print('two') return 1, 'x'");
+            Assert.Contains("one", ret);
+            Assert.Contains("two", ret);
+            Assert.EndsWith("( 1  x )", ret);
+            Assert.Contains("error", Console("error('bad')"));
+        }
+
+        [Fact]
+        public void LuaReadsAndWritesWrappedClassesAndSeesDestroyedObjects()
+        {
+            StartLua();
+            int frame = DriverConfig.defaultFrame;
+            try
+            {
+                string ret = Console("CS.Zero.Plugins.Common.DriverConfig.defaultFrame = 45 "
+                    + "local go = CS.UnityEngine.GameObject('gone') CS.UnityEngine.Object.DestroyImmediate(go) "
+                    + "return CS.Zero.TelnoLio.Game.GameCommPaths.LuaListFileResPath, go:IsNull()");
+                Assert.Equal(45, DriverConfig.defaultFrame);
+                Assert.EndsWith("( Zero/Lua/lua  True )", ret);
+            }
+            finally
+            {
+                DriverConfig.defaultFrame = frame;
+            }
+        }
+
+        [Fact]
+        public void CjsonRaisesOnBadJsonAndCjsonSafeReturnsNil()
+        {
+            StartLua();
+            string ret = Console("local ok = pcall(require('cjson').decode, '{') return ok, require('cjson.safe').decode('{') == nil");
+            Assert.EndsWith("( False  True )", ret);
+        }
+
+        [Fact]
+        public void FailingStartModuleIsLoggedAndLeavesNoEnvironment()
+        {
+            string dir = Path.Combine(FileUtils.resRoot, "Zero/Lua/lua.assetbundle/x");
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "LuaStart.lua"), "error('broken start')");
+            string log = "";
+            Application.LogCallback onLog = (m, s, t) => log += m + "\n";
+            Application.logMessageReceived += onLog;
+            ResManager.Instance.Clearup();
+            StartLua();
+            Application.logMessageReceived -= onLog;
+            Assert.True(log.Contains("Lua Init failed"), log);
+            Assert.Null(LuaModule.CurEnvGlobal());
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System.Linq;
+using MMO.Game.PathFinder;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Zero.TelnoLio.Game;
+
+namespace TelnoLio.Tests
+{
+    public class MapTests : TestScene
+    {
+        static MapData U1001(System.Action cb)
+        {
+            return new MapData
+            {
+                MapPath = "Zero/Map/Scene/u_s1001",
+                NavMeshPath = "Zero/Map/NavMesh/u_s1001_nav",
+                NavMeshLinkPath = "Zero/Map/NavMesh/u_s1001_link",
+                MinimapPath = "Zero/Map/Minimap/u_s1001_minimap",
+                CallBack = cb,
+            };
+        }
+
+        static MapItem Load(System.Action cb)
+        {
+            var map = new MapItem();
+            map.StartLoad(U1001(cb));
+            for (int i = 0; i < 20 && !map.Done; i++) Host.Frame();
+            return map;
+        }
+
+        [Fact]
+        public void MapLoadsAdditivelyWithItsMinimapAndHiddenObstaclesAndCallsBack()
+        {
+            int called = 0;
+            var map = Load(() => called++);
+
+            Assert.Equal(1, called);
+            Assert.Equal(2, SceneManager.sceneCount);
+            var scene = SceneManager.GetActiveScene();
+            Assert.Equal("u_s1001", scene.name);
+            var door = scene.GetRootGameObjects().First(g => g.name == "Obstacles").transform.Find("door1").gameObject;
+            Assert.False(door.activeSelf);
+            Assert.True(map.SetObstacleState("door1", true) && door.activeSelf);
+            Assert.NotNull(GameObject.Find("DynamicLoadMgr").GetComponent<DynamicLoadMgr>());
+            Assert.Equal(new Vector2(50, 50), map.GetOnScreenPos(new Vector3(15, 0, 5), 100, 100));
+            Assert.True(map.RayFromMatrix4x4(50, 50, 100, 100, out var ground) && ground == new Vector3(15, 0, 5));
+
+            map.Dispose();
+            Host.Frame();
+            Assert.Equal(1, SceneManager.sceneCount);
+        }
+
+        [Fact]
+        public void PathGoesOverTheNavMeshAndAcrossTheLinkReadFromJson()
+        {
+            var map = Load(null);
+
+            // a map with no callback finishes too
+            Assert.True(map.Done);
+            var corners = PathFinder.Instance.FindPath(new Vector3(1, 0, 1), new Vector3(29, 0, 9));
+            Assert.True(corners.First() == new Vector3(1, 0, 1) && corners.Last() == new Vector3(29, 0, 9));
+            Assert.Contains(corners, c => c == new Vector3(9, 0, 5));
+            Assert.Contains(corners, c => c == new Vector3(21, 0, 5));
+
+            map.Dispose();
+            Assert.Null(PathFinder.Instance.FindPath(new Vector3(1, 0, 1), new Vector3(29, 0, 9)));
+        }
+
+        [Fact]
+        public void SceneryStreamsInTheBlockNearTheCasterOnly()
+        {
+            Camera.main.gameObject.AddComponent<GameCameraManager>().AwakeProc();
+            var player = new GameObject("Player");
+            GameCameraManager.Instance.SetCaster(player.transform, true);
+            Load(null);
+            Host.Frames(20);
+
+            var loaded = GameObject.Find("DynamicLoadMgr/LoadedPrefabs").transform;
+            var tree = loaded.Find("block_a(Clone)/Area/Tree1").gameObject;
+            // activated behind the object whose prefab failed to load, with its lightmap 0
+            Assert.True(tree.activeSelf && loaded.Find("block_a(Clone)/Area/Rock1").gameObject.activeSelf);
+            Assert.Equal(0, tree.GetComponent<MeshRenderer>().lightmapIndex);
+            Assert.Equal(LayerType.Layer_CullLv3_L, tree.layer);
+            Assert.Null(loaded.Find("block_b(Clone)"));
+
+            player.transform.position = new Vector3(300, 0, 300);
+            Host.Frames(10);
+            Assert.True(loaded.Find("block_b(Clone)/Area/House1").gameObject.activeSelf);
+        }
+    }
+}
