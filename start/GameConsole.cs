@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace TelnoLio.Start
 {
@@ -27,6 +28,7 @@ namespace TelnoLio.Start
                     _out.WriteLine("key <KeyCode> | touch <count> | focus on|off | pause on|off | frames <n> | quit");
                     _out.WriteLine("native <callback> [data] | answer ok|cancel");
                     _out.WriteLine("click <label> | type <text> | screen");
+                    _out.WriteLine("drag <object path> <dx> <dy> | tap <object path> [x y] | lua <code>");
                     break;
                 case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
                 case "touch": Input.touchCount = int.Parse(arg); break;
@@ -49,8 +51,43 @@ namespace TelnoLio.Start
                     foreach (var t in UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>())
                         if (t.isActiveAndEnabled) _out.WriteLine("TMP " + t.name + ": " + t.text);
                     break;
+                case "drag": Drag(arg.Split(' ')); break;
+                case "tap":
+                    string[] tap = arg.Split(' ');
+                    var pos = tap.Length > 2 ? new Vector2(float.Parse(tap[1]), float.Parse(tap[2])) : Vector2.zero;
+                    ExecuteEvents.Execute(Find(tap[0]), new PointerEventData(EventSystem.current) { position = pos, pressPosition = pos }, ExecuteEvents.pointerClickHandler);
+                    break;
+                case "lua":
+                    // through the game's own Lua console
+                    var global = MMO.LuaModule.CurEnvGlobal();
+                    _out.WriteLine(global == null ? "Lua is not running" : global.Get<MMO.LuaModuleLogRecord>("CS_logRecord").DoString(arg));
+                    break;
                 default: _out.WriteLine("unknown command: " + cmd + " (type 'help')"); break;
             }
+        }
+
+        GameObject Find(string path)
+        {
+            var go = GameObject.Find(path);
+            if (go == null) throw new ArgumentException("no active object " + path);
+            return go;
+        }
+
+        // a drag in five steps, a frame each
+        void Drag(string[] a)
+        {
+            GameObject go = Find(a[0]);
+            var step = new Vector2(float.Parse(a[1]) / 5, float.Parse(a[2]) / 5);
+            var data = new PointerEventData(EventSystem.current) { position = Vector2.zero, pressPosition = Vector2.zero };
+            ExecuteEvents.Execute(go, data, ExecuteEvents.beginDragHandler);
+            for (int i = 0; i < 5; i++)
+            {
+                data.delta = step;
+                data.position += step;
+                ExecuteEvents.Execute(go, data, ExecuteEvents.dragHandler);
+                Host.Frame();
+            }
+            ExecuteEvents.Execute(go, data, ExecuteEvents.endDragHandler);
         }
     }
 }

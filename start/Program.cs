@@ -25,7 +25,16 @@ namespace TelnoLio.Start
             {
                 Host.Frame();
                 while (lines.TryTake(out string line))
-                    console.Run(line);
+                {
+                    try
+                    {
+                        console.Run(line);
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("error: " + e.Message);
+                    }
+                }
                 Thread.Sleep((int)(Time.frameStep * 1000));
             }
             return 0;

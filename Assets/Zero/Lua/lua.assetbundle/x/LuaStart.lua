@@ -1,5 +1,6 @@
 -- x.LuaStart: the client's Lua entry. LuaModule binds the frame functions and calls StartGame, ExitGame and DestroyGame.
 local cjson = require "cjson"
+require "GM.GMOffline"
 local GameLoadingView = CS.Zero.TelnoLio.UI.GameLoadingView
 local GameLoadingTaskType = CS.Zero.Plugins.Base.GameLoadingTaskType
 local NativeProxy = CS.Zero.TelnoLio.Game.NativeProxy
@@ -35,6 +36,7 @@ end
 
 function StartGame()
     GameLoadingView.Instance:SetTaskProg(GameLoadingTaskType.GameInit, 1)
+    CS.DebugMgr.Init()
     print("StartGame")
 end
 
