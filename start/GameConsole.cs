@@ -35,7 +35,7 @@ namespace TelnoLio.Start
                 case "focus": Host.Focus(arg == "on"); break;
                 case "pause": Host.Pause(arg == "on"); break;
                 case "frames": Host.Frames(int.Parse(arg)); break;
-                case "quit": Host.Quit(); break;
+                case "quit": Application.Quit(); break;
                 case "native":
                     int nsp = arg.IndexOf(' ');
                     AndroidDevice.SendMessage(nsp < 0 ? arg : arg.Substring(0, nsp), nsp < 0 ? "" : arg.Substring(nsp + 1));

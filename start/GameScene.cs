@@ -20,6 +20,9 @@ namespace TelnoLio.Start
             var uRoot = new GameObject("URoot");
             var uiCamera = new GameObject("UICamera", typeof(Camera));
             uiCamera.transform.SetParent(uRoot.transform, false);
+            var camera = uiCamera.GetComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = Screen.height / 2f;
             var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler)) { layer = LayerMask.NameToLayer("UI") };
             canvas.transform.SetParent(uRoot.transform, false);
             var nickLayer = new GameObject("NickLayer", typeof(RectTransform));
@@ -27,6 +30,7 @@ namespace TelnoLio.Start
             new GameObject("EventSystem", typeof(EventSystem));
 
             var main = new GameObject("UMain");
+            main.AddComponent<MMO.UMain>();
             return main;
         }
     }

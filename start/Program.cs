@@ -37,6 +37,8 @@ namespace TelnoLio.Start
                 }
                 Thread.Sleep((int)(Time.frameStep * 1000));
             }
+            // OnApplicationQuit, then every object goes
+            Host.Quit();
             return 0;
         }
     }

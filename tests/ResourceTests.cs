@@ -110,6 +110,7 @@ namespace TelnoLio.Tests
             Assert.Equal("初始化游戏 40%", text.text);
 
             var notice = go.transform.Find("NoticePanel/Text").GetComponent<Text>();
+            view.SetActive(true, true);
             view.DelayTimeChangeNotice(new[] { "A" }, 0.1f);
             Host.Frames(30);
             notice.text = "x";

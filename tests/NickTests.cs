@@ -1,0 +1,131 @@
+using MMO;
+using MMO.NickUI;
+using MMO.SC;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Zero.TelnoLio.Base;
+using Zero.TelnoLio.UI;
+
+namespace TelnoLio.Tests
+{
+    public class NickTests : TestScene
+    {
+        readonly DuckModule _duck = new DuckModule();
+        readonly Transform _nickLayer;
+
+        public NickTests()
+        {
+            // the UI camera of a camera-space canvas: orthographic, one unit a pixel
+            Camera ui = GameObject.Find("URoot/UICamera").GetComponent<Camera>();
+            ui.orthographic = true;
+            ui.orthographicSize = Screen.height / 2f;
+            new CameraModule().Init();
+            USpriteMgr.Instance.SetAtlasBasePath("Zero/UI/Atlas/");
+            _duck.Init();
+            _nickLayer = GameObject.Find("URoot/Canvas/NickLayer").transform;
+        }
+
+        void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                Host.Frame();
+                TimeHelper.Update();
+                _duck.Update();
+                SCVMgr.Instance.Update(TimeHelper.curDeltaTime);
+            }
+        }
+
+        SCV Unit(Vector3 at)
+        {
+            SCV scv = SCVMgr.Instance.GenSCV(SCDefine.SCVType);
+            scv.BindCollider(1);
+            scv.pos = at;
+            return scv;
+        }
+
+        // the pad's screen point through the UI camera against the unit's head through the main camera
+        static void AssertOverHead(SCV scv, Transform padRoot)
+        {
+            Vector3 head = Camera.main.WorldToScreenPoint(scv.headGo.transform.position);
+            Vector3 pad = NickMgr.Instance.ui.WorldToScreenPoint(padRoot.position);
+            Assert.Equal(head.x, pad.x, 2);
+            Assert.Equal(head.y, pad.y, 2);
+        }
+
+        [Theory]
+        [InlineData(0)]
+        [InlineData(1)]
+        public void PadShowsNameAndHpOverItsUnit(int type)
+        {
+            SCV scv = Unit(new Vector3(1, 0, 10));
+            BaseNickPad pad = NickMgr.Instance.BindHeadPad(scv, type);
+            dynamic plate = pad;
+            plate.SetShow(new[] { true, true, false, false, false, false, false, false, false });
+            plate.SetText("Hero");
+            plate.SetBlood(1f, 0f);
+            Frames(10);
+
+            Transform root = _nickLayer.Find("HeadPadLayer").GetChild(0);
+            Transform prefab = root.GetChild(0);
+            Transform name = prefab.GetChild(1).GetChild(0);
+            Assert.Equal("Hero", type == 0 ? name.GetComponent<Text>().text : name.GetComponent<TextMeshProUGUI>().text);
+            Assert.True(name.gameObject.activeInHierarchy);
+            AssertOverHead(scv, root);
+
+            plate.SetBlood(0.25f, 0.2f);
+            scv.pos = new Vector3(-3, 1, 12);
+            Frames(15);
+            Assert.Equal(0.25f, prefab.GetChild(0).GetChild(1).GetComponent<Slider>().value, 3);
+            AssertOverHead(scv, root);
+        }
+
+        [Fact]
+        public void PooledPadShowsGuildAndBubbleAndKeepsOneEffect()
+        {
+            SCV scv = Unit(new Vector3(0, 0, 10));
+            NickMgr.Instance.BindHeadPad(scv, 1);
+            Frames(10);
+            NickMgr.Instance.Clear();
+            NickPad1 pad = (NickPad1)NickMgr.Instance.BindHeadPad(scv, 1);
+            pad.SetShow(new[] { true, true, true, true, true, true, true, true, true });
+            pad.SetText3("Guild");
+            pad.SetCloud("hello", 5f);
+            pad.SetEffect(8003);
+            Frames(5);
+            pad.SetEffect(8003);
+            Frames(5);
+
+            Transform prefab = _nickLayer.Find("HeadPadLayer").GetChild(0).GetChild(0);
+            Assert.True(prefab.GetChild(3).gameObject.activeInHierarchy);
+            Assert.True(prefab.GetChild(8).localPosition.y > prefab.GetChild(3).localPosition.y);
+            Assert.Equal(1, prefab.GetChild(5).childCount);
+            Assert.Equal(1, prefab.GetChild(6).childCount);
+        }
+
+        [Fact]
+        public void FlyingNumberAnimatesAndReturnsToPool()
+        {
+            for (int d = 0; d < 10; d++) NickMgr.Instance.InitSprite(100 + d, "Nick_Num", "num_" + d);
+            Frames(3);
+            Vector3 hit = new Vector3(0, 2, 10);
+            // an unregistered digit sprite fails this number only
+            Assert.ThrowsAny<System.Exception>(() => NickMgr.Instance.FlyNum(7, 500, 0, hit, Vector3.right, 0, 0, 0, 2));
+            Transform flyPad = _nickLayer.Find("FightFlyPad");
+            int before = flyPad.childCount;
+
+            NickMgr.Instance.FlyNum(305, 100, 0, hit, Vector3.right, 0, 0, 0, 2);
+            Transform one = flyPad.GetChild(flyPad.childCount - 1);
+            Assert.Equal(3, one.childCount);
+            Frames(5);
+            Vector3 start = one.localPosition;
+            Frames(25);
+            Assert.True(one.localPosition.x > start.x && one.localPosition.y > start.y);
+            Frames(30);
+            Assert.Equal(before, flyPad.childCount);
+            Assert.Equal(0, one.childCount);
+        }
+    }
+}
