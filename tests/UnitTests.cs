@@ -3,7 +3,6 @@ using MMO.SC;
 using MMO.SC.Flag;
 using UnityEngine;
 using Xunit;
-using Zero.TelnoLio.Game;
 
 namespace TelnoLio.Tests
 {
@@ -12,16 +11,10 @@ namespace TelnoLio.Tests
         // ids in Settings/StrForCS.txt
         const int Model = 1101, Mat = 1102, Anim = 1103, Weapon = 1104, Wing = 1105, Ride = 1106, BurnShader = 1109;
 
-        // The start's UMain brings the Duck module up, which makes the loader and SCVMgr and
-        // updates them each frame.
+        // The start's UMain brings the Duck module up: the loader and SCVMgr, updated each frame.
         public UnitTests()
         {
             StateFlagUtil.StandID = Animator.StringToHash("Base Layer.Stand");
-        }
-
-        static void Tick(int frames)
-        {
-            Host.Frames(frames);
         }
 
         // wing and two weapons without a material
@@ -43,7 +36,7 @@ namespace TelnoLio.Tests
         {
             int done = 0;
             Zealot z = LoadZealot(() => done++);
-            Tick(30);
+            Host.Frames(30);
 
             Assert.Equal(1, done);
             Assert.Equal(1.8f, z.height, 3);
@@ -69,7 +62,7 @@ namespace TelnoLio.Tests
             try
             {
                 Zealot z = LoadZealot(null);
-                Tick(30);
+                Host.Frames(30);
                 Assert.Equal(1.8f, z.height, 3);
                 Assert.Equal(1, z.GetMount("oneWeapon").childCount);
                 Assert.Equal(0, z.GetMount(bone).childCount);
@@ -87,9 +80,9 @@ namespace TelnoLio.Tests
             Zealot z = (Zealot)SCVMgr.Instance.GenSCV(SCDefine.ZealotType);
             bool arrived = false;
             z.MoveList(new[] { new Vector3(3, 0, 0), new Vector3(3, 0, 4) }, () => arrived = true);
-            Tick(20);
+            Host.Frames(20);
             Assert.True(z.moving);
-            Tick(30);
+            Host.Frames(30);
 
             Assert.True(arrived);
             Assert.False(z.moving);
@@ -107,9 +100,9 @@ namespace TelnoLio.Tests
             JumpFlag jump = SCVMgr.Instance.GenJumpFlag(scv);
             // up 1 s from speed 4 with -2 (peak 3), down with 6: 1 s
             jump.StartToJump(4f, -2f, 1f, 6f, target, () => landed = true);
-            Tick(30);
+            Host.Frames(30);
             Assert.Equal(3f, scv.pos.y, 2);
-            Tick(32);
+            Host.Frames(32);
 
             Assert.True(landed);
             Assert.True((scv.pos - target.position).magnitude < 1e-3f);
@@ -120,15 +113,15 @@ namespace TelnoLio.Tests
         public void BurnDrivesCutoutToOne()
         {
             Zealot z = LoadZealot(null);
-            Tick(30);
+            Host.Frames(30);
             Renderer body = z.GetMount("body").GetComponent<Renderer>();
             Material shared = body.sharedMaterial;
 
             z.SetBurn(BurnShader, 0.5f, 0f);
-            Tick(2);
+            Host.Frames(2);
             Material burn = body.sharedMaterial;
             Assert.NotSame(shared, burn);
-            Tick(20);
+            Host.Frames(20);
 
             Assert.Equal(1f, burn.GetFloat(BurnPro.cutout));
             Assert.Null(body.transform.parent.GetComponent<BurnPro>());

@@ -1,0 +1,86 @@
+using System;
+using MMO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using XLua;
+using Zero.Plugins.Utils;
+
+namespace TelnoLio.Tests
+{
+    // the whole start of the client, as the start program runs it
+    public class StartTests : TestScene
+    {
+        string _log = "";
+        readonly Application.LogCallback _onLog;
+
+        public StartTests()
+        {
+            _onLog = (m, s, t) => _log += m + "\n";
+            Application.logMessageReceived += _onLog;
+            // the version list is asked of the update server over HTTP, so frames wait for real time too
+            var until = DateTime.Now.AddSeconds(30);
+            while (!_log.Contains("LUA: StartGame") && DateTime.Now < until)
+            {
+                Host.Frame();
+                System.Threading.Thread.Sleep(1);
+            }
+        }
+
+        public override void Dispose()
+        {
+            Application.logMessageReceived -= _onLog;
+            base.Dispose();
+        }
+
+        [Fact]
+        public void StartReachesLuaStartGameWithTheLoadingViewFull()
+        {
+            Assert.Contains("LUA: StartGame", _log);
+            var slider = GameObject.Find("URoot/Canvas/UFirstLoadView/SldLoading");
+            Assert.Equal("初始化游戏 100%", slider.transform.Find("Text").GetComponent<Text>().text);
+            Assert.True(slider.GetComponent<Slider>().value > 0.99f);
+        }
+
+        [Fact]
+        public void DeviceCallbacksReachDeviceInfoAndLua()
+        {
+            AndroidDevice.SendMessage("callback_BatteryChanged", "0.5");
+            AndroidDevice.SendMessage("HandleNativeCall", "{\"func\":\"onLogin\"}");
+            Assert.Equal(0.5f, DeviceInfo.Battery);
+            Assert.Equal("onLogin", LuaModule.CurEnvGlobal().Get<LuaTable>("NativeInterface").Get<LuaTable>("lastCall").Get<string>("func"));
+        }
+
+        [Fact]
+        public void FocusReachesLuaAndEscapeAsksToExit()
+        {
+            Host.Focus(false);
+            Assert.Contains("OnApplicationFocusProc false", _log);
+            AndroidDevice.dialogs.Clear();
+            Input.Press(KeyCode.Escape);
+            Host.Frame();
+            Assert.Contains("确定退出游戏吗", Assert.Single(AndroidDevice.dialogs).Value);
+            AndroidDevice.Answer(true);
+            Assert.True(Application.isQuitting);
+        }
+
+        [Fact]
+        public void ShutdownCallsLuaDestroyGame()
+        {
+            Host.Quit();
+            Assert.Contains("LUA: DestroyGame", _log);
+            Assert.Null(LuaModule.CurEnvGlobal());
+        }
+
+        [Fact]
+        public void CanvasFollowsTheScreenAspect()
+        {
+            var scaler = GameObject.Find("URoot/Canvas").GetComponent<CanvasScaler>();
+            Assert.Equal(0f, scaler.matchWidthOrHeight);
+            Screen.SetResolution(2400, 1080, true);
+            Host.Frame();
+            Assert.Equal(1f, scaler.matchWidthOrHeight);
+            Screen.SetResolution(1280, 720, true);
+        }
+    }
+}
