@@ -1,31 +1,18 @@
-using MMO;
 using UnityEngine;
 using Xunit;
-using Zero.TelnoLio.Base;
 using Zero.TelnoLio.Game;
 
 namespace TelnoLio.Tests
 {
     public class CameraTests : TestScene
     {
-        // joins the camera as UMain does: CameraModule made, inited and ticked as a module
-        class CameraApp : AppBase
-        {
-            protected override void AwakeProc()
-            {
-                var module = new CameraModule();
-                module.Init();
-                AddModule(module);
-            }
-        }
-
         readonly GameCameraManager gcm;
         readonly Transform role;
         int calls;
 
+        // UMain's camera module made the manager and ticks it
         public CameraTests()
         {
-            main.AddComponent<CameraApp>();
             gcm = GameCameraManager.Instance;
             role = new GameObject("Role").transform;
         }

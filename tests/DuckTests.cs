@@ -17,24 +17,10 @@ namespace TelnoLio.Tests
             public void Crash(string log = "") { }
         }
 
-        public DuckTests()
-        {
-            DuckLoadMgr.Init();
-        }
-
-        public override void Dispose()
-        {
-            DuckLoadMgr.Instance.Destroy();
-            base.Dispose();
-        }
-
+        // UMain's Duck module made the loader and ticks it
         static void Tick(int frames)
         {
-            for (int i = 0; i < frames; i++)
-            {
-                Host.Frame();
-                DuckLoadMgr.Instance.Update(Time.deltaTime);
-            }
+            Host.Frames(frames);
         }
 
         [Fact]

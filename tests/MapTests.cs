@@ -70,7 +70,6 @@ namespace TelnoLio.Tests
         [Fact]
         public void SceneryStreamsInTheBlockNearTheCasterOnly()
         {
-            Camera.main.gameObject.AddComponent<GameCameraManager>().AwakeProc();
             var player = new GameObject("Player");
             GameCameraManager.Instance.SetCaster(player.transform, true);
             Load(null);

@@ -12,30 +12,18 @@ namespace TelnoLio.Tests
 {
     public class NickTests : TestScene
     {
-        readonly DuckModule _duck = new DuckModule();
         readonly Transform _nickLayer;
 
+        // UMain's Duck module runs the units and the pads each frame
         public NickTests()
         {
-            // the UI camera of a camera-space canvas: orthographic, one unit a pixel
-            Camera ui = GameObject.Find("URoot/UICamera").GetComponent<Camera>();
-            ui.orthographic = true;
-            ui.orthographicSize = Screen.height / 2f;
-            new CameraModule().Init();
             USpriteMgr.Instance.SetAtlasBasePath("Zero/UI/Atlas/");
-            _duck.Init();
             _nickLayer = GameObject.Find("URoot/Canvas/NickLayer").transform;
         }
 
         void Frames(int n)
         {
-            for (int i = 0; i < n; i++)
-            {
-                Host.Frame();
-                TimeHelper.Update();
-                _duck.Update();
-                SCVMgr.Instance.Update(TimeHelper.curDeltaTime);
-            }
+            Host.Frames(n);
         }
 
         SCV Unit(Vector3 at)

@@ -89,7 +89,6 @@ namespace TelnoLio.Tests
         [Fact]
         public void LoadingViewShowsWeightedTaskProgressRotatesNoticesAndHidesWhenDone()
         {
-            Camera.main.gameObject.AddComponent<GameCameraManager>().AwakeProc();    // a hide resets its frame texture
             var view = GameLoadingView.Instance;
             view.Init();
             bool autoHidden = false;
