@@ -8,8 +8,9 @@ namespace TelnoLio.Start
 {
     public static class GameScene
     {
-        // builds the scene; persistentPath is where the device keeps the client's files
-        public static GameObject Build(string persistentPath)
+        // builds the scene; persistentPath is where the device keeps the client's files; without the client
+        // (UMain) the scene is bare, for a part run on its own
+        public static GameObject Build(string persistentPath, bool withClient = true)
         {
             Host.Clear();
             Application.persistentDataPath = persistentPath;
@@ -30,7 +31,8 @@ namespace TelnoLio.Start
             new GameObject("EventSystem", typeof(EventSystem));
 
             var main = new GameObject("UMain");
-            main.AddComponent<MMO.UMain>();
+            if (withClient)
+                main.AddComponent<MMO.UMain>();
             return main;
         }
     }

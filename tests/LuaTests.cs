@@ -11,42 +11,25 @@ namespace TelnoLio.Tests
 {
     public class LuaTests : TestScene
     {
-        LuaModule _lua;
-
-        LuaModule StartLua()
-        {
-            bool done = false;
-            LuaFileManager.Instance.Init((ok, p) => done = true);
-            for (int i = 0; i < 50 && !done; i++) Host.Frame();
-            _lua = new LuaModule();
-            _lua.Init();
-            return _lua;
-        }
-
-        string Console(string code)
+        static string Console(string code)
         {
             return LuaModule.CurEnvGlobal().Get<LuaModuleLogRecord>("CS_logRecord").DoString(code);
-        }
-
-        public override void Dispose()
-        {
-            _lua?.Destroy();
-            base.Dispose();
         }
 
         [Fact]
         public void ShippedStartModuleRunsAndGetsTheFrameCalls()
         {
-            StartLua();
-            _lua.Update();
-            _lua.Update();
-            Assert.Equal(2, LuaModule.CurEnvGlobal().Get<LuaTable>("GameTime").Get<int>("frames"));
+            StartClient();
+            var time = LuaModule.CurEnvGlobal().Get<LuaTable>("GameTime");
+            int frames = time.Get<int>("frames");
+            Host.Frames(2);
+            Assert.Equal(frames + 2, time.Get<int>("frames"));
         }
 
         [Fact]
         public void ConsoleReturnsEveryLogAndTheResults()
         {
-            StartLua();
+            StartClient();
             string ret = Console("print('one') print('two') return 1, 'x'");
             Assert.Contains("one", ret);
             Assert.Contains("two", ret);
@@ -57,7 +40,7 @@ namespace TelnoLio.Tests
         [Fact]
         public void LuaReadsAndWritesWrappedClassesAndSeesDestroyedObjects()
         {
-            StartLua();
+            StartClient();
             int frame = DriverConfig.defaultFrame;
             try
             {
@@ -76,7 +59,7 @@ namespace TelnoLio.Tests
         [Fact]
         public void CjsonRaisesOnBadJsonAndCjsonSafeReturnsNil()
         {
-            StartLua();
+            StartClient();
             string ret = Console("local ok = pcall(require('cjson').decode, '{') return ok, require('cjson.safe').decode('{') == nil");
             Assert.EndsWith("( False  True )", ret);
         }
@@ -87,12 +70,7 @@ namespace TelnoLio.Tests
             string dir = Path.Combine(FileUtils.resRoot, "Zero/Lua/lua.assetbundle/x");
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "LuaStart.lua"), "error('broken start')");
-            string log = "";
-            Application.LogCallback onLog = (m, s, t) => log += m + "\n";
-            Application.logMessageReceived += onLog;
-            ResManager.Instance.Clearup();
-            StartLua();
-            Application.logMessageReceived -= onLog;
+            StartClient();
             Assert.True(log.Contains("Lua Init failed"), log);
             Assert.Null(LuaModule.CurEnvGlobal());
         }

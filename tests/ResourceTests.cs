@@ -14,6 +14,11 @@ namespace TelnoLio.Tests
 {
     public class ResourceTests : TestScene
     {
+        // the part on its own: UMain would load the same view at the same time
+        public ResourceTests() : base(false)
+        {
+        }
+
         static void Bundle(string resPath, string entry, string text)
         {
             string dir = FileUtils.resRoot + "/" + resPath + ".assetbundle";
@@ -89,6 +94,7 @@ namespace TelnoLio.Tests
         [Fact]
         public void LoadingViewShowsWeightedTaskProgressRotatesNoticesAndHidesWhenDone()
         {
+            Camera.main.gameObject.AddComponent<GameCameraManager>().AwakeProc();    // a hide resets its frame texture
             var view = GameLoadingView.Instance;
             view.Init();
             bool autoHidden = false;

@@ -11,32 +11,15 @@ namespace TelnoLio.Tests
     // the whole start of the client, as the start program runs it
     public class StartTests : TestScene
     {
-        string _log = "";
-        readonly Application.LogCallback _onLog;
-
         public StartTests()
         {
-            _onLog = (m, s, t) => _log += m + "\n";
-            Application.logMessageReceived += _onLog;
-            // the version list is asked of the update server over HTTP, so frames wait for real time too
-            var until = DateTime.Now.AddSeconds(30);
-            while (!_log.Contains("LUA: StartGame") && DateTime.Now < until)
-            {
-                Host.Frame();
-                System.Threading.Thread.Sleep(1);
-            }
-        }
-
-        public override void Dispose()
-        {
-            Application.logMessageReceived -= _onLog;
-            base.Dispose();
+            StartClient();
         }
 
         [Fact]
         public void StartReachesLuaStartGameWithTheLoadingViewFull()
         {
-            Assert.Contains("LUA: StartGame", _log);
+            Assert.Contains("LUA: StartGame", log);
             var slider = GameObject.Find("URoot/Canvas/UFirstLoadView/SldLoading");
             Assert.Equal("初始化游戏 100%", slider.transform.Find("Text").GetComponent<Text>().text);
             Assert.True(slider.GetComponent<Slider>().value > 0.99f);
@@ -55,7 +38,7 @@ namespace TelnoLio.Tests
         public void FocusReachesLuaAndEscapeAsksToExit()
         {
             Host.Focus(false);
-            Assert.Contains("OnApplicationFocusProc false", _log);
+            Assert.Contains("OnApplicationFocusProc false", log);
             AndroidDevice.dialogs.Clear();
             Input.Press(KeyCode.Escape);
             Host.Frame();
@@ -68,7 +51,7 @@ namespace TelnoLio.Tests
         public void ShutdownCallsLuaDestroyGame()
         {
             Host.Quit();
-            Assert.Contains("LUA: DestroyGame", _log);
+            Assert.Contains("LUA: DestroyGame", log);
             Assert.Null(LuaModule.CurEnvGlobal());
         }
 

@@ -22,7 +22,8 @@ namespace TelnoLio.Tests
         readonly UrlList _urls = DriverConfig.urlList;
         readonly GameVersionMgr _mgr = GameVersionMgr.Instance;
 
-        public UpdateTests()
+        // the part on its own: UMain would run the same sync and view at the same time
+        public UpdateTests() : base(false)
         {
             _root = Path.Combine(device, "server");
             Write("Zero/a.bytes", "first file");
