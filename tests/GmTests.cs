@@ -116,5 +116,17 @@ namespace TelnoLio.Tests
             Host.Frames(2);
             Assert.False(Shows("FPS"));
         }
-    }
+    
+        [Fact]
+        public void OfflineAddRoleCreatesAUnitThroughLua()
+        {
+            StartClient();
+            OpenPanel();
+            Click("0 单机模式/...");
+            Click("0 添加角色/...");
+            Click("自定义");
+            Click("执行");
+            Assert.NotNull(MMO.SC.SCVMgr.Instance.scvPool.Find("Role_1"));
+        }
+}
 }
