@@ -1,6 +1,7 @@
 using System.Linq;
 using MMO.Game.PathFinder;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zero.TelnoLio.Game;
@@ -52,19 +53,19 @@ namespace TelnoLio.Tests
         }
 
         [Fact]
-        public void PathGoesOverTheNavMeshAndAcrossTheLinkReadFromJson()
+        public void NavMeshAndTheLinkReadFromJsonReachThePathFinder()
         {
             var map = Load(null);
 
             // a map with no callback finishes too
             Assert.True(map.Done);
-            var corners = PathFinder.Instance.FindPath(new Vector3(1, 0, 1), new Vector3(29, 0, 9));
-            Assert.True(corners.First() == new Vector3(1, 0, 1) && corners.Last() == new Vector3(29, 0, 9));
-            Assert.Contains(corners, c => c == new Vector3(9, 0, 5));
-            Assert.Contains(corners, c => c == new Vector3(21, 0, 5));
+            Assert.Single(NavMesh.datas);
+            var link = Assert.Single(NavMesh.links);
+            Assert.True(link.start == new Vector3(9, 0, 5) && link.end == new Vector3(21, 0, 5));
 
             map.Dispose();
-            Assert.Null(PathFinder.Instance.FindPath(new Vector3(1, 0, 1), new Vector3(29, 0, 9)));
+            Assert.Empty(NavMesh.datas);
+            Assert.Empty(NavMesh.links);
         }
 
         [Fact]

@@ -6,7 +6,7 @@ using UnityEngine.AI;
 namespace MMO.Game.PathFinder
 {
     /// <summary>
-    /// Holds the current map's navmesh and its links, and finds paths over them.
+    /// Holds the current map's navmesh and its links.
     /// </summary>
     public class PathFinder
     {
@@ -57,17 +57,6 @@ namespace MMO.Game.PathFinder
             foreach (var link in _links)
                 link.Remove();
             _links.Clear();
-        }
-
-        /// <summary>
-        /// The corners of a path from start to end, or null when there is none.
-        /// </summary>
-        public Vector3[] FindPath(Vector3 start, Vector3 end, int areaMask = NavMesh.AllAreas)
-        {
-            var path = new NavMeshPath();
-            if (!NavMesh.CalculatePath(start, end, areaMask, path))
-                return null;
-            return path.corners;
         }
     }
 }
