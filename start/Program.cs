@@ -8,8 +8,10 @@ namespace TelnoLio.Start
 {
     public static class Program
     {
+        // --update: the driver lets the client check the update server (DriverConfig.isCheckUpdate)
         public static int Main(string[] args)
         {
+            Zero.Plugins.Common.DriverConfig.isCheckUpdate = Array.IndexOf(args, "--update") >= 0;
             GameScene.Build(Path.Combine(Application.dataPath, "..", ".run", "persistent"));
             var console = new GameConsole(Console.Out);
             var lines = new System.Collections.Concurrent.BlockingCollection<string>();

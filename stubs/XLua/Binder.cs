@@ -216,7 +216,7 @@ namespace XLua
                     if (n.IsPrimitive && n != typeof(bool) && n != typeof(char) && n != typeof(IntPtr) && n != typeof(UIntPtr)) return integer ? 2 : 1;
                     return obj ? 1 : -1;
                 case K.LuaType.String: return p == typeof(string) ? 3 : p == typeof(byte[]) ? 2 : obj ? 1 : -1;
-                case K.LuaType.Table: return p == typeof(LuaTable) ? 3 : obj ? 1 : -1;
+                case K.LuaType.Table: return p == typeof(LuaTable) ? 3 : p.IsArray ? 2 : obj ? 1 : -1;
                 case K.LuaType.Function: return p == typeof(LuaFunction) ? 3 : typeof(Delegate).IsAssignableFrom(p) ? 2 : obj ? 1 : -1;
                 case K.LuaType.UserData:
                     var o = tr.GetCSObj(L, i);

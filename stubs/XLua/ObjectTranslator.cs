@@ -232,7 +232,18 @@ namespace XLua
                     return type == typeof(object) ? n : ConvertTo(n, nullable ?? type);
                 case K.LuaType.String:
                     return type == typeof(byte[]) ? s.ToBuffer(index, false) : LuaAPI.lua_tostring(L, index);
-                case K.LuaType.Table: return new LuaTable(Ref(L, index), luaEnv);
+                case K.LuaType.Table:
+                    if (!type.IsArray) return new LuaTable(Ref(L, index), luaEnv);
+                    // a sequence table to an array
+                    int abs = s.AbsIndex(index);
+                    var array = Array.CreateInstance(type.GetElementType(), (int)s.RawLen(abs));
+                    for (int i = 0; i < array.Length; i++)
+                    {
+                        s.RawGetInteger(abs, i + 1);
+                        array.SetValue(GetObject(L, -1, type.GetElementType()), i);
+                        s.Pop(1);
+                    }
+                    return array;
                 case K.LuaType.Function:
                     var f = new LuaFunction(Ref(L, index), luaEnv);
                     return typeof(Delegate).IsAssignableFrom(type) ? Binder.CreateDelegate(type, f) : f;
