@@ -1,10 +1,13 @@
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using MMO.Game.PathFinder;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using Xunit;
 using Zero.TelnoLio.Game;
+using Zero.Plugins.Utils;
 
 namespace TelnoLio.Tests
 {
@@ -71,6 +74,14 @@ namespace TelnoLio.Tests
         [Fact]
         public void SceneryStreamsInTheBlockNearTheCasterOnly()
         {
+            // a copy of the scene under resRoot whose near block also names a prefab that is not there
+            string scene = "Zero/Map/Scene/u_s1001.assetbundle/u_s1001.unity";
+            var doc = JsonNode.Parse(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, scene)));
+            var objs = doc[1]["children"][0]["components"][1]["ObjDatas"].AsArray();
+            objs.Insert(0, JsonNode.Parse("{ \"prefabName\": \"block_missing\", \"areaName\": \"Area\", \"goName\": \"Lost1\" }"));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(FileUtils.resRoot, scene)));
+            File.WriteAllText(Path.Combine(FileUtils.resRoot, scene), doc.ToJsonString());
+
             var player = new GameObject("Player");
             GameCameraManager.Instance.SetCaster(player.transform, true);
             Load(null);
