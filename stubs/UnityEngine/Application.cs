@@ -5,7 +5,6 @@ using System.IO;
 namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static partial class Application
     {
@@ -16,17 +15,13 @@ namespace UnityEngine
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static bool isMobilePlatform = true;
         public static bool isEditor = false;
-        public static bool isPlaying = true;
         public static int targetFrameRate = -1;
-        public static bool runInBackground;
-        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isQuitting { get; private set; }
 
         // the data root: the project's Assets folder (found above the working or program folder)
         public static string dataPath = FindAssets();
         public static string streamingAssetsPath = dataPath;
         public static string persistentDataPath = Path.Combine(Path.GetTempPath(), "TelnoLio", "persistent");
-        public static string temporaryCachePath = Path.Combine(Path.GetTempPath(), "TelnoLio", "cache");
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {

@@ -8,11 +8,8 @@ namespace UnityEngine
         public static Camera main => allCameras.FirstOrDefault(c => c.CompareTag("MainCamera"));
         public static Camera current => main;
         public static Camera[] allCameras => FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-        public static int allCamerasCount => allCameras.Length;
 
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public int eventMask { get; set; } = -1;

@@ -13,14 +13,12 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
 
         public static int touchCount { get; set; }
-        public static Vector3 mousePosition { get; set; }
 
         // the key goes down in the next frame and up in the one after
         public static void Press(KeyCode key) { _queued.Add(key); }
 
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
-        public static bool GetKey(KeyCode key) { return _held.Contains(key); }
 
         internal static void BeginFrame()
         {

@@ -3,7 +3,5 @@ namespace UnityEngine
 {
     public sealed partial class LightmapData
     {
-        public Texture2D lightmapColor { get; set; }
-        public Texture2D lightmapDir { get; set; }
     }
 }

@@ -62,7 +62,6 @@ namespace UnityEngine
             return new Vector3(r.x / r.w, r.y / r.w, r.z / r.w);
         }
 
-        public Vector3 MultiplyPoint3x4(Vector3 p) { return MultiplyVector(p) + new Vector3(m03, m13, m23); }
 
         public Vector3 MultiplyVector(Vector3 v)
         {

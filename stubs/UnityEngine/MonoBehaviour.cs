@@ -10,8 +10,6 @@ namespace UnityEngine
         internal bool started;
         internal List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -180,7 +178,6 @@ namespace UnityEngine
     {
         public bool isDone { get; set; }
         public float progress { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 

@@ -6,8 +6,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
-
     public partial class Object
     {
         static int _nextId;
@@ -16,7 +14,6 @@ namespace UnityEngine
         string _name = "";
 
         public virtual string name { get { return _name; } set { _name = value ?? ""; } }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return _id; }
         public override int GetHashCode() { return _id; }

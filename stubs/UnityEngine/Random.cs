@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         // max is exclusive; an empty range gives min.
         public static int Range(int min, int max) { return max > min ? rng.Next(min, max) : min; }

@@ -25,17 +25,5 @@ namespace UnityEngine
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-
-        public static void UnloadAsset(Object asset)
-        {
-            foreach (var pair in _loaded.Where(p => p.Value.Contains(asset)).ToArray()) _loaded.Remove(pair.Key);
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Finish();
-            return op;
-        }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         }
 
         public int renderQueue { get; set; } = 2000;
-        public bool isSupported => true;
 
         public static Shader Find(string name)
         {

@@ -9,8 +9,6 @@ namespace UnityEngine.AI
 {
     public static partial class NavMesh
     {
-        public const int AllAreas = -1;
-
         internal sealed class Link
         {
             public NavMeshLinkData data;

@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
         public string name => entry?.name;
         public string path => entry?.path;
         public bool isLoaded => entry != null && entry.loaded;
-        public int rootCount => GetRootGameObjects().Length;
         public bool IsValid() { return entry != null && SceneManager.scenes.Contains(entry); }
 
         public GameObject[] GetRootGameObjects()

@@ -12,6 +12,5 @@ namespace UnityEngine.UI
         public Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
         public virtual Material material { get { return _material ?? defaultGraphicMaterial; } set { _material = value; } }
-        public RectTransform rectTransform => transform as RectTransform;
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine.UI
 
         public float minValue { get; set; } = 0f;
         public float maxValue { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
         public float value { get { return _value; } set { _value = Mathf.Clamp(value, minValue, maxValue); } }
-        public float normalizedValue => maxValue == minValue ? 0f : (_value - minValue) / (maxValue - minValue);
     }
 }
