@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using XLua;
 using Zero.Plugins.Utils;
+using Zero.TelnoLio.Game;
 
 namespace TelnoLio.Tests
 {
@@ -23,6 +24,9 @@ namespace TelnoLio.Tests
             var slider = GameObject.Find("URoot/Canvas/UFirstLoadView/SldLoading");
             Assert.Equal("初始化游戏 100%", slider.transform.Find("Text").GetComponent<Text>().text);
             Assert.True(slider.GetComponent<Slider>().value > 0.99f);
+            // the native version name and the local svn version
+            Assert.Equal("1.0.0.0", GameDefine.GAME_VERSION);
+            Assert.Equal(GameDefine.GAME_VERSION, GameObject.Find("URoot/Canvas/UFirstLoadView/TextVersion").GetComponent<Text>().text);
         }
 
         [Fact]
@@ -32,6 +36,25 @@ namespace TelnoLio.Tests
             AndroidDevice.SendMessage("HandleNativeCall", "{\"func\":\"onLogin\"}");
             Assert.Equal(0.5f, DeviceInfo.Battery);
             Assert.Equal("onLogin", LuaModule.CurEnvGlobal().Get<LuaTable>("NativeInterface").Get<LuaTable>("lastCall").Get<string>("func"));
+        }
+
+        [Fact]
+        public void DeviceQueriesReadTheDevice()
+        {
+            string wifi = AndroidDevice.wifiInfo;
+            AndroidDevice.wifiInfo = "Cafe:5G:54:3";
+            try
+            {
+                DevProperty.Instance.InitDeviceInfo();
+                Assert.Equal("Cafe:5G", DeviceInfo.WifiName);
+                Assert.Equal(54, DeviceInfo.WifiSpeed);
+                Assert.Equal("WIFI", DeviceInfo.GetNetWorkType());
+                Assert.True(DevProperty.Instance.GetMaxCpuFreq() >= DevProperty.Instance.GetMinCpuFreq());
+            }
+            finally
+            {
+                AndroidDevice.wifiInfo = wifi;
+            }
         }
 
         [Fact]

@@ -80,7 +80,7 @@ namespace TelnoLio.Tests
             _mgr.CollectUpdatePkgs(out var pkgs, out int left, out int total);
             Assert.Equal("pkg1.zip", pkgs.Single().filePath);
             Assert.Equal(total, left);
-            _mgr.CollectNeedToUpdateGameReses(out var files, out int bytes);
+            _mgr.CollectNeedToUpdateGameReses(out var files, out int bytes, 0, false);
             Assert.Equal(new[] { "Zero/a.bytes", "Zero/b.bytes", "Zero/p.bytes" }, files.Select(f => f.filePath).OrderBy(f => f));
 
             _mgr.MarkPkgUpdated("pkg1.zip");
@@ -165,5 +165,22 @@ namespace TelnoLio.Tests
             Assert.Equal(1, DLCUpdaterVIP.GetCurrentDLC());
             Assert.False(DLCUpdaterVIP.loading);
         }
-    }
+    
+        [Fact]
+        public void OlderDlcUpdaterSizesAndDownloadsTheDlcList()
+        {
+            string list = Load(DriverCommPaths.GameVersionFilePath, true);
+            _mgr.InitLocalVersion(list);
+            _mgr.InitLoadVersion(list);
+            int calc = -1, size = -1, result = -1;
+            DLCUpdater.CalcDLCSize(1, s => calc = s);
+            Until(() => calc != -1);
+            Assert.Equal(2048, calc);
+            DLCUpdater.DownloadDLC(1, s => size = s, r => result = r, null);
+            Until(() => result != -1);
+            Assert.Equal(DLCUpdater.DLC_DownloadOK, result);
+            Assert.Equal(2048, size);
+            Assert.Equal(2048, new FileInfo(FileUtils.resRoot + "/Zero/d.bytes").Length);
+        }
+}
 }

@@ -23,6 +23,7 @@ namespace UnityEngine
     {
         public static string callbackObject;
         public static string versionName = "1.0.0";
+        public static string wifiInfo = "wlan0:54:3";
         // the open confirm dialogs: id and text
         public static readonly List<KeyValuePair<string, string>> dialogs = new List<KeyValuePair<string, string>>();
         public static Action<string> print = Console.WriteLine;
@@ -49,7 +50,7 @@ namespace UnityEngine
                 case "UtilsManager.restartGame": return "0";
                 case "UtilsManager.getRotationSetting": return "true";
                 case "UtilsManager.firstGetBattery": return "";
-                case "UtilsManager.getWifiInfo": return "wlan0:54:3";
+                case "UtilsManager.getWifiInfo": return wifiInfo;
                 case "UtilsManager.getMobileInfo": return "";
                 case "UtilsManager.getNetworkStatus": return "1";
                 case "UtilsManager.getCurCpuFreq": return "1800000";

@@ -203,7 +203,7 @@ namespace Zero.TelnoLio.Base
 
             if (serverVersionContent != null)
             {
-                GameVersionEntryUtils.LoadVersionsInfoFromStr(serverVersionContent, out var majorVersion, out var resEntries, out var pkgEntries, out var configData);
+                GameVersionMgr.Instance.InitLoadVersion(serverVersionContent);
                 GameVersionMgr.Instance.CollectNeedToUpdateGameReses(out var outLoadItems,out var totalSize);
 
                 if (onSize != null) onSize(totalSize);

@@ -114,9 +114,10 @@ namespace Zero.TelnoLio.Base
 
         /// <summary>
         /// The outdated files and their bytes. Files of the downloadable types (DLC) count only for a
-        /// DLC download or when every DLC is installed.
+        /// DLC download or when every DLC is installed; the two-argument form (the older DLC updater)
+        /// takes every outdated file.
         /// </summary>
-        public void CollectNeedToUpdateGameReses(out List<GameResVerEntry> entries, out int bytes, int dlc = 0, bool isMax = false)
+        public void CollectNeedToUpdateGameReses(out List<GameResVerEntry> entries, out int bytes, int dlc = 0, bool isMax = true)
         {
             entries = new List<GameResVerEntry>();
             bytes = 0;
