@@ -182,5 +182,20 @@ namespace TelnoLio.Tests
             Assert.Equal(2048, size);
             Assert.Equal(2048, new FileInfo(FileUtils.resRoot + "/Zero/d.bytes").Length);
         }
+
+        [Fact]
+        public void StartStopsWhenTheServerAsksForANewerPackage()
+        {
+            File.WriteAllText(Path.Combine(_root, "GameVersion.config"), "#checkASU,1.0.1");
+            _server.Dispose();
+            using (var server = new UpdateServer.UpdateServer(_root))
+            {
+                DriverConfig.urlList = new UrlList { updateUrl = server.url, updatePacakgeUrl = server.url };
+                main.AddComponent<MMO.UMain>();
+                Until(() => log.Contains("需要重新安装新包"));
+                Host.Frames(30);
+                Assert.DoesNotContain("Begin Load DepFile", log);
+            }
+        }
 }
 }

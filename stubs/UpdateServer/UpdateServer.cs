@@ -90,6 +90,9 @@ namespace UpdateServer
                 list.Add(Line(Path.GetFileName(file), file, 1));
             list.Insert(0, "#version,1,0,0");
             list.Insert(1, $"#gameVersionNum,{dlcCount + 1}");
+            // the server's settings (checkASU, slience, ...): "#key,value" lines
+            string config = Path.Combine(root, "GameVersion.config");
+            if (File.Exists(config)) list.InsertRange(2, File.ReadAllLines(config));
             _made["GameVersion.txt"] = Encoding.UTF8.GetBytes(string.Join("\n", list));
         }
 
