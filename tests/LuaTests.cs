@@ -1,5 +1,6 @@
 using System.IO;
 using MMO;
+using MMO.SC.Flag;
 using UnityEngine;
 using Xunit;
 using XLua;
@@ -24,6 +25,9 @@ namespace TelnoLio.Tests
             int frames = time.Get<int>("frames");
             Host.Frames(2);
             Assert.Equal(frames + 2, time.Get<int>("frames"));
+            // the units' states through StateFlagUtil
+            Assert.Equal(Animator.StringToHash("Base Layer.Stand"), StateFlagUtil.StandID);
+            Assert.Equal(StateFlagUtil.RideID, StateFlagUtil.ID2Hash(3));
         }
 
         [Fact]

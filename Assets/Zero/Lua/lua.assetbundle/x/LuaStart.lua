@@ -5,7 +5,15 @@ local GameLoadingView = CS.Zero.TelnoLio.UI.GameLoadingView
 local GameLoadingTaskType = CS.Zero.Plugins.Base.GameLoadingTaskType
 local NativeProxy = CS.Zero.TelnoLio.Game.NativeProxy
 
+local StateFlagUtil = CS.MMO.SC.Flag.StateFlagUtil
+
 GameTime = { time = 0, frames = 0 }
+
+-- the units' animator states by id; Init turns the names into the animator's hashes
+UnitStates = StateFlagUtil.Init({ Stand = 1, Run = 2, Ride = 3, Attack = 4 })
+StateFlagUtil.StandID = UnitStates.Stand
+StateFlagUtil.CityStandID = UnitStates.Stand
+StateFlagUtil.RideID = UnitStates.Ride
 
 function Update(time, unscaledTime, deltaTime, unscaledDeltaTime)
     GameTime.time = time
