@@ -40,8 +40,8 @@ namespace TelnoLio.Tests
             ResManager.LoadFinished cancelled = r => got.Add(null);
             rm.LoadRes("T/Main", cancelled, null, LoadPriority.Normal);
             rm.CancelLoadRes("T/Main", cancelled);
-            Assert.Empty(got);                          // asynchronous
-            Host.Frames(2);
+            Assert.Empty(got);                          // asynchronous, behind what earlier scenes left queued
+            for (int i = 0; i < 30 && got.Count < 2; i++) Host.Frame();
 
             Assert.Equal(2, got.Count);
             Assert.Same(got[0], got[1]);                // the second load is a cache hit

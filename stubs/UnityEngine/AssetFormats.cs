@@ -157,16 +157,7 @@ namespace UnityEngine
                 if (type == typeof(Color)) return new Color(At(0), At(1), At(2), f.Length > 3 ? f[3] : 1f);
                 if (type == typeof(Rect)) return new Rect(At(0), At(1), At(2), At(3));
                 Type elem = type.IsArray ? type.GetElementType() : type.GetGenericArguments().FirstOrDefault();
-                var items = v.EnumerateArray().Select(e => Convert(e, elem)).ToList();
-                if (type.IsArray)
-                {
-                    var arr = Array.CreateInstance(elem, items.Count);
-                    for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
-                    return arr;
-                }
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (var item in items) list.Add(item);
-                return list;
+                return JsonUtility.Collection(type, elem, v.EnumerateArray().Select(e => Convert(e, elem)).ToList());
             }
             if (v.ValueKind == JsonValueKind.Object && !typeof(Object).IsAssignableFrom(type))
             {

@@ -71,6 +71,20 @@ namespace UnityEngine
             w.WriteEndObject();
         }
 
+        // the items as an array or list of the given type
+        internal static object Collection(Type type, Type itemType, List<object> items)
+        {
+            if (type.IsArray)
+            {
+                var array = Array.CreateInstance(itemType, items.Count);
+                for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
+                return array;
+            }
+            var list = (IList)Activator.CreateInstance(type);
+            foreach (var item in items) list.Add(item);
+            return list;
+        }
+
         static object Read(JsonElement e, Type type, object target)
         {
             if (e.ValueKind == JsonValueKind.Null) return null;
@@ -81,16 +95,7 @@ namespace UnityEngine
             if (type.IsArray || typeof(IList).IsAssignableFrom(type))
             {
                 Type itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                var items = e.EnumerateArray().Select(i => Read(i, itemType, null)).ToList();
-                if (type.IsArray)
-                {
-                    var array = Array.CreateInstance(itemType, items.Count);
-                    for (int i = 0; i < items.Count; i++) array.SetValue(items[i], i);
-                    return array;
-                }
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (var item in items) list.Add(item);
-                return list;
+                return Collection(type, itemType, e.EnumerateArray().Select(i => Read(i, itemType, null)).ToList());
             }
             object obj = target ?? Activator.CreateInstance(type, true);
             foreach (var f in Fields(type))
