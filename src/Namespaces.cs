@@ -3,8 +3,6 @@ namespace ClientNet { }
 namespace ProtoRef.UI { }
 namespace Zero.Plugins.IO { }
 namespace Zero.Plugins.Security { }
-namespace Zero.Plugins.UI { }
-namespace Zero.Plugins.UpdateSys { }
 namespace Zero.Plugins.Updater { }
 namespace Zero.Resource.CSV { }
 namespace Zero.TelnoLio.Anim { }

@@ -17,12 +17,7 @@ namespace TelnoLio.Tests
             public void Crash(string log = "") { }
         }
 
-        // UMain's Duck module made the loader and ticks it
-        static void Tick(int frames)
-        {
-            Host.Frames(frames);
-        }
-
+        // UMain's Duck module made the loader and ticks it each frame
         [Fact]
         public void SecondRequestIsServedFromThePool()
         {
@@ -32,7 +27,7 @@ namespace TelnoLio.Tests
             DuckResult drb = DuckLoadMgr.Instance.GenDuckResult(b, b, DuckDefine.ResType_Normal);
 
             dra.ReadyToWork(Cube);
-            Tick(10);
+            Host.Frames(10);
             Assert.Equal(1, a.ok);
             dra.Combine();
             var go = dra.ob as GameObject;
@@ -42,7 +37,7 @@ namespace TelnoLio.Tests
 
             // no new load: the cached instance comes at the next update
             drb.ReadyToWork(Cube);
-            Tick(1);
+            Host.Frames(1);
             Assert.Equal(1, b.ok);
             Assert.Equal(0, DuckDefine.loadCount);
             drb.Combine();
@@ -57,7 +52,7 @@ namespace TelnoLio.Tests
             var a = new Owner();
             DuckResult dr = DuckLoadMgr.Instance.GenDuckResult(a, a, DuckDefine.ResType_Normal);
             dr.ReadyToWork(Missing);
-            Tick(20);
+            Host.Frames(20);
             Assert.Equal(1, a.ok);
             Assert.Equal(0, DuckDefine.loadCount);
             dr.Combine();
@@ -71,14 +66,14 @@ namespace TelnoLio.Tests
             DuckRes res = DuckLoadMgr.Instance.GetDict(DuckDefine.ResType_Normal).ReadyToWork(Cube, DuckDefine.ResType_Normal);
             DuckResult dr = DuckLoadMgr.Instance.GenDuckResult(a, a, DuckDefine.ResType_Normal);
             dr.ReadyToWork(Cube);
-            Tick(10);
+            Host.Frames(10);
             dr.Combine();
             var go = dr.ob as GameObject;
             Assert.NotNull(res.res_ob);
             dr.Del();
             Assert.Equal(1, DuckDefine.cacheCount);
 
-            Tick(150); // 5 s
+            Host.Frames(150); // 5 s
             Assert.True(go == null);
             Assert.Equal(0, DuckDefine.cacheCount);
             Assert.Null(res.res_ob);

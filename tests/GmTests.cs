@@ -116,7 +116,7 @@ namespace TelnoLio.Tests
             Host.Frames(2);
             Assert.False(Shows("FPS"));
         }
-    
+
         [Fact]
         public void OfflineAddRoleCreatesAUnitThroughLua()
         {
@@ -128,5 +128,5 @@ namespace TelnoLio.Tests
             Click("执行");
             Assert.NotNull(MMO.SC.SCVMgr.Instance.scvPool.Find("Role_1"));
         }
-}
+    }
 }

@@ -61,11 +61,12 @@ namespace TelnoLio.Tests
         }
 
         [Fact]
-        public void CjsonRaisesOnBadJsonAndCjsonSafeReturnsNil()
+        public void CjsonRoundTripsAndRaisesOnBadJsonWhereCjsonSafeReturnsNil()
         {
             StartClient();
-            string ret = Console("local ok = pcall(require('cjson').decode, '{') return ok, require('cjson.safe').decode('{') == nil");
-            Assert.EndsWith("( False  True )", ret);
+            string ret = Console("local cjson = require('cjson') local ok = pcall(cjson.decode, '{') "
+                + "return ok, require('cjson.safe').decode('{') == nil, cjson.decode(cjson.encode({ a = { 1, 2 } })).a[2]");
+            Assert.EndsWith("( False  True  2 )", ret);
         }
 
         [Fact]

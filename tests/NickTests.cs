@@ -21,11 +21,6 @@ namespace TelnoLio.Tests
             _nickLayer = GameObject.Find("URoot/Canvas/NickLayer").transform;
         }
 
-        void Frames(int n)
-        {
-            Host.Frames(n);
-        }
-
         SCV Unit(Vector3 at)
         {
             SCV scv = SCVMgr.Instance.GenSCV(SCDefine.SCVType);
@@ -54,7 +49,7 @@ namespace TelnoLio.Tests
             plate.SetShow(new[] { true, true, false, false, false, false, false, false, false });
             plate.SetText("Hero");
             plate.SetBlood(1f, 0f);
-            Frames(10);
+            Host.Frames(10);
 
             Transform root = _nickLayer.Find("HeadPadLayer").GetChild(0);
             Transform prefab = root.GetChild(0);
@@ -65,7 +60,7 @@ namespace TelnoLio.Tests
 
             plate.SetBlood(0.25f, 0.2f);
             scv.pos = new Vector3(-3, 1, 12);
-            Frames(15);
+            Host.Frames(15);
             Assert.Equal(0.25f, prefab.GetChild(0).GetChild(1).GetComponent<Slider>().value, 3);
             AssertOverHead(scv, root);
         }
@@ -75,16 +70,16 @@ namespace TelnoLio.Tests
         {
             SCV scv = Unit(new Vector3(0, 0, 10));
             NickMgr.Instance.BindHeadPad(scv, 1);
-            Frames(10);
+            Host.Frames(10);
             NickMgr.Instance.Clear();
             NickPad1 pad = (NickPad1)NickMgr.Instance.BindHeadPad(scv, 1);
             pad.SetShow(new[] { true, true, true, true, true, true, true, true, true });
             pad.SetText3("Guild");
             pad.SetCloud("hello", 5f);
             pad.SetEffect(8003);
-            Frames(5);
+            Host.Frames(5);
             pad.SetEffect(8003);
-            Frames(5);
+            Host.Frames(5);
 
             Transform prefab = _nickLayer.Find("HeadPadLayer").GetChild(0).GetChild(0);
             Assert.True(prefab.GetChild(3).gameObject.activeInHierarchy);
@@ -97,7 +92,7 @@ namespace TelnoLio.Tests
         public void FlyingNumberAnimatesAndReturnsToPool()
         {
             for (int d = 0; d < 10; d++) NickMgr.Instance.InitSprite(100 + d, "Nick_Num", "num_" + d);
-            Frames(3);
+            Host.Frames(3);
             Vector3 hit = new Vector3(0, 2, 10);
             // an unregistered digit sprite fails this number only
             Assert.ThrowsAny<System.Exception>(() => NickMgr.Instance.FlyNum(7, 500, 0, hit, Vector3.right, 0, 0, 0, 2));
@@ -107,11 +102,11 @@ namespace TelnoLio.Tests
             NickMgr.Instance.FlyNum(305, 100, 0, hit, Vector3.right, 0, 0, 0, 2);
             Transform one = flyPad.GetChild(flyPad.childCount - 1);
             Assert.Equal(3, one.childCount);
-            Frames(5);
+            Host.Frames(5);
             Vector3 start = one.localPosition;
-            Frames(25);
+            Host.Frames(25);
             Assert.True(one.localPosition.x > start.x && one.localPosition.y > start.y);
-            Frames(30);
+            Host.Frames(30);
             Assert.Equal(before, flyPad.childCount);
             Assert.Equal(0, one.childCount);
         }

@@ -165,7 +165,7 @@ namespace TelnoLio.Tests
             Assert.Equal(1, DLCUpdaterVIP.GetCurrentDLC());
             Assert.False(DLCUpdaterVIP.loading);
         }
-    
+
         [Fact]
         public void OlderDlcUpdaterSizesAndDownloadsTheDlcList()
         {
@@ -197,5 +197,5 @@ namespace TelnoLio.Tests
                 Assert.DoesNotContain("Begin Load DepFile", log);
             }
         }
-}
+    }
 }

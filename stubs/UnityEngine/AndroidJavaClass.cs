@@ -6,27 +6,19 @@ using System.Diagnostics;
 
 namespace UnityEngine
 {
-    public partial class AndroidJavaObject : IDisposable
+    public partial class AndroidJavaClass
     {
-        public AndroidJavaObject(string className, params object[] args) { }
+        public AndroidJavaClass(string className) { }
         public T CallStatic<T>(string methodName, params object[] args) { return (T)(object)AndroidDevice.Call(methodName, args); }
         public void CallStatic(string methodName, params object[] args) { AndroidDevice.Call(methodName, args); }
-        public void Dispose() { }
-    }
-
-    public partial class AndroidJavaClass : AndroidJavaObject
-    {
-        public AndroidJavaClass(string className) : base(className) { }
     }
 
     public static partial class AndroidDevice
     {
         public static string callbackObject;
-        public static string versionName = "1.0.0";
         public static string wifiInfo = "wlan0:54:3";
         // the open confirm dialogs: id and text
         public static readonly List<KeyValuePair<string, string>> dialogs = new List<KeyValuePair<string, string>>();
-        public static Action<string> print = Console.WriteLine;
 
         internal static string Call(string method, object[] args)
         {
@@ -40,13 +32,13 @@ namespace UnityEngine
                 case "csCallNative:showConfirm":
                     string text = callArgs[1] + ": " + callArgs[2] + " [ok: " + callArgs[3] + (string.IsNullOrEmpty((string)callArgs[4]) ? "" : ", cancel: " + callArgs[4]) + "]";
                     dialogs.Add(new KeyValuePair<string, string>(callArgs[0].ToString(), text));
-                    print("dialog " + callArgs[0] + " " + text);
+                    Console.WriteLine("dialog " + callArgs[0] + " " + text);
                     return null;
             }
             long memKb = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / 1024;
             switch (name)
             {
-                case "UtilsManager.getVersionName": return versionName;
+                case "UtilsManager.getVersionName": return "1.0.0";
                 case "UtilsManager.restartGame": return "0";
                 case "UtilsManager.getRotationSetting": return "true";
                 case "UtilsManager.firstGetBattery": return "";

@@ -1,12 +1,10 @@
-// Stand-in for the Unity engine: Animator (records the played state, its time and the parameters; nothing is animated). Not the engine.
-using System.Collections.Generic;
+// Stand-in for the Unity engine: Animator (records the played state and its time; nothing is animated). Not the engine.
 using System.Text;
 
 namespace UnityEngine
 {
     public partial class Animator : Behaviour
     {
-        Dictionary<string, float> _floats = new Dictionary<string, float>();
         int _state;
         float _from;
         float _start;
@@ -35,8 +33,8 @@ namespace UnityEngine
             _start = Time.time;
         }
 
-        public void SetFloat(string name, float value) { _floats[name] = value; }
-        public float GetFloat(string name) { return _floats.TryGetValue(name, out float v) ? v : 0f; }
+        // parameters drive nothing here
+        public void SetFloat(string name, float value) { }
 
         // the played state; its length and looping come from the controller's clip table
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -45,13 +43,6 @@ namespace UnityEngine
             bool loop = true;
             if (runtimeAnimatorController != null) runtimeAnimatorController.GetClip(_state, out length, out loop);
             return new AnimatorStateInfo { fullPathHash = _state, loop = loop, normalizedTime = _from + (Time.time - _start) * speed / length };
-        }
-
-        internal override Component CloneComponent()
-        {
-            var copy = (Animator)base.CloneComponent();
-            copy._floats = new Dictionary<string, float>(_floats);
-            return copy;
         }
     }
 }

@@ -71,7 +71,6 @@ namespace UnityEngine
         public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
         public T[] LoadAllAssets<T>() where T : Object { return LoadAllAssets(typeof(T)).Cast<T>().ToArray(); }
         public string[] GetAllAssetNames() { return _assets.Select(p => p.Key).Distinct().ToArray(); }
-        public bool Contains(string name) { return LoadAsset(name) != null; }
 
         public void Unload(bool unloadAllLoadedObjects)
         {

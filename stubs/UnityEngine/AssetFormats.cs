@@ -36,7 +36,7 @@ namespace UnityEngine
                 case ".tga":
                 case ".sprite":
                     var tex = Blank(bytes, name);
-                    return new Object[] { tex, Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) };
+                    return new Object[] { tex, new Sprite(name, new Rect(0, 0, tex.width, tex.height)) };
                 case ".shader":
                     string shaderName = Encoding.UTF8.GetString(bytes).Trim();
                     return new Object[] { new Shader(shaderName.Length > 0 ? shaderName : name) };

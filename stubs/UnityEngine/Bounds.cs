@@ -9,8 +9,6 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 extents;
 
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-
         public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;

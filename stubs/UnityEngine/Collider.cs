@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public partial class Collider : Component
     {
-        public bool enabled { get; set; } = true;
         public Bounds bounds { get; set; }
     }
 }

@@ -11,10 +11,6 @@ namespace UnityEngine
         public static void LogWarning(object message) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
         public static void LogException(Exception exception) { Write(exception, LogType.Exception); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void Assert(bool condition, object message = null) { if (!condition) Write(message ?? "Assertion failed", LogType.Assert); }
 
         public static bool quiet;
 

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public partial class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
     }
 }

@@ -112,10 +112,4 @@ namespace UnityEngine
 
         public static void DragWindow(Rect position) { }
     }
-
-    public static partial class Host
-    {
-        static partial void BeginGUI() { GUI.BeginFrame(); }
-        static partial void EndGUI() { GUI.EndFrame(); }
-    }
 }

@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine: GUILayout (controls recorded through GUI; layout options are stored and ignored). Not the engine.
+// Stand-in for the Unity engine: GUILayout (controls recorded through GUI; layout options are ignored). Not the engine.
 namespace UnityEngine
 {
     public static partial class GUILayout
     {
-        public static GUILayoutOption Height(float height) { return new GUILayoutOption("height", height); }
-        public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption("expandWidth", expand); }
+        public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
+        public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(); }
 
         public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text)
         {
@@ -19,11 +19,7 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
 
-        public static bool Button(string text, params GUILayoutOption[] options)
-        {
-            GUI.Record("[" + text + "]");
-            return GUI.Clicked(text);
-        }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Button(new Rect(), text); }
 
         public static void Label(string text, params GUILayoutOption[] options) { GUI.Record(text); }
 

@@ -7,7 +7,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed partial class GameObject : Object
     {
@@ -19,7 +18,6 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
         public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -73,15 +71,9 @@ namespace UnityEngine
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
 
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => !c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type));
-        }
-
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return GetComponentsInChildren(type, includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
@@ -98,16 +90,6 @@ namespace UnityEngine
             foreach (var child in t.children) Collect(child, type, includeInactive, found);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent(typeof(T));
-                if (c != null) return (T)(object)c;
-            }
-            return default(T);
-        }
-
         public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
@@ -119,7 +101,7 @@ namespace UnityEngine
             if (was != now) Host.ActivationChanged(transform, now);
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName, object value)
         {
             bool received = false;
             foreach (var c in components.ToArray())
@@ -127,11 +109,9 @@ namespace UnityEngine
                 if (!(c is MonoBehaviour mb) || c.destroyed) continue;
                 received |= Host.Invoke(mb, methodName, value);
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
         public static GameObject Find(string name)
         {
@@ -150,9 +130,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return all.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray(); }
-
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             // a primitive carries a mesh of its name and a renderer with the default material
@@ -164,7 +141,7 @@ namespace UnityEngine
 
         internal GameObject CloneTree(Dictionary<Object, Object> map)
         {
-            var clone = new GameObject(true) { name = name, layer = layer, tag = tag, isStatic = isStatic, _activeSelf = _activeSelf };
+            var clone = new GameObject(true) { name = name, layer = layer, tag = tag, _activeSelf = _activeSelf };
             map[this] = clone;
             foreach (var c in components)
             {

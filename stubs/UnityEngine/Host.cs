@@ -10,12 +10,7 @@ namespace UnityEngine
     {
         static readonly List<MonoBehaviour> _behaviours = new List<MonoBehaviour>();
         static readonly List<KeyValuePair<Object, float>> _toDestroy = new List<KeyValuePair<Object, float>>();
-        static readonly List<Tuple<MonoBehaviour, string, float>> _invokes = new List<Tuple<MonoBehaviour, string, float>>();
         static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
-
-        // the GUI stand-in records its controls between these
-        static partial void BeginGUI();
-        static partial void EndGUI();
 
         internal static void Register(MonoBehaviour mb) { _behaviours.Add(mb); }
 
@@ -29,27 +24,24 @@ namespace UnityEngine
             return _methods[key] = m;
         }
 
-        internal static object Call(MonoBehaviour mb, string name, params object[] args)
+        internal static void Message(MonoBehaviour mb, string name, params object[] args)
         {
             MethodInfo m = Method(mb.GetType(), name);
-            if (m == null) return null;
+            if (m == null) return;
             try
             {
-                return m.Invoke(mb, m.GetParameters().Length == 0 ? null : args.Length > 0 ? args : new object[] { null });
+                m.Invoke(mb, m.GetParameters().Length == 0 ? null : args.Length > 0 ? args : new object[] { null });
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException);
-                return null;
             }
         }
-
-        internal static void Message(MonoBehaviour mb, string name, params object[] args) { Call(mb, name, args); }
 
         internal static bool Invoke(MonoBehaviour mb, string name, object value)
         {
             if (Method(mb.GetType(), name) == null) return false;
-            Call(mb, name, value);
+            Message(mb, name, value);
             return true;
         }
 
@@ -73,8 +65,6 @@ namespace UnityEngine
         }
 
         internal static void DestroyLater(Object obj, float delay) { _toDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay)); }
-        internal static void InvokeLater(MonoBehaviour mb, string name, float delay) { _invokes.Add(Tuple.Create(mb, name, Time.time + delay)); }
-        internal static void CancelInvoke(MonoBehaviour mb, string name) { _invokes.RemoveAll(i => i.Item1 == mb && (name == null || i.Item2 == name)); }
 
         static MonoBehaviour[] Live()
         {
@@ -101,25 +91,19 @@ namespace UnityEngine
             }
             Each("FixedUpdate");
             Each("Update");
-            foreach (var i in _invokes.Where(i => i.Item3 <= Time.time).ToArray())
-            {
-                _invokes.Remove(i);
-                if (i.Item1) Message(i.Item1, i.Item2);
-            }
             StepCoroutines(false);
             SceneManagement.SceneManager.Update();
             Each("LateUpdate");
             Each("OnPreCull", mb => mb.GetComponent<Camera>() != null);
-            BeginGUI();
+            GUI.BeginFrame();
             Each("OnGUI");
-            EndGUI();
+            GUI.EndFrame();
             StepCoroutines(true);
             foreach (var d in _toDestroy.Where(d => d.Value <= Time.time).ToArray())
             {
                 _toDestroy.Remove(d);
                 Object.DestroyImmediate(d.Key);
             }
-            Input.EndFrame();
         }
 
         static void StepCoroutines(bool endOfFrame)
@@ -159,7 +143,6 @@ namespace UnityEngine
                 if (!go.destroyed && go.transform.parent == null) go.DestroyNow();
             _behaviours.Clear();
             _toDestroy.Clear();
-            _invokes.Clear();
             SceneManagement.SceneManager.Clear();
             AI.NavMesh.RemoveAllNavMeshData();
             Time.Reset();

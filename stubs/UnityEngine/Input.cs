@@ -30,7 +30,5 @@ namespace UnityEngine
             _held.UnionWith(_queued);
             _queued.Clear();
         }
-
-        internal static void EndFrame() { }
     }
 }

@@ -24,21 +24,12 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Host.Call(this, methodName)); }
-
         public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { coroutines.Find(c => c.routine == routine)?.Stop(); }
 
         public void StopAllCoroutines()
         {
             foreach (var co in coroutines.ToArray()) co.Stop();
         }
-
-        public void Invoke(string methodName, float time) { Host.InvokeLater(this, methodName, time); }
-        public void CancelInvoke() { Host.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
 
         internal override void Awaken()
         {
@@ -76,7 +67,6 @@ namespace UnityEngine
     public sealed partial class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         object _waitFor;
         internal int frame;
@@ -85,7 +75,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             _stack.Push(routine);
         }
 
@@ -102,7 +91,7 @@ namespace UnityEngine
             switch (_waitFor)
             {
                 case WaitForEndOfFrame _: return endOfFrame;
-                case WaitForSeconds w: return !endOfFrame && (w.realtime ? Time.unscaledTime : Time.time) >= w.until;
+                case WaitForSeconds w: return !endOfFrame && Time.time >= w.until;
                 case Coroutine c: return !endOfFrame && c.done;
                 case AsyncOperation a: return !endOfFrame && a.isDone;
                 default: return !endOfFrame;
@@ -144,7 +133,7 @@ namespace UnityEngine
                     continue;
                 }
                 _waitFor = current;
-                if (current is WaitForSeconds w) w.until = (w.realtime ? Time.unscaledTime : Time.time) + w.seconds;
+                if (current is WaitForSeconds w) w.until = Time.time + w.seconds;
                 return;
             }
         }
@@ -154,36 +143,18 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         internal float until;
-        internal bool realtime;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : WaitForSeconds
-    {
-        public WaitForSecondsRealtime(float time) : base(time) { realtime = true; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract partial class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
+    public sealed partial class WaitForEndOfFrame : YieldInstruction { }
 
     public partial class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; set; }
-        public float progress { get; set; }
-        public int priority { get; set; }
         public event Action<AsyncOperation> completed;
 
         internal void Finish()
         {
-            progress = 1f;
             isDone = true;
             completed?.Invoke(this);
         }

@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public virtual string name { get { return _name; } set { _name = value ?? ""; } }
 
-        public int GetInstanceID() { return _id; }
         public override int GetHashCode() { return _id; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
         public override string ToString() { return destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
@@ -54,24 +53,9 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
         public static Object Instantiate(Object original) { return Instantiate(original, null, false); }
         public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, parent, false); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent = null)
-        {
-            Object clone = Instantiate(original, parent, false);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return clone;
-        }
 
         public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {

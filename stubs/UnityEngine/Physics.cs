@@ -12,7 +12,7 @@ namespace UnityEngine
             Vector3 d = direction.normalized;
             foreach (var c in Object.FindObjectsOfType<Collider>())
             {
-                if (!c.enabled || !c.gameObject.activeInHierarchy) continue;
+                if (!c.gameObject.activeInHierarchy) continue;
                 // slab test of the ray against the box
                 float near = 0f, far = maxDistance;
                 Vector3 min = c.bounds.min, max = c.bounds.max;
@@ -50,7 +50,7 @@ namespace UnityEngine
             var found = new List<Collider>();
             foreach (var c in Object.FindObjectsOfType<Collider>())
             {
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 Vector3 min = c.bounds.min, max = c.bounds.max;
                 var p = new Vector3(Math.Clamp(position.x, min.x, max.x), Math.Clamp(position.y, min.y, max.y), Math.Clamp(position.z, min.z, max.z));
                 if ((p - position).sqrMagnitude <= radius * radius) found.Add(c);

@@ -5,11 +5,5 @@ namespace UnityEngine
     {
         public Vector3 origin { get; set; }
         public Vector3 direction { get; set; }
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction.normalized;
-        }
     }
 }

@@ -5,13 +5,10 @@ namespace UnityEngine
     {
         public static RenderTexture active { get; set; }
 
-        public int depth { get; set; }
-
         public RenderTexture(int width, int height, int depth)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
 
         public void Release() { }

@@ -24,6 +24,5 @@ namespace UnityEngine
         }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
     }
 }

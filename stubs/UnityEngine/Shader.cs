@@ -13,8 +13,6 @@ namespace UnityEngine
             _loaded[name] = this;
         }
 
-        public int renderQueue { get; set; } = 2000;
-
         public static Shader Find(string name)
         {
             return name != null && _loaded.TryGetValue(name, out var s) && s != null ? s : null;

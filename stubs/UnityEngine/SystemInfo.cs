@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public partial class SystemInfo
     {
-        public static string graphicsDeviceName => "Stand-in GPU";
-        public static int graphicsMemorySize => 0;
         public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
         public static bool SupportsTextureFormat(TextureFormat format) { return true; }
     }

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         byte[] _bytes;
 
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(string name, byte[] bytes) { this.name = name; _bytes = bytes; }
 
         public byte[] bytes => _bytes;

@@ -7,15 +7,12 @@ namespace UnityEngine
     {
         Color[] _pixels;
 
-        public TextureFormat format { get; private set; }
-
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             this.width = width;
             this.height = height;
-            this.format = format;
             _pixels = new Color[width * height];
         }
 
@@ -41,7 +38,6 @@ namespace UnityEngine
 
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
         public bool Resize(int width, int height)
         {
@@ -51,11 +47,7 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            this.format = format;
-            return Resize(width, height);
-        }
+        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { return Resize(width, height); }
 
         protected internal override Object CloneAsset()
         {

@@ -4,29 +4,26 @@ namespace UnityEngine
     public static partial class Time
     {
         public static float frameStep = 1f / 30f;
-        public static float timeScale = 1f;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
+        // time is never scaled here
+        public static float unscaledTime => time;
+        public static float unscaledDeltaTime => deltaTime;
         public static float fixedDeltaTime = 0.02f;
-        public static float realtimeSinceStartup => unscaledTime;
+        public static float realtimeSinceStartup => time;
         public static int frameCount { get; private set; }
 
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = frameStep;
-            deltaTime = frameStep * timeScale;
-            unscaledTime += unscaledDeltaTime;
+            deltaTime = frameStep;
             time += deltaTime;
         }
 
         internal static void Reset()
         {
-            time = unscaledTime = deltaTime = unscaledDeltaTime = 0;
+            time = deltaTime = 0;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 }

@@ -109,8 +109,11 @@ namespace UpdateServer
                 try
                 {
                     ctx.Response.StatusCode = body != null ? 200 : 404;
-                    if (body != null) ctx.Response.ContentLength64 = body.Length;
-                    if (body != null) await ctx.Response.OutputStream.WriteAsync(body);
+                    if (body != null)
+                    {
+                        ctx.Response.ContentLength64 = body.Length;
+                        await ctx.Response.OutputStream.WriteAsync(body);
+                    }
                     ctx.Response.Close();
                 }
                 catch (Exception) { }

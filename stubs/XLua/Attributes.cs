@@ -3,13 +3,12 @@ using System;
 
 namespace XLua
 {
-    public enum GenFlag { No = 0, GCOptimize = 1 }
+    public enum GenFlag { No = 0 }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
     public partial class LuaCallCSharpAttribute : Attribute
     {
-        public GenFlag Flag { get; }
-        public LuaCallCSharpAttribute(GenFlag flag = GenFlag.No) { Flag = flag; }
+        public LuaCallCSharpAttribute(GenFlag flag = GenFlag.No) { }
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = false)]

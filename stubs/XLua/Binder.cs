@@ -47,11 +47,14 @@ namespace XLua
             return members[(type, name, isStatic)] = m;
         }
 
-        static MethodInfo[] Extensions() => extensionMethods ??= AppDomain.CurrentDomain.GetAssemblies()
-            .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+        static MethodInfo[] Extensions() => extensionMethods ??= TypesOf(AppDomain.CurrentDomain.GetAssemblies())
             .Where(t => t.IsAbstract && t.IsSealed && (t.IsDefined(typeof(LuaCallCSharpAttribute), false) || t.IsDefined(typeof(ReflectionUseAttribute), false)))
             .SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.Static))
             .Where(x => x.IsDefined(typeof(ExtensionAttribute), false) && !x.IsGenericMethodDefinition).ToArray();
+
+        // The types of the assemblies, also of one that fails to load some of them.
+        internal static IEnumerable<Type> TypesOf(IEnumerable<Assembly> assemblies) =>
+            assemblies.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } });
 
         // obj[key]: returns the value, and true when Lua may cache it in the type's method table.
         internal static int ObjIndex(IntPtr L)

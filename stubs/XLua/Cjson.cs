@@ -1,4 +1,4 @@
-// Stand-in for the native lua-cjson module: managed encode/decode over LitJson, config calls do nothing. Not lua-cjson.
+// Stand-in for the native lua-cjson module: managed encode/decode over LitJson. Not lua-cjson.
 using System;
 using System.Globalization;
 using LitJson;

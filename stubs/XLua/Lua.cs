@@ -41,9 +41,14 @@ namespace XLua.LuaDLL
 
         public static byte[] lua_tobytes(IntPtr L, int index) => S(L).Type(index) == K.LuaType.String ? S(L).ToBuffer(index, false) : null;
 
-        // The native cjson and pbc libraries are not in KeraLua: managed cjson, and a plain pbc stand-in.
+        // The native cjson and pbc libraries are not in KeraLua: managed cjson, and pbc as a plain empty module (no Lua code uses it).
         public static int luaopen_cjson(IntPtr L) => Cjson.Open(L, false);
         public static int luaopen_cjson_safe(IntPtr L) => Cjson.Open(L, true);
-        public static int luaopen_protobuf_c(IntPtr L) => ObjectTranslatorPool.Instance.Find(L).CallHelper(L, "pbc", 0, 1);
+
+        public static int luaopen_protobuf_c(IntPtr L)
+        {
+            S(L).NewTable();
+            return 1;
+        }
     }
 }

@@ -222,7 +222,6 @@ namespace XLua
         public object GetObject(IntPtr L, int index, Type type)
         {
             var s = S(L);
-            if (type.IsByRef) type = type.GetElementType();
             var nullable = Nullable.GetUnderlyingType(type);
             switch (s.Type(index))
             {

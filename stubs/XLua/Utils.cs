@@ -8,8 +8,8 @@ namespace XLua
 {
     public static partial class Utils
     {
-        public const int OBJ_META_IDX = -4, METHOD_IDX = -3, GETTER_IDX = -2, SETTER_IDX = -1;
-        public const int CLS_IDX = -4, CLS_META_IDX = -3, CLS_GETTER_IDX = -2, CLS_SETTER_IDX = -1;
+        public const int METHOD_IDX = -3, GETTER_IDX = -2, SETTER_IDX = -1;
+        public const int CLS_IDX = -4, CLS_GETTER_IDX = -2, CLS_SETTER_IDX = -1;
 
         // Pushes the object metatable, then the method, getter and setter tables.
         public static void BeginObjectRegister(Type type, IntPtr L, ObjectTranslator translator, int meta_count, int method_count, int getter_count, int setter_count, int type_id = -1)

@@ -23,16 +23,6 @@ namespace MMO.SC
             return base.SetInfo();
         }
 
-        public void PlayAnim(int newHash, float rate = 0, float speed = -1)
-        {
-            _anim.PlayAnim(newHash, rate, speed);
-        }
-
-        public void QuitAnim(int hash)
-        {
-            _anim.QuitAnim(hash);
-        }
-
         public override void ReadyToWork(OB ob)
         {
             // As in Zealot: nothing combines until both loads have started; the OB is read

@@ -1,12 +1,10 @@
 namespace MMO.SC
 {
     /// <summary>
-    /// Unit types; the values match the SCDefine type constants.
+    /// Unit types; Cube is SCDefine.SCVType, the plain SCV.
     /// </summary>
     public enum SCVType
     {
         Cube = 0,
-        Zealot = 1,
-        Larva = 2,
     }
 }

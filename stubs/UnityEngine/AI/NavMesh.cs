@@ -11,7 +11,6 @@ namespace UnityEngine.AI
     {
         internal sealed class Link
         {
-            public NavMeshLinkData data;
             public Vector3 start, end;
         }
 
@@ -19,20 +18,10 @@ namespace UnityEngine.AI
         internal static readonly List<Link> links = new List<Link>();
         static string[] _areas;
 
-        // lines "index name" of the project's navigation areas
+        // the project's navigation areas, in the layer table's form
         public static int GetAreaFromName(string areaName)
         {
-            if (_areas == null)
-            {
-                _areas = new string[32];
-                foreach (var line in File.ReadAllLines(Path.Combine(Application.dataPath, "Settings", "NavAreas.txt")))
-                {
-                    string l = line.Trim();
-                    if (l.Length == 0 || l.StartsWith("#")) continue;
-                    int sp = l.IndexOf(' ');
-                    _areas[int.Parse(l.Substring(0, sp))] = l.Substring(sp + 1).Trim();
-                }
-            }
+            if (_areas == null) _areas = LayerMask.ReadTable(Path.Combine(Application.dataPath, "Settings", "NavAreas.txt"));
             return System.Array.IndexOf(_areas, areaName);
         }
 
@@ -45,11 +34,9 @@ namespace UnityEngine.AI
         public static void RemoveNavMeshData(NavMeshDataInstance handle) { datas.Remove(handle.data); }
         public static void RemoveAllNavMeshData() { datas.Clear(); links.Clear(); }
 
-        public static NavMeshLinkInstance AddLink(NavMeshLinkData link) { return AddLink(link, Vector3.zero, Quaternion.identity); }
-
         public static NavMeshLinkInstance AddLink(NavMeshLinkData link, Vector3 position, Quaternion rotation)
         {
-            var l = new Link { data = link, start = position + rotation * link.startPosition, end = position + rotation * link.endPosition };
+            var l = new Link { start = position + rotation * link.startPosition, end = position + rotation * link.endPosition };
             links.Add(l);
             return new NavMeshLinkInstance { link = l };
         }

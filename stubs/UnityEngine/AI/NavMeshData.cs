@@ -6,7 +6,5 @@ namespace UnityEngine.AI
         public Vector3[] vertices = new Vector3[0];
         public int[] indices = new int[0];
         public int[] areas = new int[0];   // per triangle; missing entries are Walkable (0)
-        public Vector3 position;
-        public Quaternion rotation = Quaternion.identity;
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine.AI
     {
         internal NavMeshData data;
 
-        public bool valid => data != null && NavMesh.datas.Contains(data);
         public void Remove() { NavMesh.RemoveNavMeshData(this); }
     }
 }

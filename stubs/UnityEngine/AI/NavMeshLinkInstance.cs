@@ -5,7 +5,6 @@ namespace UnityEngine.AI
     {
         internal NavMesh.Link link;
 
-        public bool valid => link != null && NavMesh.links.Contains(link);
         public void Remove() { NavMesh.RemoveLink(this); }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneManager.Entry entry) { this.entry = entry; }
 
         public string name => entry?.name;
-        public string path => entry?.path;
         public bool isLoaded => entry != null && entry.loaded;
         public bool IsValid() { return entry != null && SceneManager.scenes.Contains(entry); }
 

@@ -10,7 +10,7 @@ namespace UnityEngine.SceneManagement
     {
         internal sealed class Entry
         {
-            public string name, path;
+            public string name;
             public bool loaded;
             public List<GameObject> roots;   // null for the start's scene: every root no loaded scene holds
         }
@@ -26,7 +26,7 @@ namespace UnityEngine.SceneManagement
         static void Boot()
         {
             if (scenes.Count > 0) return;
-            _active = new Entry { name = "Main", path = "Assets/Main.unity", loaded = true };
+            _active = new Entry { name = "Main", loaded = true };
             scenes.Add(_active);
         }
 
@@ -56,7 +56,7 @@ namespace UnityEngine.SceneManagement
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
                 return null;
             }
-            var e = new Entry { name = sceneName, path = "Assets/" + sceneName + ".unity", roots = new List<GameObject>() };
+            var e = new Entry { name = sceneName, roots = new List<GameObject>() };
             scenes.Add(e);
             return Later(() =>
             {

@@ -1,5 +1,4 @@
 // Stand-in for TextMeshPro: TextMeshProUGUI (text stored; preferred size from the characters and font size). Not the engine.
-using System.Linq;
 using UnityEngine.UI;
 
 namespace TMPro
@@ -8,8 +7,7 @@ namespace TMPro
     {
         public string text { get; set; } = "";
         public float fontSize { get; set; } = 36f;
-        // every character half the font size wide, every line one font size high
-        public float preferredWidth => (text ?? "").Split('\n').Max(l => l.Length) * fontSize * 0.5f;
-        public float preferredHeight => string.IsNullOrEmpty(text) ? 0f : text.Split('\n').Length * fontSize;
+        public float preferredWidth => Text.PreferredWidth(text, fontSize);
+        public float preferredHeight => Text.PreferredHeight(text, fontSize);
     }
 }

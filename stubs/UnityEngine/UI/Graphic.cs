@@ -6,11 +6,9 @@ namespace UnityEngine.UI
         static Material _defaultMaterial;
         Material _material;
 
-        // the engine's shared default UI material, used while none is set
-        public static Material defaultGraphicMaterial => _defaultMaterial ?? (_defaultMaterial = new Material((Shader)null) { name = "Default UI Material" });
-
         public Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public virtual Material material { get { return _material ?? defaultGraphicMaterial; } set { _material = value; } }
+        // a shared default UI material while none is set
+        public virtual Material material { get { return _material ?? (_defaultMaterial ??= new Material((Shader)null) { name = "Default UI Material" }); } set { _material = value; } }
     }
 }

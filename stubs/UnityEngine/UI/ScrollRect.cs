@@ -10,8 +10,6 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
 
         RectTransform view => viewport != null ? viewport : transform as RectTransform;
 
@@ -40,7 +38,7 @@ namespace UnityEngine.UI
         public void OnDrag(PointerEventData eventData)
         {
             Vector2 d = eventData.position - _pointerStart;
-            content.localPosition = _contentStart + new Vector3(horizontal ? d.x : 0, vertical ? d.y : 0, 0);
+            content.localPosition = _contentStart + new Vector3(d.x, d.y, 0);
         }
 
         public void OnEndDrag(PointerEventData eventData) { }

@@ -10,8 +10,11 @@ namespace UnityEngine.UI
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
         public Font font { get; set; }
-        // every character half the font size wide, every line one font size high
-        public float preferredWidth => (text ?? "").Split('\n').Max(l => l.Length) * fontSize * 0.5f;
-        public float preferredHeight => string.IsNullOrEmpty(text) ? 0f : text.Split('\n').Length * fontSize;
+        public float preferredWidth => PreferredWidth(text, fontSize);
+        public float preferredHeight => PreferredHeight(text, fontSize);
+
+        // every character half the font size wide, every line one font size high (TextMeshProUGUI measures alike)
+        internal static float PreferredWidth(string text, float fontSize) { return (text ?? "").Split('\n').Max(l => l.Length) * fontSize * 0.5f; }
+        internal static float PreferredHeight(string text, float fontSize) { return string.IsNullOrEmpty(text) ? 0f : text.Split('\n').Length * fontSize; }
     }
 }

@@ -17,14 +17,6 @@ namespace Zero.Plugins.Base
             _listeners[key] = Delegate.Combine(d, listener);
         }
 
-        public static void RemoveEventListener<T1, T2>(string key, Action<T1, T2> listener)
-        {
-            if (!_listeners.TryGetValue(key, out var d)) return;
-            d = Delegate.Remove(d, listener);
-            if (d == null) _listeners.Remove(key);
-            else _listeners[key] = d;
-        }
-
         public static void TriggerEvent<T1, T2>(string key, T1 a, T2 b)
         {
             if (_listeners.TryGetValue(key, out var d))

@@ -33,7 +33,7 @@ namespace Zero.Plugins.UpdateSys
             string path = FileUtils.resRoot + "/" + DriverCommPaths.LocalDriverVerFilePath;
             if (!FileUtils.IsFileExists(path)) path = UnityEngine.Application.streamingAssetsPath + "/" + DriverCommPaths.ServerDriverVerFilePath;
             string content = FileUtils.IsFileExists(path) ? FileUtils.ReadTxtFromFile(path) : null;
-            GameVersionEntryUtils.LoadVersionsInfoFromStr(content, out var major, out _res, out var pkgs, out var config);
+            GameVersionEntryUtils.LoadVersionsInfoFromStr(content, out _, out _res, out _, out _);
         }
 
         /// <summary>

@@ -14,7 +14,6 @@ namespace Zero.Plugins.Utils
         public static int WifiSpeed = 0;
         public static int WifiStrength = 0;
         public static string mno = "";
-        public static string ipAddress = "";
         public static string game_version = "";
 
         // 网络类型: 0 无网络, 1 WIFI, 2 移动网络
@@ -37,6 +36,7 @@ namespace Zero.Plugins.Utils
 
         public static string GetIPAddress()
         {
+            string ipAddress = "";
             foreach (var nic in NetworkInterface.GetAllNetworkInterfaces())
             {
                 if (nic.OperationalStatus != OperationalStatus.Up)

@@ -66,7 +66,7 @@ namespace Zero.TelnoLio.Game
         }
 
         /// <summary>
-        /// A result handle for one owner. The fourth argument is passed as null by every caller
+        /// A result handle for one owner. The fourth argument is null or left out at every call
         /// and is not used.
         /// </summary>
         public DuckResult GenDuckResult(ILen len, ILoad load, int resType, object arg = null)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Zero.TelnoLio.Base;
 
 namespace Zero.TelnoLio.Game
 {
@@ -39,9 +40,7 @@ namespace Zero.TelnoLio.Game
         /// </summary>
         public static void ApplyLayer(this Transform tr, int layer)
         {
-            tr.gameObject.layer = layer;
-            for (int i = 0; i < tr.childCount; i++)
-                tr.GetChild(i).ApplyLayer(layer);
+            tr.gameObject.SetLayerRecursively(layer);
         }
     }
 }

@@ -26,7 +26,6 @@ namespace Zero.TelnoLio.UI
         }
 
         private ResItem _fontItem = null;
-        private ResItem _viewItem = null;
 
         /// <summary>
         /// The UI font, given to every view text that has none.
@@ -38,16 +37,7 @@ namespace Zero.TelnoLio.UI
 
         public IEnumerator IEPrepareFont(string fontPath)
         {
-            bool done = false;
-            ResManager.Instance.LoadRes(fontPath, (r) =>
-            {
-                _fontItem = r.item;
-                done = true;
-            }, null, LoadPriority.High);
-            while (!done)
-            {
-                yield return null;
-            }
+            return IELoad(fontPath, (item) => _fontItem = item);
         }
 
         /// <summary>
@@ -56,18 +46,10 @@ namespace Zero.TelnoLio.UI
         /// </summary>
         public IEnumerator IEPrepareLoadView(string viewPath, Action autoHideCallback)
         {
-            bool done = false;
-            ResManager.Instance.LoadRes(viewPath, (r) =>
-            {
-                _viewItem = r.item;
-                done = true;
-            }, null, LoadPriority.High);
-            while (!done)
-            {
-                yield return null;
-            }
+            ResItem viewItem = null;
+            yield return IELoad(viewPath, (item) => viewItem = item);
 
-            GameObject prefab = null != _viewItem ? _viewItem.res as GameObject : null;
+            GameObject prefab = null != viewItem ? viewItem.res as GameObject : null;
             if (null == prefab)
             {
                 ZLogger.Error("UIResLoadMgr: no loading view {0}", viewPath);
@@ -86,6 +68,23 @@ namespace Zero.TelnoLio.UI
             }
             GameLoadingView.Instance.SetViewGO(view);
             GameLoadingView.Instance.SetAutoHideCallback(autoHideCallback);
+        }
+
+        /// <summary>
+        /// Loads at High priority and waits until the item (null on failure) is handed over.
+        /// </summary>
+        private IEnumerator IELoad(string path, Action<ResItem> onLoaded)
+        {
+            bool done = false;
+            ResManager.Instance.LoadRes(path, (r) =>
+            {
+                onLoaded(r.item);
+                done = true;
+            }, null, LoadPriority.High);
+            while (!done)
+            {
+                yield return null;
+            }
         }
     }
 }

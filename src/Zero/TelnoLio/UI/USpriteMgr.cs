@@ -29,7 +29,6 @@ namespace Zero.TelnoLio.UI
 
         class Atlas
         {
-            public ResItem item = null;
             public Dictionary<string, Sprite> sprites = null;
             public List<Action> onLoaded = new List<Action>();
         }
@@ -143,7 +142,6 @@ namespace Zero.TelnoLio.UI
             _atlases[atlasName] = atlas;
             ResManager.Instance.LoadRes(LoadParam.ABLoadParam(_atlasBasePath + atlasName, (r) =>
             {
-                atlas.item = r.item;
                 atlas.sprites = new Dictionary<string, Sprite>();
                 if (null != r.item)
                 {

@@ -5,7 +5,6 @@ local GameObject = CS.UnityEngine.GameObject
 local Vector3 = CS.UnityEngine.Vector3
 local SCVMgr = CS.MMO.SC.SCVMgr
 local SCDefine = CS.MMO.SC.SCDefine
-local DuckLoadMgr = CS.Zero.TelnoLio.Game.DuckLoadMgr
 local MapItem = CS.Zero.TelnoLio.Game.MapItem
 local MapData = CS.Zero.TelnoLio.Game.MapData
 
@@ -19,17 +18,8 @@ UIManager = UIManager or { views = {} }
 -- offline map id -> scene under Zero/Map
 MapCourse.maps = { [12005] = "u_s1001" }
 
--- offline mode brings up the unit manager itself when the game has not
-local function Units()
-    if SCVMgr.Instance == nil then
-        if DuckLoadMgr.Instance == nil then DuckLoadMgr.Init() end
-        SCVMgr.Init()
-    end
-    return SCVMgr.Instance
-end
-
 local function AddUnit(list, name, info)
-    local mgr = Units()
+    local mgr = SCVMgr.Instance
     local unit = mgr:GenSCV(SCDefine.ZealotType)
     unit.name = name .. "_" .. (#list + 1)
     unit.pos = Vector3(#list * 2, 0, 0)
