@@ -85,6 +85,48 @@ namespace TelnoLio.Tests
             Assert.Equal(list.bytes, SerializerUtils.BinarySerialize(deps));    // no padding after the data
         }
 
+        [Fact]
+        public void SimLoadReleasesTheBundleAndItsDependencyAfterTheCallback()
+        {
+            Bundle("T/Sim", "Sim.txt", "sim");
+            Bundle("T/SimDep", "SimDep.txt", "dep");
+            var rm = ResManager.Instance;
+            rm.resDepender.SetDependInfo(new Dictionary<string, List<string>> { { "T/Sim", new List<string> { "T/SimDep" } } });
+            try
+            {
+                Object got = null;
+                string text = null;
+                rm.SimLoadRes("T/Sim", a => { got = a; text = ((TextAsset)a).text; });
+                for (int i = 0; i < 30 && null == text; i++) Host.Frame();
+
+                Assert.Equal("sim", text);
+                Assert.True(got == null);               // unloaded with its bundle
+                rm.Clearup();
+                Assert.DoesNotContain("SimDep", rm.LogPoolState());     // no reference left on the dependency
+            }
+            finally
+            {
+                rm.resDepender.SetDependInfo(new Dictionary<string, List<string>>());
+            }
+        }
+
+        [Fact]
+        public void LuaCallbackCancelledWithTheSameFunctionNeverRuns()
+        {
+            Bundle("T/Lua", "Lua.txt", "lua");
+            using (var env = new XLua.LuaEnv())
+            {
+                env.DoString("local rm = CS.Zero.TelnoLio.Base.ResManager.Instance ran = 0 "
+                    + "local function f(r) ran = ran + 1 end rm:LoadRes('T/Lua', f) rm:CancelLoadRes('T/Lua', f)");
+                bool after = false;
+                ResManager.Instance.LoadRes("T/Lua", r => after = true);
+                for (int i = 0; i < 30 && !after; i++) Host.Frame();
+
+                Assert.True(after);
+                Assert.Equal(0, env.Global.Get<int>("ran"));
+            }
+        }
+
         static IEnumerator ShowFirstView(System.Action autoHide)
         {
             yield return UIResLoadMgr.Instance.IEPrepareFont(GameCommPaths.FontFileResPath);

@@ -22,6 +22,8 @@ namespace XLua
         readonly HashSet<Type> loadedTypes = new HashSet<Type>();
         readonly Dictionary<Type, int> metaRefs = new Dictionary<Type, int>();
         readonly HashSet<IntPtr> metaTables = new HashSet<IntPtr>();
+        // A Lua function made into delegates has one LuaFunction while it lives (registry[function] = its reference).
+        readonly Dictionary<int, WeakReference<LuaFunction>> bridges = new Dictionary<int, WeakReference<LuaFunction>>();
         int nextId, helperRef, cacheRef;
 
         internal ObjectTranslator(LuaEnv env) { luaEnv = env; }
@@ -244,11 +246,47 @@ namespace XLua
                     }
                     return array;
                 case K.LuaType.Function:
-                    var f = new LuaFunction(Ref(L, index), luaEnv);
-                    return typeof(Delegate).IsAssignableFrom(type) ? Binder.CreateDelegate(type, f) : f;
+                    if (typeof(Delegate).IsAssignableFrom(type)) return DelegateOf(L, index, type);
+                    return new LuaFunction(Ref(L, index), luaEnv);
                 case K.LuaType.UserData: return GetCSObj(L, index);
                 default: return type.IsValueType && nullable == null ? Activator.CreateInstance(type) : null;
             }
+        }
+
+        // The same delegate for the same Lua function and delegate type, as XLua's delegate bridges give.
+        Delegate DelegateOf(IntPtr L, int index, Type type)
+        {
+            var s = S(L);
+            LuaFunction f = null;
+            s.PushCopy(index);
+            if (s.RawGet(K.LuaRegistry.Index) == K.LuaType.Number) bridges[(int)s.ToInteger(-1)].TryGetTarget(out f);
+            s.Pop(1);
+            if (f == null)
+            {
+                int reference = Ref(L, index);
+                s.PushCopy(index);
+                s.PushInteger(reference);
+                s.RawSet(K.LuaRegistry.Index);
+                bridges[reference] = new WeakReference<LuaFunction>(f = new LuaFunction(reference, luaEnv));
+            }
+            if (!f.delegates.TryGetValue(type, out var d)) f.delegates[type] = d = Binder.CreateDelegate(type, f);
+            return d;
+        }
+
+        // Before a reference is released: forget the bridge it held.
+        internal void ReleaseBridge(IntPtr L, int reference)
+        {
+            if (!bridges.Remove(reference)) return;
+            var s = S(L);
+            s.RawGetInteger(K.LuaRegistry.Index, reference);
+            s.PushCopy(-1);
+            if (s.RawGet(K.LuaRegistry.Index) == K.LuaType.Number && s.ToInteger(-1) == reference)
+            {
+                s.Pop(1);
+                s.PushNil();
+                s.RawSet(K.LuaRegistry.Index);
+            }
+            else s.Pop(2);
         }
 
         static int Ref(IntPtr L, int index)

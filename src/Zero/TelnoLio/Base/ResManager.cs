@@ -80,13 +80,19 @@ namespace Zero.TelnoLio.Base
         }
 
         /// <summary>
-        /// Loads without caching and hands over just the asset (null on failure).
+        /// Loads without caching and hands over just the asset (null on failure); the item is released
+        /// after the callback.
         /// </summary>
         public void SimLoadRes(string resPath, Action<UnityEngine.Object> onLoaded)
         {
             LoadRes(new LoadParam(resPath, (r) =>
             {
                 onLoaded(null != r.item ? r.item.res : null);
+                if (null != r.item)
+                {
+                    r.item.ReleaseRef();
+                    r.item.Destroy();
+                }
             }, null, LoadPriority.High, BaseResLoadType.BRLT_ABCacheLoad, RIContentType.RICT_AB_ASYNC_RESOBJ, false, false));
         }
 
