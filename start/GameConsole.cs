@@ -1,6 +1,7 @@
 // The start's console: each line is the device's input (keys, touches, focus, ...) or a look at the screen.
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -41,7 +42,7 @@ namespace TelnoLio.Start
                     AndroidDevice.SendMessage(nsp < 0 ? arg : arg.Substring(0, nsp), nsp < 0 ? "" : arg.Substring(nsp + 1));
                     break;
                 case "answer": AndroidDevice.Answer(arg != "cancel"); break;
-                case "click": GUI.Click(arg); break;
+                case "click": GUI.Click(Label(arg)); break;
                 case "type": GUI.Type(arg); break;
                 case "screen":
                     // the IMGUI controls of the last frame, then the texts of the active UI
@@ -64,6 +65,14 @@ namespace TelnoLio.Start
                     break;
                 default: _out.WriteLine("unknown command: " + cmd + " (type 'help')"); break;
             }
+        }
+
+        // the line is trimmed: a label drawn in the last frame that ends in spaces is found without them (an exact one first)
+        static string Label(string text)
+        {
+            string screen = string.Join("\n", GUI.Screen());
+            if (screen.Contains("[" + text + "]")) return text;
+            return text + Regex.Match(screen, @"\[" + Regex.Escape(text) + @"( +)\]").Groups[1].Value;
         }
 
         GameObject Find(string path)

@@ -17,7 +17,8 @@ namespace TelnoLio.Start
             Directory.CreateDirectory(persistentPath);
             LayerMask.LoadTable(Path.Combine(Application.dataPath, "Settings", "Layers.txt"));
 
-            var mainCamera = new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
+            var sceneCamera = new GameObject("SceneCamera", typeof(Camera)) { tag = "MainCamera" };
+            sceneCamera.transform.SetParent(new GameObject("SceneCameraSlot").transform, false);
             var uRoot = new GameObject("URoot");
             var uiCamera = new GameObject("UICamera", typeof(Camera));
             uiCamera.transform.SetParent(uRoot.transform, false);

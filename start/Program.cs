@@ -8,9 +8,15 @@ namespace TelnoLio.Start
 {
     public static class Program
     {
-        // --update: the driver lets the client check the update server (DriverConfig.isCheckUpdate)
+        // --update: the driver lets the client check the update server (DriverConfig.isCheckUpdate);
+        // --desktop: a desktop player (the GM keys) instead of the Android device
         public static int Main(string[] args)
         {
+            if (Array.IndexOf(args, "--desktop") >= 0)
+            {
+                Application.platform = RuntimePlatform.LinuxPlayer;
+                Application.isMobilePlatform = false;
+            }
             Zero.Plugins.Common.DriverConfig.isCheckUpdate = Array.IndexOf(args, "--update") >= 0;
             GameScene.Build(Path.Combine(Application.dataPath, "..", ".run", "persistent"));
             var console = new GameConsole(Console.Out);

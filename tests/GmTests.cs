@@ -106,6 +106,20 @@ namespace TelnoLio.Tests
         }
 
         [Fact]
+        public void SceneCameraItemTogglesTheSceneCamera()
+        {
+            OpenPanel();
+            Click("1 性能/...");
+            Click("0 开关/...");
+            Click("0 镜头/...");
+            var camera = Camera.main;
+            Click("场景镜头");
+            Assert.False(camera.enabled);
+            Click("场景镜头");
+            Assert.True(camera.enabled);
+        }
+
+        [Fact]
         public void DeleteTogglesThePerformanceGraph()
         {
             Input.Press(KeyCode.Delete);
@@ -127,6 +141,20 @@ namespace TelnoLio.Tests
             Click("自定义");
             Click("执行");
             Assert.NotNull(MMO.SC.SCVMgr.Instance.scvPool.Find("Role_1"));
+        }
+
+        [Fact]
+        public void OfflineSceneStreamsInTheBlockNearTheMainRoleTheCameraFollows()
+        {
+            StartClient();
+            OpenPanel();
+            Click("0 单机模式/...");
+            Click("进入场景");
+            Click("执行");
+            Host.Frames(20);
+            var role = MMO.SC.SCVMgr.Instance.scvPool.Find("Role_1");
+            Assert.Same(role, Zero.TelnoLio.Game.GameCameraManager.Instance.cameraCaster.target);
+            Assert.NotNull(GameObject.Find("DynamicLoadMgr/LoadedPrefabs/block_a(Clone)"));
         }
     }
 }

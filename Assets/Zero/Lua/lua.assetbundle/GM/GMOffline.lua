@@ -7,6 +7,7 @@ local SCVMgr = CS.MMO.SC.SCVMgr
 local SCDefine = CS.MMO.SC.SCDefine
 local MapItem = CS.Zero.TelnoLio.Game.MapItem
 local MapData = CS.Zero.TelnoLio.Game.MapData
+local GameCameraManager = CS.Zero.TelnoLio.Game.GameCameraManager
 
 -- Zero/Duck/DuckCube in Settings/StrForCS.txt
 local PlaceholderModel = 1001
@@ -34,6 +35,11 @@ end
 function MapCourse.MakeSureMainRoleExist(actTp)
     if MapController.mainRole == nil then
         MapController.mainRole = MapController.Offline_AddRole(actTp, 0, 0, 0, 0, 0, 1)
+        -- the game camera follows the main role from above and behind, and the scenery streams in around it
+        local camera = GameCameraManager.Instance
+        camera:SetDefault(Vector3(0, 1, -1), 10, 45, 0, 0, 35)
+        camera:SetCaster(MapController.mainRole.gameObject.transform, true)
+        camera:ReSetToGameCamera()
     end
     return MapController.mainRole
 end
