@@ -101,6 +101,20 @@ namespace TelnoLio.Tests
         }
 
         [Fact]
+        public void ASettingTheServerDropsIsDroppedLocally()
+        {
+            _mgr.InitLocalVersion("#version,1,0,0\n#checkASU,1.2.0\n#dlcVersion,1");
+            _mgr.InitLoadVersion(Load(DriverCommPaths.GameVersionFilePath, true));
+            _mgr.MarkLoadDone();
+
+            // the next start, offline, reads the saved list
+            _mgr.InitLocalVersion(File.ReadAllText(LocalFile));
+            _mgr.InitLoadVersion(null);
+            Assert.Null(_mgr.GetLoadConfigValue("checkASU"));
+            Assert.Equal("1", _mgr.GetLocalConfigValue("dlcVersion"));
+        }
+
+        [Fact]
         public void HotUpdateFetchesThePackageAndFilesWithMd5Check()
         {
             _mgr.InitLocalVersion(null);
@@ -181,6 +195,33 @@ namespace TelnoLio.Tests
             Assert.Equal(DLCUpdater.DLC_DownloadOK, result);
             Assert.Equal(2048, size);
             Assert.Equal(2048, new FileInfo(FileUtils.resRoot + "/Zero/d.bytes").Length);
+        }
+
+        [Fact]
+        public void FirstStartShowsTheServersFirstLoadView()
+        {
+            string prefab = "Zero/UI/Module/FirstLoad/UFirstLoadView.assetbundle/UFirstLoadView.prefab";
+            Write(prefab, File.ReadAllText(Path.Combine(Application.dataPath, prefab)).Replace("{ \"name\": \"Bg\"", "{ \"name\": \"Changed\" }, { \"name\": \"Bg\""));
+            // earlier starts in this process left the packaged view cached and held: let it go
+            ResItem held = null;
+            ResManager.Instance.LoadRes(Zero.TelnoLio.Game.GameCommPaths.FirstLoadViewFileResPath, r => held = r.item);
+            Until(() => held != null);
+            while (held.refCount > 0) held.ReleaseRef();
+            ResManager.Instance.Clearup();
+            _server.Dispose();
+            using (var server = new UpdateServer.UpdateServer(_root))
+            {
+                DriverConfig.urlList = new UrlList { updateUrl = server.url, updatePacakgeUrl = server.url };
+                DriverConfig.isCheckUpdate = true;
+                try
+                {
+                    main.AddComponent<MMO.UMain>();
+                    StartClient();
+                }
+                finally { DriverConfig.isCheckUpdate = false; }
+                Assert.Contains("StartGame", log);
+                Assert.NotNull(GameObject.Find("URoot/Canvas").transform.Find("UFirstLoadView/Changed"));
+            }
         }
 
         [Fact]

@@ -15,7 +15,8 @@ namespace UpdateServer
     // Folder layout: plain files are served at their relative path and listed in GameVersion.txt;
     // a top-level folder "<name>.zip" is served as the package <name>.zip (its files plus <name>.txt
     // listing them); a top-level folder "dlc<N>" holds the files of GameVersion_dlc<N>.txt (type 2).
-    // Lists and zips are made at start; files are read from disk on every request.
+    // A folder "X.assetbundle" is one file: the bundle, its files zipped as the engine's AssetBundle reads it.
+    // Lists and packages are made at start; files and bundles are read from disk on every request.
     public sealed class UpdateServer : IDisposable
     {
         readonly HttpListener _listener = new HttpListener();
@@ -44,16 +45,40 @@ namespace UpdateServer
 
         static string Md5(byte[] bytes) => Convert.ToHexStringLower(MD5.HashData(bytes));
 
+        // zip bytes that depend on the files only: fixed entry times, entries in the given order
+        static byte[] Zip(IEnumerable<(string rel, byte[] bytes)> entries)
+        {
+            var ms = new MemoryStream();
+            using (var zip = new ZipFile { EmitTimesInWindowsFormatWhenSaving = false })
+            {
+                foreach (var (rel, bytes) in entries) zip.AddEntry(rel, bytes).LastModified = new DateTime(2000, 1, 1);
+                zip.Save(ms);
+            }
+            return ms.ToArray();
+        }
+
+        static byte[] Read(string file) =>
+            Directory.Exists(file) ? Zip(FilesOf(file).Select(f => (f.rel, File.ReadAllBytes(f.file)))) : File.ReadAllBytes(file);
+
         string Line(string rel, string file, int resType)
         {
             _files[rel] = file;
-            var bytes = File.ReadAllBytes(file);
+            var bytes = Read(file);
             return $"{rel},{Md5(bytes)},{bytes.Length},0" + (resType != 1 ? "," + resType : "");
         }
 
+        // the files under dir, each X.assetbundle folder below it as one
         static IEnumerable<(string rel, string file)> FilesOf(string dir) =>
-            Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
+            Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Select(f => BundleOf(dir, f)).Distinct().OrderBy(f => f, StringComparer.Ordinal)
                 .Select(f => (Path.GetRelativePath(dir, f).Replace('\\', '/'), f));
+
+        static string BundleOf(string dir, string file)
+        {
+            string bundle = file;
+            for (string d = Path.GetDirectoryName(file); d.Length > dir.Length; d = Path.GetDirectoryName(d))
+                if (d.EndsWith(".assetbundle")) bundle = d;
+            return bundle;
+        }
 
         void Scan(string root)
         {
@@ -65,14 +90,8 @@ namespace UpdateServer
                 if (name.EndsWith(".zip"))
                 {
                     var lines = FilesOf(dir).Select(f => Line(f.rel, f.file, 1)).ToList();
-                    var ms = new MemoryStream();
-                    using (var zip = new ZipFile())
-                    {
-                        foreach (var (rel, file) in FilesOf(dir)) zip.AddEntry(rel, File.ReadAllBytes(file));
-                        zip.AddEntry(name.Replace(".zip", ".txt"), string.Join("\n", lines));
-                        zip.Save(ms);
-                    }
-                    _made[name] = ms.ToArray();
+                    _made[name] = Zip(FilesOf(dir).Select(f => (f.rel, Read(f.file)))
+                        .Append((name.Replace(".zip", ".txt"), Encoding.UTF8.GetBytes(string.Join("\n", lines)))));
                     list.Add($"#{name},{Md5(_made[name])},{_made[name].Length},0");
                     list.AddRange(lines);
                 }
@@ -105,7 +124,7 @@ namespace UpdateServer
                 catch (Exception) { return; }
                 string path = Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).TrimStart('/');
                 byte[] body = _made.TryGetValue(path, out var made) ? made
-                    : _files.TryGetValue(path, out var file) && File.Exists(file) ? File.ReadAllBytes(file) : null;
+                    : _files.TryGetValue(path, out var file) && (File.Exists(file) || Directory.Exists(file)) ? Read(file) : null;
                 try
                 {
                     ctx.Response.StatusCode = body != null ? 200 : 404;

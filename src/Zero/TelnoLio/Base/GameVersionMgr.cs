@@ -55,10 +55,12 @@ namespace Zero.TelnoLio.Base
         }
 
         /// <summary>
-        /// Local keeps the server's settings (for an offline start; dlcVersion is local only) and is saved.
+        /// Local takes the server's settings, dropping those the server dropped (for an offline start;
+        /// dlcVersion is local only) and is saved.
         /// </summary>
         public void MarkLoadDone()
         {
+            foreach (var key in new List<string>(_local.config.Keys)) if (key != "dlcVersion" && !_load.config.ContainsKey(key)) _local.config.Remove(key);
             foreach (var kv in _load.config) if (kv.Key != "dlcVersion") _local.config[kv.Key] = kv.Value;
             Save();
         }
