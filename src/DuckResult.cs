@@ -27,7 +27,8 @@ public class DuckResult
     }
 
     /// <summary>
-    /// Whether the current request has something to load (index not 0).
+    /// Whether the current request changes the result: something to load (index not 0), or a
+    /// previous result to give back (index 0), so the owner's Knock and Combine run.
     /// </summary>
     public bool load
     {
@@ -66,6 +67,8 @@ public class DuckResult
         _needLoad = index != 0;
         if (!_needLoad)
         {
+            // Index 0 is "nothing": Combine gives the previous item back and holds no object.
+            _needLoad = _item != null;
             _ready = true;
             _load.OK();
             return;

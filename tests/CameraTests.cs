@@ -25,17 +25,22 @@ namespace TelnoLio.Tests
         }
 
         [Fact]
-        public void GodStateFollowsTheCasterToItsOffset()
+        public void GodStateFollowsAWalkingCasterToItsOffset()
         {
             gcm.SetCaster(role);
             gcm.SetParam(new Vector3(0, 1, -1), 10, 45, 0, 0, 35);
             gcm.SetCameraState(CameraState.上帝模式);
-            role.position = new Vector3(5, 0, 5);
-            Vector3 goal = role.position + new Vector3(0, 1, -1).normalized * 10;
-            Host.Frames(5);
-            Assert.True(Vector3.Distance(goal, Pos) > 1f);
-            Host.Frames(20);
-            Near(goal, Pos);
+            Vector3 offset = new Vector3(0, 1, -1).normalized * 10;
+            // 3 units a second for a second: followed with a lag of about DelayTime (0.5 s)
+            for (int i = 0; i < 30; i++)
+            {
+                role.position += new Vector3(0.1f, 0, 0);
+                Host.Frame();
+                Assert.True(Vector3.Distance(role.position + offset, Pos) < 2f, "frame " + i + ": " + Pos);
+            }
+            Assert.True(Vector3.Distance(role.position + offset, Pos) > 0.5f);
+            Host.Frames(16);
+            Near(role.position + offset, Pos);
             Assert.Equal(45f, gcm.transform.eulerAngles.x, 2);
         }
 

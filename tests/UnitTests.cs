@@ -55,6 +55,21 @@ namespace TelnoLio.Tests
         }
 
         [Fact]
+        public void PartSetToNothingLeavesTheUnit()
+        {
+            Zealot z = LoadZealot(null);
+            Host.Frames(30);
+            OB ob = SCVMgr.Instance.GenOB();
+            ob.modelPath = Model; ob.matPath = Mat; ob.animPath = Anim;
+            z.ReadyToWork(ob);
+            Host.Frames(30);
+
+            Assert.Equal(0, z.GetMount("back").childCount);
+            Assert.Equal(0, z.GetMount("oneWeapon").childCount);
+            Assert.Null(z.GetMount("rideBack"));
+        }
+
+        [Fact]
         public void MissingBoneLeavesOnlyThatPartOff()
         {
             string bone = SCDefine.threeWeapon, bone2 = SCDefine.threeWeapon_2;

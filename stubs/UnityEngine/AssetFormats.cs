@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: reads the plain asset formats of bundles and Resources. Not the engine.
 // .prefab = JSON tree { "name", "layer", "tag", "active", "components": [ "Slider" | { "type": "Text", field: value } ],
-// "children": [...] }; .mat = JSON { "shader", "color": [r,g,b,a], "renderQueue" }; .png/.jpg/.sprite = blank
+// "children": [...] } (a field holding an asset is written in place: a Mesh by its fields, a Material as in .mat plus
+// "name"); .mat = JSON { "shader", "color": [r,g,b,a], "renderQueue" }; .png/.jpg/.sprite = blank
 // placeholder (Texture2D + Sprite; the file may hold "width height"); .shader = Shader (the file may hold its name);
 // .controller = RuntimeAnimatorController (see there); .ttf/.otf = Font; .unity = a scene for SceneManager (a JSON array of root objects as in .prefab);
 // .navmesh = NavMeshData (its fields in JsonUtility's form); anything else = TextAsset.
@@ -30,7 +31,8 @@ namespace UnityEngine
                     using (var doc = JsonDocument.Parse(bytes))
                         return new Object[] { Prefab(doc.RootElement, name) };
                 case ".mat":
-                    return new Object[] { Mat(bytes, name) };
+                    using (var doc = JsonDocument.Parse(bytes))
+                        return new Object[] { Mat(doc.RootElement, name) };
                 case ".png":
                 case ".jpg":
                 case ".tga":
@@ -68,16 +70,12 @@ namespace UnityEngine
             return tex;
         }
 
-        static Material Mat(byte[] bytes, string name)
+        static Material Mat(JsonElement root, string name)
         {
-            using (var doc = JsonDocument.Parse(bytes))
-            {
-                var root = doc.RootElement;
-                var mat = new Material(root.TryGetProperty("shader", out var s) ? Shader.Find(s.GetString()) : null) { name = name };
-                if (root.TryGetProperty("color", out var c)) mat.color = (Color)Convert(c, typeof(Color));
-                if (root.TryGetProperty("renderQueue", out var q)) mat.renderQueue = q.GetInt32();
-                return mat;
-            }
+            var mat = new Material(root.TryGetProperty("shader", out var s) ? Shader.Find(s.GetString()) : null) { name = name };
+            if (root.TryGetProperty("color", out var c)) mat.color = (Color)Convert(c, typeof(Color));
+            if (root.TryGetProperty("renderQueue", out var q)) mat.renderQueue = q.GetInt32();
+            return mat;
         }
 
         // prefab assets live under a hidden inactive holder: not in the scene, not awake, cloned by Instantiate
@@ -159,7 +157,9 @@ namespace UnityEngine
                 Type elem = type.IsArray ? type.GetElementType() : type.GetGenericArguments().FirstOrDefault();
                 return JsonUtility.Collection(type, elem, v.EnumerateArray().Select(e => Convert(e, elem)).ToList());
             }
-            if (v.ValueKind == JsonValueKind.Object && !typeof(Object).IsAssignableFrom(type))
+            if (v.ValueKind == JsonValueKind.Object && type == typeof(Material))
+                return Mat(v, v.TryGetProperty("name", out var n) ? n.GetString() : "");
+            if (v.ValueKind == JsonValueKind.Object && (type == typeof(Mesh) || !typeof(Object).IsAssignableFrom(type)))
             {
                 object o = Activator.CreateInstance(type, true);
                 foreach (var p in v.EnumerateObject()) SetMember(o, p.Name, p.Value);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Zero.TelnoLio.Game
@@ -17,12 +18,20 @@ namespace Zero.TelnoLio.Game
             get { return _target; }
         }
 
-        // 当前这段追赶: 从哪里, 何时开始, 追向哪里
-        private Vector3 fromPos;
-        private Quaternion fromRot;
+        // 目标的每一步各是一段追赶: 各自从开始起 DelayTime 秒内按 v^Pow 补上,
+        // 所以一直在动的目标也落后约 DelayTime 地被跟着, 停下后 DelayTime 秒内追上
+        private struct Step
+        {
+            public Vector3 move;
+            public Quaternion turn;
+            public float start;
+        }
+        private readonly List<Step> steps = new List<Step>();
+        // 已追上的位置和朝向; 目标最后的位置和朝向
+        private Vector3 basePos;
+        private Quaternion baseRot;
         private Vector3 toPos;
         private Quaternion toRot;
-        private float startTime;
 
         public CameraTarget(string name, Transform parent)
         {
@@ -44,34 +53,56 @@ namespace Zero.TelnoLio.Game
         {
             if (_target == null)
                 return;
-            // 目标动了就从当前位置重新开始一段追赶
             if (_target.position != toPos || _target.rotation != toRot)
-                BeginChase();
+            {
+                steps.Add(new Step { move = _target.position - toPos, turn = Quaternion.Inverse(toRot) * _target.rotation, start = Time.unscaledTime });
+                toPos = _target.position;
+                toRot = _target.rotation;
+            }
             if (DelayTime <= 0)
             {
                 Snap();
                 return;
             }
-            float v = Mathf.Clamp01((Time.unscaledTime - startTime) / DelayTime);
-            v = Mathf.Pow(v, Pow);
+            // 追完的段并入已追上的部分
+            while (steps.Count > 0 && Time.unscaledTime - steps[0].start >= DelayTime)
+            {
+                basePos += steps[0].move;
+                baseRot = baseRot * steps[0].turn;
+                steps.RemoveAt(0);
+            }
+            if (steps.Count == 0)
+            {
+                Snap();
+                return;
+            }
+            Vector3 pos = basePos;
+            Quaternion rot = baseRot;
+            foreach (Step step in steps)
+            {
+                float v = Mathf.Clamp01((Time.unscaledTime - step.start) / DelayTime);
+                v = Mathf.Pow(v, Pow);
+                pos += step.move * v;
+                rot = rot * Quaternion.Slerp(Quaternion.identity, step.turn, v);
+            }
             Transform t = gameObject.transform;
-            t.position = fromPos + (toPos - fromPos) * v;
-            t.rotation = Quaternion.Slerp(fromRot, toRot, v);
+            t.position = pos;
+            t.rotation = rot;
         }
 
+        // 从跟随点当前的位置追向 (新) 目标
         private void BeginChase()
         {
-            fromPos = gameObject.transform.position;
-            fromRot = gameObject.transform.rotation;
-            toPos = _target.position;
-            toRot = _target.rotation;
-            startTime = Time.unscaledTime;
+            steps.Clear();
+            basePos = toPos = gameObject.transform.position;
+            baseRot = toRot = gameObject.transform.rotation;
         }
 
         private void Snap()
         {
-            fromPos = toPos;
-            fromRot = toRot;
+            steps.Clear();
+            basePos = toPos = _target.position;
+            baseRot = toRot = _target.rotation;
             gameObject.transform.position = toPos;
             gameObject.transform.rotation = toRot;
         }
