@@ -56,7 +56,8 @@ namespace TelnoLio.Tests
             {
                 got[0].ReleaseRef();
                 got[0].ReleaseRef();
-                for (int i = 0; i < 150; i++)
+                // the pool's sweep clock may stand ahead from an earlier scene (the clock restarts per scene)
+                for (int i = 0; i < 3000 && null != dep.res; i++)
                 {
                     Host.Frame();
                     TimeHelper.Update();
