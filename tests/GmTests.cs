@@ -156,5 +156,34 @@ namespace TelnoLio.Tests
             Assert.Same(role, Zero.TelnoLio.Game.GameCameraManager.Instance.cameraCaster.target);
             Assert.NotNull(GameObject.Find("DynamicLoadMgr/LoadedPrefabs/block_a(Clone)"));
         }
+
+        [Fact]
+        public void PrintItemsListTheScenesShadersAndTheGraphicsDevice()
+        {
+            StartClient();
+            OpenPanel();
+            Click("0 单机模式/...");
+            Click("进入场景");
+            Click("执行");
+            MMO.SC.Zealot z = (MMO.SC.Zealot)MMO.SC.SCVMgr.Instance.GenSCV(MMO.SC.SCDefine.ZealotType);
+            MMO.SC.OB ob = MMO.SC.SCVMgr.Instance.GenOB();
+            ob.modelPath = 1101; ob.matPath = 1102; ob.animPath = 1103;
+            z.ReadyToWork(ob);
+            Host.Frames(30);
+            Click("返回");
+            Click("2 图形/...");
+            Click("0 场景/...");
+            Click("0 Shader/...");
+            Click("打印使用到的 Shader");
+            Assert.True(Shows("执行完毕"));
+            Assert.Contains("Mat: SceneMat, Shader: Diffuse", log);
+            Assert.Contains("Mat: ZealotMat, Shader: Diffuse", log);
+
+            Click("返回"); Click("返回"); Click("返回");
+            Click("3 其它/...");
+            Click("0 信息/...");
+            Click("打印显卡信息");
+            Assert.Contains("graphicsDeviceName: Null Device", log);
+        }
     }
 }
