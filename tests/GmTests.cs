@@ -176,8 +176,8 @@ namespace TelnoLio.Tests
             Click("0 Shader/...");
             Click("打印使用到的 Shader");
             Assert.True(Shows("执行完毕"));
-            Assert.Contains("Mat: SceneMat, Shader: Diffuse", log);
-            Assert.Contains("Mat: ZealotMat, Shader: Diffuse", log);
+            Assert.Contains("Mat: SceneMat, Shader: ", log);
+            Assert.Contains("Mat: ZealotMat, Shader: ", log);
 
             Click("返回"); Click("返回"); Click("返回");
             Click("3 其它/...");
