@@ -40,6 +40,16 @@ namespace TelnoLio.Tests
             Host.Frames(3);
         }
 
+        // the client started, GM 面板 → 单机模式 → 进入场景 → 执行
+        void EnterOfflineScene()
+        {
+            StartClient();
+            OpenPanel();
+            Click("0 单机模式/...");
+            Click("进入场景");
+            Click("执行");
+        }
+
         [Fact]
         public void PageUpOpensTheWholeMenuWithoutLuaAndExpandTakesTheInputAgain()
         {
@@ -146,11 +156,7 @@ namespace TelnoLio.Tests
         [Fact]
         public void OfflineSceneStreamsInTheBlockNearTheMainRoleTheCameraFollows()
         {
-            StartClient();
-            OpenPanel();
-            Click("0 单机模式/...");
-            Click("进入场景");
-            Click("执行");
+            EnterOfflineScene();
             Host.Frames(20);
             var role = MMO.SC.SCVMgr.Instance.scvPool.Find("Role_1");
             Assert.Same(role, Zero.TelnoLio.Game.GameCameraManager.Instance.cameraCaster.target);
@@ -160,11 +166,7 @@ namespace TelnoLio.Tests
         [Fact]
         public void PrintItemsListTheScenesShadersAndTheGraphicsDevice()
         {
-            StartClient();
-            OpenPanel();
-            Click("0 单机模式/...");
-            Click("进入场景");
-            Click("执行");
+            EnterOfflineScene();
             MMO.SC.Zealot z = (MMO.SC.Zealot)MMO.SC.SCVMgr.Instance.GenSCV(MMO.SC.SCDefine.ZealotType);
             MMO.SC.OB ob = MMO.SC.SCVMgr.Instance.GenOB();
             ob.modelPath = 1101; ob.matPath = 1102; ob.animPath = 1103;
