@@ -90,8 +90,8 @@ public class DebugMgr : MonoBehaviour
 		if (!mDisplay)
 			return;
 
-		// The scale matrix must be reset before leaving OnGUI; the early return when the submenu
-		// is closed leaves it scaled.
+		// The scale matrix must be reset before leaving OnGUI, on the early return when the submenu
+		// is closed too.
 		if (Application.isMobilePlatform)
 			GUI.matrix = Matrix4x4.Scale(new Vector3(mDpiFactor,mDpiFactor,mDpiFactor));
 
@@ -105,6 +105,8 @@ public class DebugMgr : MonoBehaviour
 		if (!mToggleSubItems)
 		{	
 			GUILayout.EndHorizontal();
+			if( Application.isMobilePlatform )
+				GUI.matrix = Matrix4x4.identity;
 			return;
 		}
 		OnGUI_DebugBtns();

@@ -205,10 +205,9 @@ public class DynamicLoadMgr : MonoBehaviour
                 , delegate (LoadResult res)
                 {
                     _loadingCnt--;
-                    // The loaded asset is queued even if it is not a GameObject. The instantiate
-                    // step discards null entries. A failed load is remembered so that its objects
-                    // are dropped from the activation queue.
-                    if (null == res.item)
+                    // A failed load, or an asset that is not a GameObject, is remembered so that
+                    // its objects are dropped from the activation queue.
+                    if (null == res.item || null == (res.item.res as GameObject))
                         _failedSet.Add(prefabName);
                     else if(null != _instantiatePendingQueue)
                         _instantiatePendingQueue.Enqueue(res.item.res as GameObject);

@@ -631,7 +631,7 @@ public partial class GMPanel : MonoBehaviour
             Material[] current = mr.sharedMaterials;
             foreach (Material mat in current)
             {
-                mats.Add(mat);
+                if (mat != null) mats.Add(mat);
             }
         }
         foreach (Material mat in mats)
@@ -664,8 +664,10 @@ public partial class GMPanel : MonoBehaviour
         foreach (MeshFilter mf in mfs)
         {
             Renderer mr = mf.GetComponent<Renderer>();
+            // A mesh without a renderer has no bounds to fit the cube to.
+            if (mr == null) continue;
             // 跳过天空盒
-            if (mr.sharedMaterial.shader.name.ToLower().IndexOf("skybox") != -1)
+            if (mr.sharedMaterial != null && mr.sharedMaterial.shader.name.ToLower().IndexOf("skybox") != -1)
             {
                 continue;
             }
@@ -679,6 +681,7 @@ public partial class GMPanel : MonoBehaviour
             trans.localScale = mr.bounds.size;
             mf.sharedMesh = cubeMesh;
         }
+        Destroy(go);
     }
 
     private void ToogleLightProbe()
@@ -744,7 +747,12 @@ public partial class GMPanel : MonoBehaviour
         // The first call scales by the factor, e.g. 0.5 on 1920x1080 gives 960x540 and saves the
         // size; the next call ignores the factor and restores the saved size. Always sets full
         // screen.
-        float scale = Convert.ToSingle(mCurArgs[1]);
+        float scale;
+        if (!CheckArgsLen(2) || !float.TryParse(mCurArgs[1], out scale))
+        {
+            mCurResult = "指令错误参数错误";
+            return;
+        }
         int width = oldwidth;
         int height = oldheight;
         if (!hasscale)
@@ -764,7 +772,12 @@ public partial class GMPanel : MonoBehaviour
 
     private void SetAALv()
     {
-        int lv = Convert.ToInt32(mCurArgs[1]);
+        int lv;
+        if (!CheckArgsLen(2) || !int.TryParse(mCurArgs[1], out lv))
+        {
+            mCurResult = "指令错误参数错误";
+            return;
+        }
 
         QualitySettings.antiAliasing = lv;
         SetCurResult("设置完毕，当前：" + QualitySettings.antiAliasing);

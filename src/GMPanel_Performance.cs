@@ -286,11 +286,11 @@ partial class GMPanel
         foreach (Transform tran in trans)
         {
             GameObject go = tran.gameObject;
-            // The panel, cameras with their parents and the debug manager are kept so the scene
+            // The panel, cameras and the debug manager are kept with their parents so the scene
             // can still be viewed and controlled.
-            if (go.GetComponent<GMPanel>() != null) continue;
+            if (go.GetComponentInChildren<GMPanel>(true) != null) continue;
             if (go.GetComponentInChildren<Camera>(true) != null) continue;
-            if (go.GetComponent<DebugMgr>() != null) continue;
+            if (go.GetComponentInChildren<DebugMgr>(true) != null) continue;
             Destroy(tran.gameObject);
         }
     }

@@ -7,13 +7,14 @@ public class RenderDepthTex : MonoBehaviour
 
     public DepthTextureMode depthTextureMode = DepthTextureMode.Depth;
     /// <summary>
-    /// Start always forces Depth. The public field takes effect only in the editor Update.
+    /// Start applies the public field to this camera; in the editor Update also applies it to the
+    /// camera being rendered.
     /// </summary>
     private void Start()
     {
         var camera = GetComponent<Camera>();
         if (null != camera)
-            camera.depthTextureMode = DepthTextureMode.Depth;
+            camera.depthTextureMode = depthTextureMode;
     }
 
     void Update()

@@ -107,12 +107,15 @@ namespace TelnoLio.Tests
         [Fact]
         public void DestroyingAllObjectsKeepsTheCamerasWithTheirParents()
         {
+            // a debug manager placed in the scene under another object
+            GameObject.Find("DebugMgr").transform.SetParent(new GameObject("Tools").transform);
             OpenPanel();
             Click("1 性能/...");
             Click("3 销毁/...");
             Click("销毁所有 GameOBject");
             Assert.NotNull(GameObject.Find("URoot/UICamera"));
             Assert.Null(GameObject.Find("URoot/Canvas"));
+            Assert.NotNull(GameObject.Find("Tools/DebugMgr"));
         }
 
         [Fact]

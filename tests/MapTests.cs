@@ -75,10 +75,15 @@ namespace TelnoLio.Tests
         public void SceneryStreamsInTheBlockNearTheCasterOnly()
         {
             // a copy of the scene under resRoot whose near block also names a prefab that is not there
+            // and one whose bundle holds no GameObject
             string scene = "Zero/Map/Scene/u_s1001.assetbundle/u_s1001.unity";
             var doc = JsonNode.Parse(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, scene)));
             var objs = doc[1]["children"][0]["components"][1]["ObjDatas"].AsArray();
             objs.Insert(0, JsonNode.Parse("{ \"prefabName\": \"block_missing\", \"areaName\": \"Area\", \"goName\": \"Lost1\" }"));
+            objs.Insert(0, JsonNode.Parse("{ \"prefabName\": \"block_note\", \"areaName\": \"Area\", \"goName\": \"Note1\" }"));
+            string note = Path.Combine(FileUtils.resRoot, "Zero/Map/Prefab/u_s1001/block_note.assetbundle/block_note.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(note));
+            File.WriteAllText(note, "not a prefab");
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(FileUtils.resRoot, scene)));
             File.WriteAllText(Path.Combine(FileUtils.resRoot, scene), doc.ToJsonString());
 
@@ -89,7 +94,7 @@ namespace TelnoLio.Tests
 
             var loaded = GameObject.Find("DynamicLoadMgr/LoadedPrefabs").transform;
             var tree = loaded.Find("block_a(Clone)/Area/Tree1").gameObject;
-            // activated behind the object whose prefab failed to load, with its lightmap 0
+            // activated behind the objects whose prefab failed to load, with its lightmap 0
             Assert.True(tree.activeSelf && loaded.Find("block_a(Clone)/Area/Rock1").gameObject.activeSelf);
             Assert.Equal(0, tree.GetComponent<MeshRenderer>().lightmapIndex);
             Assert.Equal(LayerType.Layer_CullLv3_L, tree.layer);
