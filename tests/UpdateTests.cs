@@ -195,6 +195,31 @@ namespace TelnoLio.Tests
             Assert.Equal(DLCUpdater.DLC_DownloadOK, result);
             Assert.Equal(2048, size);
             Assert.Equal(2048, new FileInfo(FileUtils.resRoot + "/Zero/d.bytes").Length);
+
+            // dlc 2 is asked for while a file of dlc 1 is in flight: that file's failure is not dlc 2's
+            Write("dlc2/Zero/e.bytes", "e");
+            _server.Dispose();
+            using (var server = new UpdateServer.UpdateServer(_root))
+            {
+                DriverConfig.urlList = new UrlList { updateUrl = server.url, updatePacakgeUrl = server.url };
+                _mgr.InitLocalVersion(list);
+                _mgr.InitLoadVersion(list);
+                string d = FileUtils.resRoot + "/Zero/d.bytes";
+                File.Delete(d);
+                Directory.CreateDirectory(d);
+                int second = -1;
+                bool inFlight = false;
+                DLCUpdater.DownloadDLC(1, null, r => result = r, (text, p) => inFlight = true);
+                Until(() => inFlight);
+                DLCUpdater.DownloadDLC(2, null, r => second = r, null);
+                DLCUpdater.HoldDownload();
+                Until(() => log.Contains("GameUpdater [1]"));
+                Directory.Delete(d);
+                DLCUpdater.ResumeDownload();
+                Until(() => second != -1);
+                Assert.Equal(DLCUpdater.DLC_DownloadOK, second);
+                Assert.Equal("e", File.ReadAllText(FileUtils.resRoot + "/Zero/e.bytes"));
+            }
         }
 
         [Fact]

@@ -311,6 +311,7 @@ namespace MMO {
                 var curPkgProg = pkgUpdatedProg;
                 yield return StartCoroutine(
                     GameUpdater.DownloadPkgAndUpdate(pkgEntry.filePath, (pkgFilePath) => {
+                        pkgDownloadedSize += pkgEntry.byteSize;
                         updateTips = string.Format("{0} / {1}KB", (int)Mathf.Floor(pkgDownloadedSize / 1024), (int)Mathf.Ceil(pkgTotalSize / 1024));// 显示整数
                         pkgUpdatedProg = curPkgProg + (float)pkgEntry.byteSize / (float)pkgTotalSize;
                         onUpdateProgress();

@@ -12,10 +12,10 @@ namespace MMO
             get { return _keepme; }
             set
             {
-                // The transform is cached with the object, so assigning null throws here and
+                // The transform is cached with the object; assigning null clears both, so
                 // keepme_tr is never left stale.
                 _keepme = value;
-                _keepme_tr = _keepme.transform;
+                _keepme_tr = _keepme != null ? _keepme.transform : null;
             }
         }
 

@@ -27,7 +27,7 @@ namespace Zero.TelnoLio.Base
         static System.Action<string,float> _onDownloadProgress;
         static string GenProgress(int count,int size,out float progress)
         {
-            progress = 1f * count / size;
+            progress = size > 0 ? 1f * count / size : 1f;
             if(size > 1024 * 1024)return string.Format("{0:F}/{1:F}M", count / 1024f/ 1024f, size / 1024f/ 1024f);
             if(size > 1024)return string.Format("{0:F}/{1:F}K", count / 1024f, size / 1024f);
             return string.Format("{0}/{1}B", count, size);
@@ -59,7 +59,7 @@ namespace Zero.TelnoLio.Base
             }
             _onDownloaded = onDownloaded;
             _onDownloadProgress = onDownloadProgress;
-            if(_onDownloadProgress != null)
+            if(_onDownloadProgress != null && _size > -1)
             {
                 float progress;
                 string progStr = GenProgress(_count, _size, out progress);

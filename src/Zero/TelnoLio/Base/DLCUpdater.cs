@@ -29,6 +29,7 @@ namespace Zero.TelnoLio.Base
         private static bool _loading;
         private static int _loadDLC;
         private static int _loadSize;
+        private static int _downloadId;
         private static bool _hold;
         private static Action<int> _onSize;
         private static Action<int> _onDownloaded;
@@ -166,11 +167,11 @@ namespace Zero.TelnoLio.Base
 
         /// <summary>
         /// Progress is count/size as a float. For example, count 1572864 and size 3145728 give
-        /// "1.50/3.00M" and 0.5. A size of 0 gives NaN or infinity.
+        /// "1.50/3.00M" and 0.5. A size of 0 (nothing to download) gives 1.
         /// </summary>
         private static string GenProgress(int count, int size, out float progress)
         {
-            progress = 1f * count / size;
+            progress = size > 0 ? 1f * count / size : 1f;
 
             if (size > 1024 * 1024) return $"{count / 1024.0f / 1024.0f:F}/{size / 1024.0f / 1024.0f:F}M";
             if (size > 1024) return $"{count / 1024.0f:F}/{size / 1024.0f:F}K";
@@ -219,6 +220,9 @@ namespace Zero.TelnoLio.Base
             // Set before the first yield so that ShutDownloadDLC can stop this coroutine while the
             // version file is still loading.
             _loading = true;
+            // Files still in flight from a download shut down before this one see another id and
+            // stay silent.
+            var id = ++_downloadId;
             ZLogger.Error("StartToUpdate ({0})", dlc);
             var path = string.Format(DriverCommPaths.GameVersionPkgFilePath, dlc);
             string serverVersionContent = null;
@@ -287,6 +291,7 @@ namespace Zero.TelnoLio.Base
                         GameUpdater.UpdateFile(resEntry.filePath,
                             content =>
                             {
+                                if (id != _downloadId) return;
                                 var reallySize = Mathf.FloorToInt(content.Length);
 
                                 if (fileSize != reallySize)
@@ -311,6 +316,7 @@ namespace Zero.TelnoLio.Base
                             },
                             state =>
                             {
+                                if (id != _downloadId) return;
                                 var tmp = _onDownloaded;
                                 ShutDownloadDLC();
                                 if (tmp != null) tmp(DLC_DownloadFailed);
@@ -318,6 +324,7 @@ namespace Zero.TelnoLio.Base
                             },
                             progress =>
                             {
+                                if (id != _downloadId) return;
                                 if (_onDownloadProgress != null)
                                 {
                                     float totalProgress;

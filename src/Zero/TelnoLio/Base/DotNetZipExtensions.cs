@@ -52,10 +52,11 @@ namespace Zero.TelnoLio.Base
                     var pfoldername = fullName.Substring(0, fullName.LastIndexOf('/'));
                     Zero.Plugins.Utils.FileUtils.MakeSureDirExists(pfoldername);
                     // FileMode.Create overwrites existing files.
-                    System.IO.FileStream fs = new System.IO.FileStream(fullName, System.IO.FileMode.Create);
-                    System.IO.BinaryWriter bw = new System.IO.BinaryWriter(fs);
-                    bw.Write(ms.ToArray()); //将内存中的文件写入磁盘
-                    fs.Close();
+                    using (System.IO.FileStream fs = new System.IO.FileStream(fullName, System.IO.FileMode.Create))
+                    {
+                        System.IO.BinaryWriter bw = new System.IO.BinaryWriter(fs);
+                        bw.Write(ms.ToArray()); //将内存中的文件写入磁盘
+                    }
                     ms.Close();
 
 
