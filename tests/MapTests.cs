@@ -50,6 +50,17 @@ namespace TelnoLio.Tests
             Assert.Equal(new Vector2(50, 50), map.GetOnScreenPos(new Vector3(15, 0, 5), 100, 100));
             Assert.True(map.RayFromMatrix4x4(50, 50, 100, 100, out var ground) && ground == new Vector3(15, 0, 5));
 
+            // another map, then this one again before the other has loaded: the shown scene stays, the other goes
+            string other = Path.Combine(FileUtils.resRoot, "Zero/Map/Scene/u_s1002.assetbundle/u_s1002.unity");
+            Directory.CreateDirectory(Path.GetDirectoryName(other));
+            File.Copy(Path.Combine(Application.streamingAssetsPath, "Zero/Map/Scene/u_s1001.assetbundle/u_s1001.unity"), other);
+            map.StartLoad(new MapData { MapPath = "Zero/Map/Scene/u_s1002" });
+            map.StartLoad(U1001(() => called++));
+            for (int i = 0; i < 40 && !map.Done; i++) Host.Frame();
+            Host.Frames(5);
+            Assert.Equal(2, called);
+            Assert.Equal(2, SceneManager.sceneCount);
+
             map.Dispose();
             Host.Frame();
             Assert.Equal(1, SceneManager.sceneCount);

@@ -49,6 +49,7 @@ namespace Zero.TelnoLio.Game
         #endregion
         
         System.Action _action;
+        Coroutine _delayCb;
 
         System.Collections.Generic.Dictionary<string, GameObject> _obstacles;
         
@@ -166,8 +167,15 @@ namespace Zero.TelnoLio.Game
             _done = false;
 
             // The previous scene is remembered so that _MapOK can release it only after the new
-            // one has loaded, which keeps a scene on screen the whole time.
-            _lastMapItem = _mapItem;
+            // one has loaded, which keeps a scene on screen the whole time. A new scene that has
+            // not loaded yet is dropped, and the one on screen stays the previous scene.
+            if (_mapOK)
+                _lastMapItem = _mapItem;
+            else if (_mapItem != null)
+            {
+                _mapItem.Dispose(null);
+                _mapItem = _lastMapItem;
+            }
 
             //地图
             _mapPath = _md.MapPath;
@@ -362,7 +370,7 @@ namespace Zero.TelnoLio.Game
             // 延迟回调
             if (_sameMap)
             {
-                CoroutineHelper.Instance.StartCoroutine(DelaySceneCb());
+                _delayCb = CoroutineHelper.Instance.StartCoroutine(DelaySceneCb());
             }
             else
             {
@@ -580,6 +588,12 @@ namespace Zero.TelnoLio.Game
                 return;
             _loading = false;
 
+            // the delayed callback of a reused scene must not finish the next load
+            if (_delayCb != null)
+            {
+                CoroutineHelper.Instance.StopCoroutine(_delayCb);
+                _delayCb = null;
+            }
             if (!string.IsNullOrEmpty(_navMeshPath))
             {
                 ResManager.Instance.CancelLoadRes(_navMeshPath, _NavMeshOK);
