@@ -24,6 +24,11 @@ namespace TelnoLio.Tests
             var back = (Dictionary<string, List<string>>)SerializerUtils.BinaryDerialize(SerializerUtils.BinarySerialize(deps));
             Assert.Equal(deps["Zero/UI/A"], back["Zero/UI/A"]);
             Assert.Null(SerializerUtils.BinaryDerialize(new byte[] { 1, 2, 3 }));
+            // a save file that does not read back is closed again, so it can be written
+            string bad = Path.Combine(device, "bad.bin");
+            File.WriteAllBytes(bad, new byte[] { 1, 2, 3 });
+            Assert.Null(SerializerUtils.LoadFile(bad));
+            new FileStream(bad, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 
         [Fact]

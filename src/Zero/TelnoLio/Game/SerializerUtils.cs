@@ -88,7 +88,7 @@ namespace Zero.TelnoLio.Game
 
             try
             {
-                FileStream fStream = new FileStream(savePath, FileMode.Create);
+                using FileStream fStream = new FileStream(savePath, FileMode.Create);
                 BinaryFormatter bf = new BinaryFormatter();
                 
                 bf.Serialize(fStream, obj);
@@ -115,7 +115,7 @@ namespace Zero.TelnoLio.Game
             {
                 try
                 {
-                    FileStream fStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+                    using FileStream fStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
                     BinaryFormatter bf = new BinaryFormatter();
                     bf.Binder = new UBinder();
                     obj = bf.Deserialize(fStream);
