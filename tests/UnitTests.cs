@@ -9,7 +9,7 @@ namespace TelnoLio.Tests
     public class UnitTests : TestScene
     {
         // ids in Settings/StrForCS.txt
-        const int Model = 1101, Mat = 1102, Anim = 1103, Weapon = 1104, Wing = 1105, Ride = 1106, BurnShader = 1109;
+        const int Model = 1101, Mat = 1102, Anim = 1103, Weapon = 1104, Wing = 1105, Ride = 1106, Hair = 1107, BaseBone = 1108, BurnShader = 1109;
 
         // The start's UMain brings the Duck module up: the loader and SCVMgr, updated each frame.
         public UnitTests()
@@ -52,6 +52,19 @@ namespace TelnoLio.Tests
             z.Ride(true);
             Assert.Same(back, model.parent);
             Assert.Equal(1.8f * 0.6f + 1.2f, z.height, 3);
+
+            // on a base skeleton the body and hair merge into one mesh; the next combine destroys the old one
+            var merged = new Mesh[2];
+            for (int i = 0; i < 2; i++)
+            {
+                OB ob = SCVMgr.Instance.GenOB();
+                ob.modelPath = Model; ob.hairPath = Hair; ob.modelBaseBonePath = BaseBone;
+                z.ReadyToWork(ob);
+                Host.Frames(30);
+                merged[i] = z.GetMount("body").GetComponent<SkinnedMeshRenderer>().sharedMesh;
+            }
+            Assert.False(ReferenceEquals(null, merged[0]));
+            Assert.True(merged[0] == null && merged[1] != null);
         }
 
         [Fact]

@@ -20,6 +20,7 @@ namespace MMO.SC
         private bool _inRide = false;
         private Transform _backTr;
         private GameObject _baseBoneGo;
+        private Mesh _combinedMesh;
         private GameObject _model;
         private GameObject _weaponGo1;
         private GameObject _weaponGo2;
@@ -612,7 +613,9 @@ namespace MMO.SC
             CombineSkinMesh(targetSkinningMesh, combineInstances, materials, bones);
         }
         private void CombineSkinMesh(SkinnedMeshRenderer targetSmr, List<CombineInstance> combineInstances, List<Material> materials, List<Transform> bones) {
-            targetSmr.sharedMesh = new Mesh();
+            // The mesh of this unit's previous combine is no longer drawn by anything.
+            if (_combinedMesh != null) Object.Destroy(_combinedMesh);
+            targetSmr.sharedMesh = _combinedMesh = new Mesh();
             // mergeSubMeshes false keeps one submesh per instance, each paired with the material
             // at the same index. useMatrices false ignores instance transforms. Each instance
             // takes only submesh 0 of its source.
