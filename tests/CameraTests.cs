@@ -54,6 +54,13 @@ namespace TelnoLio.Tests
             Host.Frames(20);
             Near(to, Pos);
             Assert.Equal(1, calls);
+
+            // an orbit out along the line from its centre ends there too
+            gcm.transform.position = new Vector3(2, 2, 1);
+            gcm.GlobalRotateByVector3(new Vector3(4, 4, 2), Vector3.zero, 0.5f, 1f, () => calls++);
+            Host.Frames(20);
+            Near(new Vector3(4, 4, 2), Pos);
+            Assert.Equal(2, calls);
         }
 
         [Fact]

@@ -139,7 +139,9 @@ namespace Zero.TelnoLio.Game
 			RenderTexture m_mainCameraRenderTexture = MainCameraRenderTexture;
 
 			// ReadPixels copies from RenderTexture.active. The wait until the end of the frame
-			// lets the camera render into the texture first.
+			// lets the camera render into the texture first. The texture of an earlier shot goes.
+			if (m_mainCameraTexture != null)
+				Destroy (m_mainCameraTexture);
 			m_mainCameraTexture = new Texture2D (m_mainCameraRenderTexture.width, m_mainCameraRenderTexture.height);
 			RenderTexture.active = m_mainCameraRenderTexture;
 			m_mainCameraTexture.ReadPixels (new Rect (0, 0, m_mainCameraRenderTexture.width, m_mainCameraRenderTexture.height), 0, 0);
@@ -621,8 +623,9 @@ namespace Zero.TelnoLio.Game
 						if (cat.axis == Vector3.zero) cat.axis = Vector3.up;
 						// Acos of the dot of two unit vectors gives the radians between them,
 						// converted here to degrees, from 0 to 180. The swing therefore always
-						// takes the shorter way round.
-						cat.angle = Mathf.Acos(Vector3.Dot(cat.from.normalized, cat.dir)) / Mathf.PI * 180;
+						// takes the shorter way round. Rounding can push the dot just past ±1, so it is
+						// clamped.
+						cat.angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(cat.from.normalized, cat.dir), -1f, 1f)) / Mathf.PI * 180;
 						break;
 				}
 				switch (cat.cat)
