@@ -66,8 +66,8 @@ namespace MMO.SC.Flag
         static public int Hash2ID(int hash)
         {
             int id = -1;
-            // TryGetValue sets the value to 0 on a miss, so an unknown hash returns 0, not -1.
-            _hash2id.TryGetValue(hash, out id);
+            // TryGetValue sets the value to 0 on a miss, so an unknown hash is set back to -1.
+            if (!_hash2id.TryGetValue(hash, out id)) id = -1;
             return id;
         }
 
@@ -77,8 +77,8 @@ namespace MMO.SC.Flag
         static public int ID2Hash(int id)
         {
             int hash = -1;
-            // As above, an unknown id returns 0.
-            _id2hash.TryGetValue(id, out hash);
+            // As above, an unknown id returns -1.
+            if (!_id2hash.TryGetValue(id, out hash)) hash = -1;
             return hash;
         }
     }
