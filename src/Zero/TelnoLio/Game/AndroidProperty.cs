@@ -67,7 +67,7 @@ namespace Zero.TelnoLio.Game
                 string retStr = NativeProxy.Instance.CommonCallNative("UtilsManager.getWifiInfo", "");
                 string[] strs = retStr.Split(':');
                 int n = strs.Length;
-                // without Wi-Fi there is no name, speed and strength to read
+                // Without Wi-Fi there is no name, speed and strength to read.
                 if (n < 3) return;
                 DeviceInfo.WifiName = string.Join(":", strs, 0, n - 2);
                 DeviceInfo.WifiSpeed = int.Parse(strs[n - 2]);

@@ -588,7 +588,7 @@ namespace Zero.TelnoLio.Game
                 return;
             _loading = false;
 
-            // the delayed callback of a reused scene must not finish the next load
+            // The delayed callback of a reused scene must not finish the next load.
             if (_delayCb != null)
             {
                 CoroutineHelper.Instance.StopCoroutine(_delayCb);
