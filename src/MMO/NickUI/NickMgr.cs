@@ -44,9 +44,8 @@ namespace MMO.NickUI
 
         private NickMgr()
         {
-            _nickLayer = GameObject.Find("URoot/Canvas/NickLayer").transform;
-            // GameObject.Find already returns null when the path is missing, so reading .transform
-            // first throws before this check runs.
+            // GameObject.Find returns null when the path is missing, so the layer is null then.
+            _nickLayer = GameObject.Find("URoot/Canvas/NickLayer")?.transform;
             if (_nickLayer == null)
             {
                 Zero.TelnoLio.Base.ZLogger.Error("NickLayer 找不到");

@@ -144,6 +144,8 @@ namespace MMO.NickUI
                 _cloudText.text = "";
                 _cloudRect.sizeDelta = Vector2.zero;
                 _cloudBg.gameObject.SetActive(false);
+                // Every slot but the fixed blood bar takes no height until its content is set again.
+                Array.Clear(_height, 1, _num - 1);
                 // Forced so every slot is repositioned after the widgets shrink to zero.
                 RePos(true);
             }
@@ -161,6 +163,9 @@ namespace MMO.NickUI
                 _iconIndex1 = 0;
                 _atlasIndex1 = 0;
                 _cloudTxt= "";
+                _effectIndex = 0;
+                _bloodIndex = 0;
+                _rate = 1f;
             }
             return this;
         }
@@ -322,7 +327,7 @@ namespace MMO.NickUI
                     _realm.gameObject.SetActive(true);
                     _realmRect.sizeDelta = new Vector2(_realm.preferredWidth * _realmScale, _realm.preferredHeight * _realmScale);
                     ReRealm();
-                    RePos();
+                    RePos(true);
                 });
             }
             else
@@ -606,7 +611,7 @@ namespace MMO.NickUI
                         _height[5] = _image.preferredHeight * scale;
                         _imageRect.sizeDelta = new Vector2(_image.preferredWidth * scale, _image.preferredHeight * scale);
                         _ready[5] = true;
-                        RePos();
+                        RePos(true);
                     });
                 }
             }
@@ -630,7 +635,7 @@ namespace MMO.NickUI
                     _height[7] = _image1.preferredHeight * scale;
                     _imageRect1.sizeDelta = new Vector2(_image1.preferredWidth * scale, _image1.preferredHeight * scale);
                     _ready[7] = true;
-                    RePos();
+                    RePos(true);
                 });
             }
             else
@@ -687,7 +692,7 @@ namespace MMO.NickUI
                 _height[8] = _cloudText.preferredHeight + 55;
                 _cloudRect.sizeDelta = new Vector2(Mathf.Max(115, _cloudText.preferredWidth + 30), _height[8]);
                 _cloudBg.SetActive(_cloudShow);
-                RePos();
+                RePos(true);
             }
             else
                 _cloudTxt = txt;

@@ -131,6 +131,8 @@ namespace MMO.NickUI
                 _image1.gameObject.SetActive(false); _imageRect1.sizeDelta = Vector2.zero;
                 _cloudText.text = ""; _cloudRect.sizeDelta = Vector2.zero;
                 _cloudBg.gameObject.SetActive(false);
+                // Every slot but the fixed blood bar takes no height until its content is set again.
+                Array.Clear(_height, 1, _num - 1);
 
                 RePos(true);
             }
@@ -140,6 +142,7 @@ namespace MMO.NickUI
                 _realmAtlas = 0; _realmIcon = 0; _realmScale = 0;
                 _iconIndex = 0; _atlasIndex = 0; _iconIndex1 = 0; _atlasIndex1 = 0;
                 _cloudTxt = "";
+                _effectIndex = 0; _bloodIndex = 0; _rate = 1.0f;
             }
 
             return this;
@@ -300,7 +303,7 @@ namespace MMO.NickUI
                         _realmRect.sizeDelta = new Vector2(_realm.preferredWidth * _realmScale,
                             _realm.preferredHeight * _realmScale);
                         ReRealm();
-                        RePos();
+                        RePos(true);
                     });
             else
             {
@@ -569,7 +572,7 @@ namespace MMO.NickUI
                             _height[5] = _image.preferredHeight * scale;
                             _imageRect.sizeDelta = new Vector2(_image.preferredWidth * scale, _image.preferredHeight * scale);
                             _ready[5] = true;
-                            RePos();
+                            RePos(true);
                         });
             }
             else
@@ -592,7 +595,7 @@ namespace MMO.NickUI
                         _height[7] = _image1.preferredHeight * scale;
                         _imageRect1.sizeDelta = new Vector2(_image1.preferredWidth * scale, _image1.preferredHeight * scale);
                         _ready[7] = true;
-                        RePos();
+                        RePos(true);
                     });
             }
             else
@@ -649,7 +652,7 @@ namespace MMO.NickUI
                 _height[8] = _cloudText.preferredHeight + 55;
                 _cloudRect.sizeDelta = new Vector2(Mathf.Max(115, _cloudText.preferredWidth + 30), _height[8]);
                 _cloudBg.SetActive(_cloudShow);
-                RePos();
+                RePos(true);
             }
             else
             {
