@@ -175,6 +175,17 @@ namespace TelnoLio.Tests
 
             view.isAutoShowHide = false;
             view.SetActive(true);
+
+            // a show before a delayed hide is due keeps the view
+            view.delayDisapperTime = 0.5f;
+            view.SetActive(false);
+            view.SetActive(true);
+            view.delayDisapperTime = 0;
+            Host.Frames(30);
+            Assert.True(go.activeSelf);
+
+            view.SetViewGO(null);
+            view.SetActive(false);                          // a hide with no view
         }
     }
 }

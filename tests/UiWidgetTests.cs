@@ -94,6 +94,12 @@ namespace TelnoLio.Tests
             pages.SetViewPage(3);
             Host.Frames(60);
             Assert.Equal(1f, scroll.horizontalNormalizedPosition, 3);
+
+            // a fourth page comes in while it rests on the second: pages sit at 0, 1/3, 2/3 and 1
+            pages.SetViewPage(2);
+            content.sizeDelta = new Vector2(1200, 200);
+            Host.Frames(60);
+            Assert.Equal(1f / 3, scroll.horizontalNormalizedPosition, 3);
         }
 
         [Fact]
@@ -129,7 +135,7 @@ namespace TelnoLio.Tests
             show.gameObject.AddComponent<ScrollRect>().content = content;
             var photo = show.gameObject.AddComponent<UPhotoShow>();
             photo.SetCamera(Camera.main);
-            Host.Frame();
+            Host.Frames(60);
             float y = content.localPosition.y;
 
             var e = new PointerEventData(EventSystem.current) { position = new Vector2(10, 10), pressPosition = new Vector2(10, 10) };
@@ -137,6 +143,11 @@ namespace TelnoLio.Tests
             e.position = new Vector2(10, 60);
             ExecuteEvents.Execute(show.gameObject, e, ExecuteEvents.dragHandler);
             Assert.Equal(y + 50, content.localPosition.y, 3);
+
+            // eased back, the pass goes on from where the drag began
+            ExecuteEvents.Execute(show.gameObject, e, ExecuteEvents.endDragHandler);
+            Host.Frames(12);
+            Assert.InRange(content.localPosition.y, y, y + 5);
         }
 
         [Fact]

@@ -171,7 +171,8 @@ namespace Zero.TelnoLio.UI
         }
         private void AddCanvas(GameObject go, int order)
         {
-            var cd = go.AddComponent<CanvasDepth>();
+            var cd = go.GetComponent<CanvasDepth>();
+            if (cd == null) cd = go.AddComponent<CanvasDepth>();
             cd.SetLayerAndOrder("TopLayer", order, true);
         }
 
@@ -245,6 +246,11 @@ namespace Zero.TelnoLio.UI
                         }
                     }
                 }
+                else if (isActive)
+                {
+                    // A show while a delayed hide is pending cancels the hide.
+                    EndDisappear();
+                }
             }
 
             // The camera frame is cleared on every hide request, even a delayed one, so the
@@ -274,7 +280,7 @@ namespace Zero.TelnoLio.UI
         public void ClearMainCameraLastFrameTex()
         {
             BaseLogger.Assert(_imgBg != null, "GameLoadingView _imgBg is null");
-            _imgBg.color = new Color(0.0f, 0.0f, 0.0f, 0.0f);
+            if (null != _imgBg) _imgBg.color = new Color(0.0f, 0.0f, 0.0f, 0.0f);
             GameCameraManager.Instance.RetsetMainCameraRenderTexture();
         }
 

@@ -18,7 +18,7 @@ public class UPhotoShow : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
     private bool pressed = false;
     private bool pressedFree = false;
 
-    private bool movingDirection = false;
+    private bool movingDirection = true;
     private bool moveWait = false;
 
     private Vector3 startDragInitPos = Vector3.zero;
@@ -186,7 +186,6 @@ public class UPhotoShow : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
         if (percent >= 1)
         {
             SetPos(startDragInit2Pos);
-            totalTimeMoving = 0;
             pressedFree = false;
         }
         else

@@ -44,9 +44,13 @@ public class USwitchScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHandl
     void Update()
     {
         // Rebuilds the page positions whenever the content width changes, e.g. after items are
-        // added.
+        // added, and keeps the page it rests on.
         if ((int)conteneRectTran.rect.width != (int)contentWith)
+        {
+            int page = pageHorizontal.IndexOf(targetHorizontal);
             InitValue();
+            SetViewPage(page + 1);
+        }
         if (!isDrag)
         {
             // Exponential approach; a higher smoothing value settles faster, with no fixed end
