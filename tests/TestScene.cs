@@ -35,6 +35,8 @@ namespace TelnoLio.Tests
 
         public virtual void Dispose()
         {
+            // a start half way through its loads would go on, through their callbacks, in the next scene: it ends in this one
+            if (log.Contains("Begin Load DepFile")) StartClient();
             Application.logMessageReceived -= _onLog;
             Host.Clear();
             Zero.TelnoLio.Base.ResManager.Instance.Clearup();   // unreferenced cached bundles came from this device
