@@ -1,5 +1,6 @@
 using UnityEngine;
 using DuckEngine.AB;
+using Zero.TelnoLio.Game;
 
 public class DuckItem
 {

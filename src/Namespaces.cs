@@ -1,5 +1,6 @@
 // Namespaces that files import with a using line but that hold none of the types the code uses.
 namespace ClientNet { }
+namespace DuckEngine.AB { }
 namespace ProtoRef.UI { }
 namespace Zero.Plugins.IO { }
 namespace Zero.Plugins.Security { }
