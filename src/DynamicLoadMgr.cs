@@ -148,7 +148,7 @@ public class DynamicLoadMgr : MonoBehaviour
         if (null == cc || null == cc.target)
             return;
 
-        var cam = cc.target.position;
+        var targetPos = cc.target.position;
         float minDist = float.MaxValue;
         DynamicLoadBlock touchedBlock = null;
         foreach (var block in _blocks)
@@ -156,8 +156,8 @@ public class DynamicLoadMgr : MonoBehaviour
             if (!block.enabled)
                 continue;
 
-            var b = block.transform.position;
-            float dist = Vector3.Distance(cam, b);
+            var blockPos = block.transform.position;
+            float dist = Vector3.Distance(targetPos, blockPos);
             if (dist > BlockTriggerRange)
             {
                 continue;
@@ -173,7 +173,7 @@ public class DynamicLoadMgr : MonoBehaviour
         if (null != touchedBlock)
         {
             //对最近的一个地块，创建对应的加载数据
-            touchedBlock.SortObjDatas(cam);
+            touchedBlock.SortObjDatas(targetPos);
             foreach (var od in touchedBlock.ObjDatas)
             {
                 _loadPendingQueue.TryEnqueue(od.prefabName);
@@ -287,21 +287,21 @@ public class DynamicLoadMgr : MonoBehaviour
                                 if (null != renderer)
                                 {
                                     //暂定根据直径来定
-                                    var l = renderer.bounds.extents.magnitude * 2;
+                                    var diameter = renderer.bounds.extents.magnitude * 2;
                                     // Diameter is twice the bounds' half-diagonal. For example,
                                     // extents (1,1,1) give about 3.46, which selects CullLv3.
                                     // Objects of 32 or more keep layer 0.
-                                    if (l < 1) //2^0
+                                    if (diameter < 1) //2^0
                                         go.layer = LayerType.Layer_CullLv1_L;
-                                    else if (l < 2) //2^1
+                                    else if (diameter < 2) //2^1
                                         go.layer = LayerType.Layer_CullLv2_L;
-                                    else if (l < 4)
+                                    else if (diameter < 4)
                                         go.layer = LayerType.Layer_CullLv3_L;
-                                    else if (l < 8) //2^3
+                                    else if (diameter < 8) //2^3
                                         go.layer = LayerType.Layer_CullLv4_L;
-                                    else if (l < 16) //2^4
+                                    else if (diameter < 16) //2^4
                                         go.layer = LayerType.Layer_CullLv5_L;
-                                    else if (l < 32) //2^5
+                                    else if (diameter < 32) //2^5
                                         go.layer = LayerType.Layer_CullLv6_L;
                                 }
                             }
