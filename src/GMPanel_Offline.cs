@@ -67,16 +67,16 @@ partial class GMPanel
         int actTp = Convert.ToInt32(mCurArgs[1]);
         // Missing trailing arguments are sent as 0, so shorter presets simply leave out wing, pet
         // and AI values.
-        int id1 = mCurArgs.Length > 2 ? Convert.ToInt32(mCurArgs[2]) : 0;
-        int id2 = mCurArgs.Length > 3 ? Convert.ToInt32(mCurArgs[3]) : 0;
-        int id3 = mCurArgs.Length > 4 ? Convert.ToInt32(mCurArgs[4]) : 0;
-        int id4 = mCurArgs.Length > 5 ? Convert.ToInt32(mCurArgs[5]) : 0;
-        int id5 = mCurArgs.Length > 6 ? Convert.ToInt32(mCurArgs[6]) : 0;
+        int weaponID = mCurArgs.Length > 2 ? Convert.ToInt32(mCurArgs[2]) : 0;
+        int clothID = mCurArgs.Length > 3 ? Convert.ToInt32(mCurArgs[3]) : 0;
+        int weaponID2 = mCurArgs.Length > 4 ? Convert.ToInt32(mCurArgs[4]) : 0;
+        int wingID = mCurArgs.Length > 5 ? Convert.ToInt32(mCurArgs[5]) : 0;
+        int petID = mCurArgs.Length > 6 ? Convert.ToInt32(mCurArgs[6]) : 0;
         int closeAI = mCurArgs.Length > 7 ? Convert.ToInt32(mCurArgs[7]) : 0;
 
         LuaFunction offline_AddRole = mapController.Get<LuaFunction>("Offline_AddRole");
 
-        offline_AddRole.Call(actTp, id1, id2, id3, id4, id5, closeAI);
+        offline_AddRole.Call(actTp, weaponID, clothID, weaponID2, wingID, petID, closeAI);
     }
 
     void AddRoleOnGUI()
