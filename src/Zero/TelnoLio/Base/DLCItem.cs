@@ -109,9 +109,9 @@ namespace Zero.TelnoLio.Base
                 _index = 0;
                 if(_onSize != null)
                 {
-                    System.Action<int> st = _onSize;
+                    System.Action<int> onSize = _onSize;
                     _onSize = null;
-                    st(_size);
+                    onSize(_size);
                 }
                 if(_onDownloadProgress != null)
                 {
@@ -123,9 +123,9 @@ namespace Zero.TelnoLio.Base
             }else{
                 if(_alive)
                 {
-                    System.Action<int> st = _onDownloaded;
+                    System.Action<int> onDownloaded = _onDownloaded;
                     DLCUpdaterVIP.KillDLC();
-                    if (st != null)st(4);
+                    if (onDownloaded != null)onDownloaded(4);
                 }
             }
             yield return true;
@@ -163,25 +163,25 @@ namespace Zero.TelnoLio.Base
                             CoroutineHelper.Instance.StartCoroutine(DLCDown());
                         }
                     };
-                    bool cacheChecking = false;
+                    bool upToDate = false;
                     if(resEntry.resType != GameResVerEntry.RT_NECESSARY && 
                         resEntry.resType != GameResVerEntry.RT_NULL)
                     {
                         if(!GameVersionMgr.Instance.IsNeedToUpdateWithServerEntry(resEntry.filePath,resEntry))
                         {
-                            cacheChecking = true;
+                            upToDate = true;
                         }
                     }
-                    if(!cacheChecking)
+                    if(!upToDate)
                     {
                         CoroutineHelper.Instance.StartCoroutine(GameUpdater.UpdateFile(resEntry.filePath,
                                                                                        onFileDownloaded,
                                                                                        (failedReason)=>{
                                                                                            if(_alive)
                                                                                            {
-                                                                                               var killedDLC = _onDownloaded;
+                                                                                               var onDownloaded = _onDownloaded;
                                                                                                DLCUpdaterVIP.KillDLC();
-                                                                                               if (killedDLC != null)killedDLC(failedReason);
+                                                                                               if (onDownloaded != null)onDownloaded(failedReason);
                                                                                            }
                                                                                        },
                                                                                        (progress)=>{
@@ -191,9 +191,9 @@ namespace Zero.TelnoLio.Base
                                                                                                {
                                                                                                    if(_onDownloadProgress != null)
                                                                                                    {
-                                                                                                       float progress2;
-                                                                                                       string progStr = GenProgress(_count + Mathf.FloorToInt(progress * resEntry.byteSize), _size, out progress2);
-                                                                                                       _onDownloadProgress(progStr, progress2);
+                                                                                                       float totalProgress;
+                                                                                                       string progStr = GenProgress(_count + Mathf.FloorToInt(progress * resEntry.byteSize), _size, out totalProgress);
+                                                                                                       _onDownloadProgress(progStr, totalProgress);
                                                                                                    }
                                                                                                }
                                                                                            }
@@ -206,9 +206,9 @@ namespace Zero.TelnoLio.Base
                         {
                             if(_onDownloadProgress != null)
                             {
-                                float p;
-                                string progStr = GenProgress(_count, _size, out p);
-                                _onDownloadProgress(progStr, p);
+                                float progress;
+                                string progStr = GenProgress(_count, _size, out progress);
+                                _onDownloadProgress(progStr, progress);
                             }
                         }
                         _index++;
@@ -219,14 +219,14 @@ namespace Zero.TelnoLio.Base
                     GameVersionMgr.Instance.MarkLoadDone();
                     if(_onDownloadProgress != null)
                     {
-                        float p;
-                        string progStr = GenProgress(_size, _size, out p);
-                        _onDownloadProgress(progStr, p);
+                        float progress;
+                        string progStr = GenProgress(_size, _size, out progress);
+                        _onDownloadProgress(progStr, progress);
                     }
                     
-                    System.Action<int> st = _onDownloaded;
+                    System.Action<int> onDownloaded = _onDownloaded;
                     DLCUpdaterVIP.KillDLC();
-                    if (st != null)st(0);
+                    if (onDownloaded != null)onDownloaded(0);
                 }
             }
             yield return true;
