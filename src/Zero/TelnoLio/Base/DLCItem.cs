@@ -226,7 +226,7 @@ namespace Zero.TelnoLio.Base
                     
                     System.Action<int> onDownloaded = _onDownloaded;
                     DLCUpdaterVIP.KillDLC();
-                    if (onDownloaded != null)onDownloaded(0);
+                    if (onDownloaded != null)onDownloaded(DLCUpdaterVIP.DLC_DownloadOK);
                 }
             }
             yield return true;
