@@ -39,9 +39,9 @@ namespace Zero.TelnoLio.Base
 
         public static int GetCurrentDLC()
         {
-            var l = GameVersionMgr.Instance.GetLocalConfigValue("dlcVersion");
-            if (l != null)
-                return Convert.ToInt32(l);
+            var value = GameVersionMgr.Instance.GetLocalConfigValue("dlcVersion");
+            if (value != null)
+                return Convert.ToInt32(value);
             return 0;
         }
 
@@ -56,9 +56,9 @@ namespace Zero.TelnoLio.Base
         /// </summary>
         public static int GetMaxDLC()
         {
-            var l = GameVersionMgr.Instance.GetLoadConfigValue("gameVersionNum");
-            if (l != null)
-                return Convert.ToInt32(l) - 1;
+            var value = GameVersionMgr.Instance.GetLoadConfigValue("gameVersionNum");
+            if (value != null)
+                return Convert.ToInt32(value) - 1;
             return 0;
         }
 
@@ -254,9 +254,9 @@ namespace Zero.TelnoLio.Base
                 {
                     // Cleared before the call so the size callback fires at most once per
                     // download.
-                    var fun = _onSize;
+                    var onSize = _onSize;
                     _onSize = null;
-                    fun(size);
+                    onSize(size);
                 }
 
                 if (_onDownloadProgress != null)
@@ -317,9 +317,9 @@ namespace Zero.TelnoLio.Base
                             state =>
                             {
                                 if (id != _downloadId) return;
-                                var tmp = _onDownloaded;
+                                var onDownloaded = _onDownloaded;
                                 ShutDownloadDLC();
-                                if (tmp != null) tmp(DLC_DownloadFailed);
+                                if (onDownloaded != null) onDownloaded(DLC_DownloadFailed);
                                 loading = false;
                             },
                             progress =>
@@ -349,16 +349,16 @@ namespace Zero.TelnoLio.Base
                 if (_loading)
                 {
                     GameVersionMgr.Instance.MarkConfig("dlcVersion", dlc.ToString());
-                    var fun = _onDownloaded;
+                    var onDownloaded = _onDownloaded;
                     ShutDownloadDLC();
-                    if (fun != null) fun(DLC_DownloadOK);
+                    if (onDownloaded != null) onDownloaded(DLC_DownloadOK);
                 }
             }
             else
             {
-                var fun = _onDownloaded;
+                var onDownloaded = _onDownloaded;
                 ShutDownloadDLC();
-                if (fun != null) fun(DLC_NoVersion);
+                if (onDownloaded != null) onDownloaded(DLC_NoVersion);
             }
         }
     }

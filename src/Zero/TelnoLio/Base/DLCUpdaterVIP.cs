@@ -23,11 +23,11 @@ namespace Zero.TelnoLio.Base
 
         public static int GetCurrentDLC()
         {
-            var l = GameVersionMgr.Instance.GetLocalConfigValue("dlcVersion");
-            var c = 0;
-            // A missing or non-numeric value leaves c at 0.
-            int.TryParse(l, out c);
-            return c;
+            var value = GameVersionMgr.Instance.GetLocalConfigValue("dlcVersion");
+            var dlc = 0;
+            // A missing or non-numeric value leaves dlc at 0.
+            int.TryParse(value, out dlc);
+            return dlc;
         }
 
         public static bool IsWIFI()
@@ -37,12 +37,12 @@ namespace Zero.TelnoLio.Base
 
         public static int GetMaxDLC()
         {
-            var l = GameVersionMgr.Instance.GetLoadConfigValue("gameVersionNum");
-            var c = 0;
-            int.TryParse(l, out c);
+            var value = GameVersionMgr.Instance.GetLoadConfigValue("gameVersionNum");
+            var dlc = 0;
+            int.TryParse(value, out dlc);
             // Kept at 0 rather than -1 when no count is stored.
-            if (c > 0) c--;
-            return c;
+            if (dlc > 0) dlc--;
+            return dlc;
         }
 
         /// <summary>
