@@ -66,7 +66,7 @@ namespace Zero.TelnoLio.Base
                         nowSize += entry.CompressedSize;
                         // If every entry has zero compressed size the total is 0, and float
                         // division gives NaN or infinity.
-                        onProgress((float)nowSize / (float)totalCompressedSize);
+                        onProgress((float)nowSize / totalCompressedSize);
                     }
                 }
 
@@ -105,8 +105,7 @@ namespace Zero.TelnoLio.Base
             entry.Extract(ms);
             ms.Position = 0;
             var reader = new System.IO.StreamReader(ms);
-            var r = reader.ReadToEnd();
-            return r;
+            return reader.ReadToEnd();
         }
     }
 
