@@ -89,15 +89,15 @@ namespace Zero.TelnoLio.UI
 			// Stretches the shorter axis by the rect's aspect ratio so the cleared area is not
 			// squashed on a non-square map; e.g. width 10 with a 200x100 rect gives xOffset 5*2 =
 			// 10.
-			if((float)rectHeight > (float)rectWidth)
+			if(rectHeight > rectWidth)
 			{
-				xOffset = Mathf.FloorToInt(width / 2 * ((float)rectHeight / (float)rectWidth));
+				xOffset = Mathf.FloorToInt(width / 2 * (rectHeight / rectWidth));
 				yOffset = Mathf.FloorToInt((float)(height / 2));
 			}
 			else
 			{
 				xOffset = Mathf.FloorToInt((float)(width / 2));
-				yOffset = Mathf.FloorToInt(height / 2 * ((float)rectWidth / (float)rectHeight));
+				yOffset = Mathf.FloorToInt(height / 2 * (rectWidth / rectHeight));
 
 			}
 

@@ -57,7 +57,7 @@ namespace Zero.TelnoLio.UI
             }
 
             GameObject canvas = GameObject.Find("URoot/Canvas");
-            GameObject view = (GameObject)UnityEngine.Object.Instantiate(prefab, null != canvas ? canvas.transform : null);
+            GameObject view = UnityEngine.Object.Instantiate(prefab, null != canvas ? canvas.transform : null);
             view.name = prefab.name;
             foreach (var text in view.GetComponentsInChildren<Text>(true))
             {

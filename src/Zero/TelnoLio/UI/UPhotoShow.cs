@@ -53,12 +53,12 @@ public class UPhotoShow : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDr
 
     private void Init()
     {
-        scrollRect = (ScrollRect)transform.gameObject.GetComponent<ScrollRect>();
-        selfTran = (RectTransform)transform.gameObject.GetComponent<RectTransform>();
+        scrollRect = transform.gameObject.GetComponent<ScrollRect>();
+        selfTran = transform.gameObject.GetComponent<RectTransform>();
 
         // Expects a child path ViewPoint/Content with at least one child holding a LayoutElement.
         Transform tranCtn = transform.gameObject.transform.Find("ViewPoint/Content");
-        content = (RectTransform)tranCtn.GetComponent<RectTransform>();
+        content = tranCtn.GetComponent<RectTransform>();
         content.anchorMin = new Vector2(0, 1);
         content.anchorMax = new Vector2(1, 1);
         content.pivot = new Vector2(0, 1);

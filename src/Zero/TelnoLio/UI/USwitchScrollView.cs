@@ -61,9 +61,9 @@ public class USwitchScrollView : MonoBehaviour, IBeginDragHandler, IEndDragHandl
 
     private void Init()
     {
-        scrollRect = (ScrollRect)go.transform.GetComponent<ScrollRect>();
+        scrollRect = go.transform.GetComponent<ScrollRect>();
         contentTran = go.transform.Find("Viewport/Content");
-        conteneRectTran = (RectTransform)contentTran.GetComponent<RectTransform>();
+        conteneRectTran = contentTran.GetComponent<RectTransform>();
     }
 
     private void InitValue()
