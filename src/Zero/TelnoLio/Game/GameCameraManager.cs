@@ -136,15 +136,15 @@ namespace Zero.TelnoLio.Game
 			yield return new WaitForEndOfFrame ();
 
 			// 把RenderTexture上的内容一份赋到Tex2D上
-			RenderTexture m_mainCameraRenderTexture = MainCameraRenderTexture;
+			RenderTexture renderTexture = MainCameraRenderTexture;
 
 			// ReadPixels copies from RenderTexture.active. The wait until the end of the frame
 			// lets the camera render into the texture first. The texture of an earlier shot goes.
 			if (m_mainCameraTexture != null)
 				Destroy (m_mainCameraTexture);
-			m_mainCameraTexture = new Texture2D (m_mainCameraRenderTexture.width, m_mainCameraRenderTexture.height);
-			RenderTexture.active = m_mainCameraRenderTexture;
-			m_mainCameraTexture.ReadPixels (new Rect (0, 0, m_mainCameraRenderTexture.width, m_mainCameraRenderTexture.height), 0, 0);
+			m_mainCameraTexture = new Texture2D (renderTexture.width, renderTexture.height);
+			RenderTexture.active = renderTexture;
+			m_mainCameraTexture.ReadPixels (new Rect (0, 0, renderTexture.width, renderTexture.height), 0, 0);
 			m_mainCameraTexture.Apply ();
 
 			// 然后摄像机渲染回来

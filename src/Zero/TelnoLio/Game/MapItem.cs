@@ -154,7 +154,7 @@ namespace Zero.TelnoLio.Game
             }
         }
 
-        void OnSceneUnload(bool flag)
+        void OnSceneUnload(bool unloaded)
         {
             if (!_loadAfterDisposed) return;
             DoLoad();
@@ -475,24 +475,24 @@ namespace Zero.TelnoLio.Game
             {
                 // When there is no "Obstacles" root, the obstacle is created at scene root but is
                 // still tracked by id.
-                GameObject md = GameObject.Find("Obstacles");
+                GameObject obstaclesRoot = GameObject.Find("Obstacles");
 
                 GameObject go = new GameObject(id);
-                if (md != null)
+                if (obstaclesRoot != null)
                 {
-                    go.transform.SetParent(md.transform);
+                    go.transform.SetParent(obstaclesRoot.transform);
                 }
 
                 go.transform.position = pos;
 
-                NavMeshObstacle cap = go.AddComponent<NavMeshObstacle>();
-                cap.shape = NavMeshObstacleShape.Box;
+                NavMeshObstacle box = go.AddComponent<NavMeshObstacle>();
+                box.shape = NavMeshObstacleShape.Box;
                 // The obstacle carves the navmesh as soon as it stops moving, because the time to
                 // stationary is zero.
-                cap.carving = true;
-                cap.carvingTimeToStationary = 0.0f;
-                cap.carveOnlyStationary = true;
-                cap.size = size;
+                box.carving = true;
+                box.carvingTimeToStationary = 0.0f;
+                box.carveOnlyStationary = true;
+                box.size = size;
 
                 _obstacles.Add(id, go);
             }else
@@ -505,12 +505,12 @@ namespace Zero.TelnoLio.Game
         {
             if (false == _obstacles.ContainsKey(id))
             {
-                GameObject md = GameObject.Find("Obstacles");
+                GameObject obstaclesRoot = GameObject.Find("Obstacles");
 
                 GameObject go = new GameObject(id);
-                if (md != null)
+                if (obstaclesRoot != null)
                 {
-                    go.transform.SetParent(md.transform);
+                    go.transform.SetParent(obstaclesRoot.transform);
                 }
 
                 go.transform.position = pos;

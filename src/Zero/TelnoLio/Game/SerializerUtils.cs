@@ -80,10 +80,10 @@ namespace Zero.TelnoLio.Game
                 return;
             }
 
-            string parentFile = Path.GetDirectoryName(savePath);
-            if (!Directory.Exists(parentFile))
+            string parentDir = Path.GetDirectoryName(savePath);
+            if (!Directory.Exists(parentDir))
             {
-                Directory.CreateDirectory(parentFile);
+                Directory.CreateDirectory(parentDir);
             }
 
             try

@@ -436,8 +436,8 @@ namespace Zero.TelnoLio.UI
                 // coroutines are stopped, the callback is taken out before StopAll clears it, and
                 // then the view is hidden. Below that threshold the view is forced active on every
                 // progress update.
-                bool flag = Mathf.Abs(1.0f - progress) >= 0.001f;
-                if (!flag)
+                bool unfinished = Mathf.Abs(1.0f - progress) >= 0.001f;
+                if (!unfinished)
                 {
                     // The callback is kept in a local because StopAll sets _autoHideCallback to
                     // null. It is invoked after StopAll, so it may safely show the view again or
@@ -451,7 +451,7 @@ namespace Zero.TelnoLio.UI
                     }
                 }
 
-                SetActive(flag);
+                SetActive(unfinished);
             }
         }
 
