@@ -340,8 +340,7 @@ namespace Zero.TelnoLio.UI
 
         public void SetNotice(string content)
         {
-            // A notice set by hand cancels the rotating notices. Note that the rotation itself
-            // calls this method.
+            // A notice set by hand cancels the rotating notices.
             EndDelayTimeChange();
 
             _noticeContent = content;
