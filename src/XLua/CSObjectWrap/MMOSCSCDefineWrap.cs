@@ -28,47 +28,47 @@ namespace XLua.CSObjectWrap
             // whenever a property is added or removed.
             Utils.BeginClassRegister(type, L, __CreateInstance, 5, 15, 15);
             // The constants are written into the class table as plain values, so Lua reads these
-            // literals directly rather than through a getter. Assigning to one from Lua changes
+            // values directly rather than through a getter. Assigning to one from Lua changes
             // only the Lua-side copy, not SCDefine.
-            Utils.RegisterObject(L, translator, -4, "SCVNum", ((byte) 3));
-            Utils.RegisterObject(L, translator, -4, "SCVType", ((byte) 0));
-            Utils.RegisterObject(L, translator, -4, "ZealotType", ((byte) 1));
-            Utils.RegisterObject(L, translator, -4, "LarvaType", ((byte) 2));
+            Utils.RegisterObject(L, translator, Utils.CLS_IDX, "SCVNum", global::MMO.SC.SCDefine.SCVNum);
+            Utils.RegisterObject(L, translator, Utils.CLS_IDX, "SCVType", global::MMO.SC.SCDefine.SCVType);
+            Utils.RegisterObject(L, translator, Utils.CLS_IDX, "ZealotType", global::MMO.SC.SCDefine.ZealotType);
+            Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LarvaType", global::MMO.SC.SCDefine.LarvaType);
             // Index -2 is the static getter table that BeginClassRegister pushed. Each name here
             // must match the setter name registered below, or the property becomes read-only or
             // write-only from Lua.
-            Utils.RegisterFunc(L, -2, "TriggerStr", _g_get_TriggerStr);
-            Utils.RegisterFunc(L, -2, "SpeedStr", _g_get_SpeedStr);
-            Utils.RegisterFunc(L, -2, "RideStr", _g_get_RideStr);
-            Utils.RegisterFunc(L, -2, "oneWeapon", _g_get_oneWeapon);
-            Utils.RegisterFunc(L, -2, "twoWeapon", _g_get_twoWeapon);
-            Utils.RegisterFunc(L, -2, "threeWeapon", _g_get_threeWeapon);
-            Utils.RegisterFunc(L, -2, "ride", _g_get_ride);
-            Utils.RegisterFunc(L, -2, "back", _g_get_back);
-            Utils.RegisterFunc(L, -2, "rideBack", _g_get_rideBack);
-            Utils.RegisterFunc(L, -2, "rideBack_2", _g_get_rideBack_2);
-            Utils.RegisterFunc(L, -2, "oneWeapon_2", _g_get_oneWeapon_2);
-            Utils.RegisterFunc(L, -2, "twoWeapon_2", _g_get_twoWeapon_2);
-            Utils.RegisterFunc(L, -2, "threeWeapon_2", _g_get_threeWeapon_2);
-            Utils.RegisterFunc(L, -2, "back_2", _g_get_back_2);
-            Utils.RegisterFunc(L, -2, "AnimFPS", _g_get_AnimFPS);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "TriggerStr", _g_get_TriggerStr);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "SpeedStr", _g_get_SpeedStr);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "RideStr", _g_get_RideStr);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "oneWeapon", _g_get_oneWeapon);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "twoWeapon", _g_get_twoWeapon);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "threeWeapon", _g_get_threeWeapon);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "ride", _g_get_ride);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "back", _g_get_back);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "rideBack", _g_get_rideBack);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "rideBack_2", _g_get_rideBack_2);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "oneWeapon_2", _g_get_oneWeapon_2);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "twoWeapon_2", _g_get_twoWeapon_2);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "threeWeapon_2", _g_get_threeWeapon_2);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "back_2", _g_get_back_2);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "AnimFPS", _g_get_AnimFPS);
             // Index -1 is the static setter table. These calls must stay after the getter calls,
             // because the stack offsets assume the getter table sits just below it.
-            Utils.RegisterFunc(L, -1, "TriggerStr", _s_set_TriggerStr);
-            Utils.RegisterFunc(L, -1, "SpeedStr", _s_set_SpeedStr);
-            Utils.RegisterFunc(L, -1, "RideStr", _s_set_RideStr);
-            Utils.RegisterFunc(L, -1, "oneWeapon", _s_set_oneWeapon);
-            Utils.RegisterFunc(L, -1, "twoWeapon", _s_set_twoWeapon);
-            Utils.RegisterFunc(L, -1, "threeWeapon", _s_set_threeWeapon);
-            Utils.RegisterFunc(L, -1, "ride", _s_set_ride);
-            Utils.RegisterFunc(L, -1, "back", _s_set_back);
-            Utils.RegisterFunc(L, -1, "rideBack", _s_set_rideBack);
-            Utils.RegisterFunc(L, -1, "rideBack_2", _s_set_rideBack_2);
-            Utils.RegisterFunc(L, -1, "oneWeapon_2", _s_set_oneWeapon_2);
-            Utils.RegisterFunc(L, -1, "twoWeapon_2", _s_set_twoWeapon_2);
-            Utils.RegisterFunc(L, -1, "threeWeapon_2", _s_set_threeWeapon_2);
-            Utils.RegisterFunc(L, -1, "back_2", _s_set_back_2);
-            Utils.RegisterFunc(L, -1, "AnimFPS", _s_set_AnimFPS);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "TriggerStr", _s_set_TriggerStr);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "SpeedStr", _s_set_SpeedStr);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "RideStr", _s_set_RideStr);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "oneWeapon", _s_set_oneWeapon);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "twoWeapon", _s_set_twoWeapon);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "threeWeapon", _s_set_threeWeapon);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "ride", _s_set_ride);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "back", _s_set_back);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "rideBack", _s_set_rideBack);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "rideBack_2", _s_set_rideBack_2);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "oneWeapon_2", _s_set_oneWeapon_2);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "twoWeapon_2", _s_set_twoWeapon_2);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "threeWeapon_2", _s_set_threeWeapon_2);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "back_2", _s_set_back_2);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "AnimFPS", _s_set_AnimFPS);
             // Pops the tables pushed by BeginClassRegister. Every registration above must happen
             // before this call.
             Utils.EndClassRegister(type, L, translator);

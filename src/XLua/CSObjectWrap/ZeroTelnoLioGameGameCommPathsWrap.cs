@@ -24,25 +24,25 @@ namespace XLua.CSObjectWrap
             Utils.BeginClassRegister(type, L, __CreateInstance, 19, 0, 0);
 			// Each value is read once here. If a path is later reassigned on the C# side, Lua
 			// keeps the old copy until the type is registered again.
-			Utils.RegisterObject(L, translator, -4, "FontFilePath", Zero.TelnoLio.Game.GameCommPaths.FontFilePath);
-			Utils.RegisterObject(L, translator, -4, "FirstLoadViewFilePath", Zero.TelnoLio.Game.GameCommPaths.FirstLoadViewFilePath);
-			Utils.RegisterObject(L, translator, -4, "LuaListFilePath", Zero.TelnoLio.Game.GameCommPaths.LuaListFilePath);
-			Utils.RegisterObject(L, translator, -4, "LuaListFileXPath", Zero.TelnoLio.Game.GameCommPaths.LuaListFileXPath);
-			Utils.RegisterObject(L, translator, -4, "FontFileResPath", Zero.TelnoLio.Game.GameCommPaths.FontFileResPath);
-			Utils.RegisterObject(L, translator, -4, "FirstLoadViewFileResPath", Zero.TelnoLio.Game.GameCommPaths.FirstLoadViewFileResPath);
-			Utils.RegisterObject(L, translator, -4, "ABDepListFileResPath", Zero.TelnoLio.Game.GameCommPaths.ABDepListFileResPath);
-			Utils.RegisterObject(L, translator, -4, "ShaderListFileResPath", Zero.TelnoLio.Game.GameCommPaths.ShaderListFileResPath);
-			Utils.RegisterObject(L, translator, -4, "LuaListPrePath", Zero.TelnoLio.Game.GameCommPaths.LuaListPrePath);
-			Utils.RegisterObject(L, translator, -4, "LuaListFileResPath", Zero.TelnoLio.Game.GameCommPaths.LuaListFileResPath);
-			Utils.RegisterObject(L, translator, -4, "LuaListFileXResPath", Zero.TelnoLio.Game.GameCommPaths.LuaListFileXResPath);
-			Utils.RegisterObject(L, translator, -4, "PBListPrePath", Zero.TelnoLio.Game.GameCommPaths.PBListPrePath);
-			Utils.RegisterObject(L, translator, -4, "PBListFileResPath", Zero.TelnoLio.Game.GameCommPaths.PBListFileResPath);
-			Utils.RegisterObject(L, translator, -4, "LoadingTipsDataFileResPath", Zero.TelnoLio.Game.GameCommPaths.LoadingTipsDataFileResPath);
-			Utils.RegisterObject(L, translator, -4, "LuaFilePrePath", Zero.TelnoLio.Game.GameCommPaths.LuaFilePrePath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "FontFilePath", Zero.TelnoLio.Game.GameCommPaths.FontFilePath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "FirstLoadViewFilePath", Zero.TelnoLio.Game.GameCommPaths.FirstLoadViewFilePath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LuaListFilePath", Zero.TelnoLio.Game.GameCommPaths.LuaListFilePath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LuaListFileXPath", Zero.TelnoLio.Game.GameCommPaths.LuaListFileXPath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "FontFileResPath", Zero.TelnoLio.Game.GameCommPaths.FontFileResPath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "FirstLoadViewFileResPath", Zero.TelnoLio.Game.GameCommPaths.FirstLoadViewFileResPath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "ABDepListFileResPath", Zero.TelnoLio.Game.GameCommPaths.ABDepListFileResPath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "ShaderListFileResPath", Zero.TelnoLio.Game.GameCommPaths.ShaderListFileResPath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LuaListPrePath", Zero.TelnoLio.Game.GameCommPaths.LuaListPrePath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LuaListFileResPath", Zero.TelnoLio.Game.GameCommPaths.LuaListFileResPath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LuaListFileXResPath", Zero.TelnoLio.Game.GameCommPaths.LuaListFileXResPath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "PBListPrePath", Zero.TelnoLio.Game.GameCommPaths.PBListPrePath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "PBListFileResPath", Zero.TelnoLio.Game.GameCommPaths.PBListFileResPath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LoadingTipsDataFileResPath", Zero.TelnoLio.Game.GameCommPaths.LoadingTipsDataFileResPath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LuaFilePrePath", Zero.TelnoLio.Game.GameCommPaths.LuaFilePrePath);
 			// The key is exposed to Lua the same way as the paths, as a copied constant.
-			Utils.RegisterObject(L, translator, -4, "LuaDEFileKey", Zero.TelnoLio.Game.GameCommPaths.LuaDEFileKey);
-			Utils.RegisterObject(L, translator, -4, "PBFilePrePath", Zero.TelnoLio.Game.GameCommPaths.PBFilePrePath);
-			Utils.RegisterObject(L, translator, -4, "PBDEFileKey", Zero.TelnoLio.Game.GameCommPaths.PBDEFileKey);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "LuaDEFileKey", Zero.TelnoLio.Game.GameCommPaths.LuaDEFileKey);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "PBFilePrePath", Zero.TelnoLio.Game.GameCommPaths.PBFilePrePath);
+			Utils.RegisterObject(L, translator, Utils.CLS_IDX, "PBDEFileKey", Zero.TelnoLio.Game.GameCommPaths.PBDEFileKey);
             Utils.EndClassRegister(type, L, translator);
         }
         

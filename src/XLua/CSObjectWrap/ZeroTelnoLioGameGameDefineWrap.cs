@@ -20,28 +20,28 @@ namespace XLua.CSObjectWrap
             Utils.BeginClassRegister(type, L, __CreateInstance, 1, 17, 1);
 			// Getters go in the getter table (-2), so every Lua read calls back into C# and sees
 			// the current static value, unlike the copied constants in GameCommPaths.
-			Utils.RegisterFunc(L, -2, "LOAD_ASSETBUNDLE", _g_get_LOAD_ASSETBUNDLE);
-            Utils.RegisterFunc(L, -2, "GAME_PUBLISH", _g_get_GAME_PUBLISH);
-            Utils.RegisterFunc(L, -2, "GAME_PUBLISH_NOTSHOWDEBUG", _g_get_GAME_PUBLISH_NOTSHOWDEBUG);
-            Utils.RegisterFunc(L, -2, "GAME_DEV_PUBLISH", _g_get_GAME_DEV_PUBLISH);
-            Utils.RegisterFunc(L, -2, "GAME_BETA_PUBLISH", _g_get_GAME_BETA_PUBLISH);
-            Utils.RegisterFunc(L, -2, "GAME_TEST_PUBLISH", _g_get_GAME_TEST_PUBLISH);
-            Utils.RegisterFunc(L, -2, "GAME_STABLE_PUBLISH", _g_get_GAME_STABLE_PUBLISH);
-            Utils.RegisterFunc(L, -2, "UNITY_5", _g_get_UNITY_5);
-            Utils.RegisterFunc(L, -2, "UNITY_2017", _g_get_UNITY_2017);
-            Utils.RegisterFunc(L, -2, "UNITY_EDITOR", _g_get_UNITY_EDITOR);
-            Utils.RegisterFunc(L, -2, "UNITY_IPHONE", _g_get_UNITY_IPHONE);
-            Utils.RegisterFunc(L, -2, "UNITY_IOS", _g_get_UNITY_IOS);
-            Utils.RegisterFunc(L, -2, "UNITY_ANDROID", _g_get_UNITY_ANDROID);
-            Utils.RegisterFunc(L, -2, "MYDUCK", _g_get_MYDUCK);
-            Utils.RegisterFunc(L, -2, "UNITY_X64MODE", _g_get_UNITY_X64MODE);
+			Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "LOAD_ASSETBUNDLE", _g_get_LOAD_ASSETBUNDLE);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "GAME_PUBLISH", _g_get_GAME_PUBLISH);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "GAME_PUBLISH_NOTSHOWDEBUG", _g_get_GAME_PUBLISH_NOTSHOWDEBUG);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "GAME_DEV_PUBLISH", _g_get_GAME_DEV_PUBLISH);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "GAME_BETA_PUBLISH", _g_get_GAME_BETA_PUBLISH);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "GAME_TEST_PUBLISH", _g_get_GAME_TEST_PUBLISH);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "GAME_STABLE_PUBLISH", _g_get_GAME_STABLE_PUBLISH);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "UNITY_5", _g_get_UNITY_5);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "UNITY_2017", _g_get_UNITY_2017);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "UNITY_EDITOR", _g_get_UNITY_EDITOR);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "UNITY_IPHONE", _g_get_UNITY_IPHONE);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "UNITY_IOS", _g_get_UNITY_IOS);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "UNITY_ANDROID", _g_get_UNITY_ANDROID);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "MYDUCK", _g_get_MYDUCK);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "UNITY_X64MODE", _g_get_UNITY_X64MODE);
             // MONO_VERSION and GAME_VERSION are strings, so their getters push strings while every
             // other getter here pushes a boolean.
-            Utils.RegisterFunc(L, -2, "MONO_VERSION", _g_get_MONO_VERSION);
-            Utils.RegisterFunc(L, -2, "GAME_VERSION", _g_get_GAME_VERSION);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "MONO_VERSION", _g_get_MONO_VERSION);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "GAME_VERSION", _g_get_GAME_VERSION);
             // GAME_VERSION is the only name also placed in the setter table (-1). Assigning any
             // other name from Lua does not reach these statics.
-            Utils.RegisterFunc(L, -1, "GAME_VERSION", _s_set_GAME_VERSION);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "GAME_VERSION", _s_set_GAME_VERSION);
             
 			
             
