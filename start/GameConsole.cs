@@ -83,10 +83,10 @@ namespace TelnoLio.Start
         }
 
         // a drag in five steps, a frame each
-        void Drag(string[] a)
+        void Drag(string[] args)
         {
-            GameObject go = Find(a[0]);
-            var step = new Vector2(float.Parse(a[1]) / 5, float.Parse(a[2]) / 5);
+            GameObject go = Find(args[0]);
+            var step = new Vector2(float.Parse(args[1]) / 5, float.Parse(args[2]) / 5);
             var data = new PointerEventData(EventSystem.current) { position = Vector2.zero, pressPosition = Vector2.zero };
             ExecuteEvents.Execute(go, data, ExecuteEvents.beginDragHandler);
             for (int i = 0; i < 5; i++)

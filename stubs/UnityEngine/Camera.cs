@@ -19,10 +19,10 @@ namespace UnityEngine
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
 
-        // projection: screen pixels with z = depth in front of the camera
-        Vector2 HalfView(float depth)
+        // projection: screen pixels with z = the distance in front of the camera
+        Vector2 HalfView(float distance)
         {
-            float h = orthographic ? orthographicSize : depth * (float)System.Math.Tan(fieldOfView * Mathf.PI / 360f);
+            float h = orthographic ? orthographicSize : distance * (float)System.Math.Tan(fieldOfView * Mathf.PI / 360f);
             return new Vector2(h * aspect, h);
         }
 

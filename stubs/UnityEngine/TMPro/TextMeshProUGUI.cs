@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro: TextMeshProUGUI (text stored; preferred size from the characters and font size). Not the engine.
+// Stand-in for TextMeshPro: TextMeshProUGUI (text stored; preferred size from the characters and font size). Not TextMeshPro.
 using UnityEngine.UI;
 
 namespace TMPro
