@@ -35,7 +35,6 @@ namespace UnityEngine
                     Console.WriteLine("dialog " + callArgs[0] + " " + text);
                     return null;
             }
-            long memKb = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / 1024;
             switch (name)
             {
                 case "UtilsManager.getVersionName": return "1.0.0";
@@ -49,7 +48,7 @@ namespace UnityEngine
                 case "UtilsManager.getMinCpuFreq": return "300000";
                 case "UtilsManager.getMaxCpuFreq": return "2400000";
                 case "UtilsManager.getCpuName": return Environment.ProcessorCount + " cores";
-                case "UtilsManager.getFreeMem": return (memKb / 1024).ToString();
+                case "UtilsManager.getFreeMem": return (GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)).ToString();
                 case "UtilsManager.getTotalPrivateDirtyMem": return (Process.GetCurrentProcess().PrivateMemorySize64 / 1024).ToString();
                 case "checkAppUpgrade": return "";
             }
