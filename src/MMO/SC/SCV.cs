@@ -46,7 +46,7 @@ namespace MMO.SC
         private Action _callback = null;
 
         private bool _crash = false;
-        private string _carshLog = "";
+        private string _crashLog = "";
 
         /// <summary>
         /// 构造函数
@@ -132,7 +132,7 @@ namespace MMO.SC
         {
             // The failure is only recorded here. It is handled in _Combine, after the callback.
             _crash = true;
-            _carshLog = log;
+            _crashLog = log;
         }
 
         /// <summary>
@@ -366,7 +366,7 @@ namespace MMO.SC
 
             if (_crash)
             {
-                Logger.Error("{0} crash : {1}", name, _carshLog);
+                Logger.Error("{0} crash : {1}", name, _crashLog);
                 _crash = false;
                 // On a crash the size and scale drop back to their defaults.
                 _Dispose();

@@ -211,10 +211,10 @@ namespace MMO.SC
                     // Rider height is 60% of standing height plus the saddle's height above the
                     // root. Example: _s_height 2 and back bone 1.2 above root gives 1.2 + 1.2 =
                     // 2.4.
-                    height = _s_height * 0.6f + _backTr.transform.position.y - gameObject.transform.position.y;
+                    height = _s_height * 0.6f + _backTr.position.y - gameObject.transform.position.y;
                     // worldPositionStays false keeps the model's local pose, so it sits at the
                     // back bone's origin.
-                    _model.transform.SetParent(_backTr.transform,false);
+                    _model.transform.SetParent(_backTr,false);
                     _rideAnim.PlayAnim(StateFlagUtil.StandID, 0, 1);
                     _anim.PlayAnim(_rideID, 0, 1);
                 }
@@ -340,18 +340,18 @@ namespace MMO.SC
             _hair.Combine();
             _avatar.Combine();
             _baseBone.Combine(); _baseBoneGo = _baseBone.model;
-            Animator animGo = null;
+            Animator animator = null;
             // With a base skeleton, the body and hair meshes are merged into it, and it becomes
             // the model and animator. Otherwise the avatar is used as is.
             if (_baseBoneGo != null)
             {
                 InitCombineSkinMeshData();
                 _model = _baseBoneGo;
-                animGo = _baseBone.anim;
+                animator = _baseBone.anim;
             }
             else {
                 _model = _avatar.model;
-                animGo = _avatar.anim;
+                animator = _avatar.anim;
             }
             if (_model != null)
             {
@@ -369,7 +369,7 @@ namespace MMO.SC
                     _s_radius = _avatar.radius;
                 radius = _s_radius;
 
-                _anim.Combine(_avatar.modelLoad, animGo);
+                _anim.Combine(_avatar.modelLoad, animator);
                 Transform tr;
                 if (_wingGo != null)
                 {
@@ -547,7 +547,7 @@ namespace MMO.SC
             _move.Update(deltaTime);
             base.Update(deltaTime);
         }
-        public override byte GetSCVType() { return 1; }
+        public override byte GetSCVType() { return SCDefine.ZealotType; }
         #endregion
 
         #region 合Mesh相关
@@ -585,7 +585,7 @@ namespace MMO.SC
                 combineInstances.Add(ci);
                 materials.AddRange(smr.materials);
                 // Hidden because the merged body now draws this mesh.
-                _avatar.model.gameObject.SetActive(false);
+                _avatar.model.SetActive(false);
             }
 
             if (_hair.model != null)
@@ -608,7 +608,7 @@ namespace MMO.SC
                     combineInstances.Add(ci);
                     materials.AddRange(smr.materials);
                 }
-                _hair.model.gameObject.SetActive(false);
+                _hair.model.SetActive(false);
             }
             CombineSkinMesh(targetSkinningMesh, combineInstances, materials, bones);
         }

@@ -129,9 +129,9 @@ namespace MMO.SC.Flag
 
                         // The callback is cleared before it runs, so a new jump started inside it
                         // keeps its own callback.
-                        System.Action c = _callback;
+                        System.Action callback = _callback;
                         _callback = null;
-                        if (c != null) c();
+                        if (callback != null) callback();
                     }
                 }
             }

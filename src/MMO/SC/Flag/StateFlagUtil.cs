@@ -35,26 +35,26 @@ namespace MMO.SC.Flag
             // same table.
             IEnumerator<string> strs = table.GetKeys<string>().GetEnumerator();
             while (strs.MoveNext()) list.Add(strs.Current);
-            string[] c = list.ToArray();
-            int count = c.Length;
+            string[] names = list.ToArray();
+            int count = names.Length;
 
             _hash2id = new Dictionary<int, int>();
             _id2hash = new Dictionary<int, int>();
             for(int i = 0; i < count; ++i)
             {
-                int id = table.Get<int>(c[i]);
+                int id = table.Get<int>(names[i]);
 
-                int hash = Animator.StringToHash("Base Layer." + c[i]);
+                int hash = Animator.StringToHash("Base Layer." + names[i]);
                 // Dictionary.Add throws if two names share a hash or two names share an id.
                 _hash2id.Add(hash, id);
                 _id2hash.Add(id, hash);
 
                 // The table is rewritten in place. The name key now holds the hash, and a new key,
                 // the id, also maps to the hash.
-                table.Set(c[i], hash);
+                table.Set(names[i], hash);
                 table.Set(id, hash);
 
-                Logger.Info("{0} : {1} => {2}", c[i], id, hash);
+                Logger.Info("{0} : {1} => {2}", names[i], id, hash);
             }
 
             return table;
