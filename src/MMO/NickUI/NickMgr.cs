@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using MMO.SC;
-using YH = MMO.NickUI.NickDefine;
 
 namespace MMO.NickUI
 {
@@ -85,9 +84,9 @@ namespace MMO.NickUI
             _rectCount = 0;
             _nickList = new Queue<NickOne>();
             _nickCount = 0;
-            _padList = new Queue<BaseNickPad>[YH.resNum];
-            _padCount = new int[YH.resNum];
-            for (int i = 0; i < YH.resNum; i++)
+            _padList = new Queue<BaseNickPad>[NickDefine.resNum];
+            _padCount = new int[NickDefine.resNum];
+            for (int i = 0; i < NickDefine.resNum; i++)
             {
                 _padList[i] = new Queue<BaseNickPad>();
                 _padCount[i] = 0;
@@ -122,7 +121,7 @@ namespace MMO.NickUI
             Image image = go.AddComponent<Image>();
             image.raycastTarget = false;
             
-            Zero.TelnoLio.UI.USpriteMgr.Instance.SetImageSprite(atlas, icon ,image , YH.prepareAtlas, YH.prepareName, delegate {
+            Zero.TelnoLio.UI.USpriteMgr.Instance.SetImageSprite(atlas, icon ,image , NickDefine.prepareAtlas, NickDefine.prepareName, delegate {
                 // Sizes the image to its sprite once loading finishes, so widths read before then
                 // may be wrong.
                 go.GetComponent<RectTransform>().sizeDelta = new Vector2(image.sprite.rect.width,image.sprite.rect.height);
@@ -234,7 +233,7 @@ namespace MMO.NickUI
             else
             {
                 // No pooled pad of this type, so the type's generator builds a new one.
-                return YH.genAction[type](type).SetInfo(_headLayer);
+                return NickDefine.genAction[type](type).SetInfo(_headLayer);
             }
         }
 
@@ -297,7 +296,7 @@ namespace MMO.NickUI
             Clear();
             _nickCount = 0;
             _nickList.Clear();
-            for (int i = 0; i < YH.resNum; i++)
+            for (int i = 0; i < NickDefine.resNum; i++)
             {
                 while (_padCount[i] > 0)
                 {
@@ -314,12 +313,12 @@ namespace MMO.NickUI
                 _rectCount--;
                 GameObject.DestroyImmediate(_rectList.Dequeue());
             }
-            var enumRank = _spritePool.GetEnumerator();
+            var pools = _spritePool.GetEnumerator();
             // Only the first sprite id's queue is emptied here; the other images go with the cache
             // root below.
-            if (enumRank.MoveNext())
+            if (pools.MoveNext())
             {
-                var cur = enumRank.Current.Value;
+                var cur = pools.Current.Value;
                 while (cur.Count > 0) GameObject.DestroyImmediate(cur.Dequeue());
             }
 

@@ -2,8 +2,6 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using YH = MMO.NickUI.NickDefine;
-
 namespace MMO.NickUI
 {
 
@@ -19,7 +17,7 @@ namespace MMO.NickUI
         private GameObject _root;
 
         private int _preIndex;
-        private int _superList;
+        private int _superId;
         private List<int> _numList;
 
         private Vector3 _from;
@@ -65,7 +63,7 @@ namespace MMO.NickUI
 
         public NickOne GetNum(int value, int preIndex,int super)
         {
-            _superList = super;
+            _superId = super;
             _preIndex = preIndex;
             _numList = new List<int>();
             // Digits come out least significant first; for 305 the list is 5, 0, 3. Zero or a
@@ -76,7 +74,7 @@ namespace MMO.NickUI
                 value /= 10;
             }
 
-            float xSum = 0, ysum = 0;
+            float xSum = 0, ySum = 0;
             if (super != 0)
             {
                 // Here super is the sprite id of the prefix icon; 0 means no prefix.
@@ -90,7 +88,7 @@ namespace MMO.NickUI
                 item.transform.localRotation = Quaternion.identity;
 
                 xSum += size.x;
-                ysum = size.y > ysum ? size.y : ysum;
+                ySum = size.y > ySum ? size.y : ySum;
             }
 
             for (int i = _numList.Count - 1; i >= 0; i--)
@@ -106,10 +104,10 @@ namespace MMO.NickUI
                 item.transform.localRotation = Quaternion.identity;
 
                 xSum += size.x;
-                ysum = size.y > ysum ? size.y : ysum;
+                ySum = size.y > ySum ? size.y : ySum;
             }
 
-            _root.GetComponent<RectTransform>().sizeDelta = new Vector2(xSum, ysum);
+            _root.GetComponent<RectTransform>().sizeDelta = new Vector2(xSum, ySum);
 
             // Shifts every child left by half the total width so the number is centered on the
             // root; for widths 20+30+30 each moves 40 left.
@@ -135,7 +133,7 @@ namespace MMO.NickUI
 
             _baseSpeed = speed;
 
-            _step = YH.step[level];
+            _step = NickDefine.step[level];
             _index = 0;
 
             _baseScale = scale * Vector3.one;
@@ -157,10 +155,10 @@ namespace MMO.NickUI
                 _to += _speed * deltaTime;
                 _time -= deltaTime;
 
-                _root.gameObject.transform.localScale = _baseScale * (_scale[0] * _time * _time + _scale[1] * _time + _scale[2]);
+                _root.transform.localScale = _baseScale * (_scale[0] * _time * _time + _scale[1] * _time + _scale[2]);
 
                 // Follows the hit point on screen each frame and adds the built-up drift.
-                pos = YH.ScreenToCanvas(YH.WorldToScreen(_from, main), ui) + _to;
+                pos = NickDefine.ScreenToCanvas(NickDefine.WorldToScreen(_from, main), ui) + _to;
 
                 return false;
             }
@@ -191,7 +189,7 @@ namespace MMO.NickUI
 
         public void Del()
         {
-            if (_superList != 0) NickMgr.Instance.RecycleImage(_superList, _super);
+            if (_superId != 0) NickMgr.Instance.RecycleImage(_superId, _super);
             _super = null;
             // Digits must come back under the same ids they were taken with, so preIndex and the
             // digit list must be unchanged since GetNum.

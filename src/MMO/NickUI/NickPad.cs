@@ -143,7 +143,7 @@ namespace MMO.NickUI
                 _imageRect1.sizeDelta = Vector2.zero;
                 _cloudText.text = "";
                 _cloudRect.sizeDelta = Vector2.zero;
-                _cloudBg.gameObject.SetActive(false);
+                _cloudBg.SetActive(false);
                 // Every slot but the fixed blood bar takes no height until its content is set again.
                 Array.Clear(_height, 1, _num - 1);
                 // Forced so every slot is repositioned after the widgets shrink to zero.
@@ -760,7 +760,7 @@ namespace MMO.NickUI
         private void RePos(bool force = false)
         {
             float height = 0;
-            bool call = force;
+            bool start = force;
             for (int i = 0; i < _num; ++i)
             {
                 GameObject go = _goList[i];
@@ -772,7 +772,7 @@ namespace MMO.NickUI
                 {
                     go.SetActive(active);
                     _activeList[i] = active;
-                    call = true;
+                    start = true;
                 }
 
                 if (active)
@@ -780,8 +780,8 @@ namespace MMO.NickUI
                     // Once any slot toggles, every later slot must move, so positioning switches
                     // on from that index onward; force makes all slots move, used after a text or
                     // size change that leaves activity untouched.
-                    if (call)
-                        go.gameObject.transform.localPosition = new Vector3(0, height + _height[i] / 2, 0);
+                    if (start)
+                        go.transform.localPosition = new Vector3(0, height + _height[i] / 2, 0);
                     height += _height[i];
                 }
             }

@@ -130,7 +130,7 @@ namespace MMO.NickUI
                 _image.gameObject.SetActive(false); _imageRect.sizeDelta = Vector2.zero;
                 _image1.gameObject.SetActive(false); _imageRect1.sizeDelta = Vector2.zero;
                 _cloudText.text = ""; _cloudRect.sizeDelta = Vector2.zero;
-                _cloudBg.gameObject.SetActive(false);
+                _cloudBg.SetActive(false);
                 // Every slot but the fixed blood bar takes no height until its content is set again.
                 Array.Clear(_height, 1, _num - 1);
 
@@ -743,7 +743,7 @@ namespace MMO.NickUI
                 if (active)
                 {
                     if (start)
-                        go.gameObject.transform.localPosition = new Vector3(0, height + _height[i] / 2, 0);
+                        go.transform.localPosition = new Vector3(0, height + _height[i] / 2, 0);
                     height += _height[i];
                 }
             }
