@@ -43,8 +43,7 @@ namespace MMO
         /// </summary>
         byte[] LuaLoader( ref string luaModule )
         {
-            var data = LuaFileManager.Instance.GetLuaBytes( luaModule );
-            return data;
+            return LuaFileManager.Instance.GetLuaBytes( luaModule );
         }
 
         [MonoPInvokeCallback(typeof(lua_CSFunction))]
@@ -65,11 +64,11 @@ namespace MMO
             return Lua.luaopen_cjson_safe(L);
         }
 
-        void RegisterLuaDll( LuaEnv _env )
+        void RegisterLuaDll( LuaEnv env )
         {
-            _env.AddBuildin("pbc", Loadpbc);
-            _env.AddBuildin("cjson", LoadCjson);
-            _env.AddBuildin("cjson.safe", LoadCjsonSafe);
+            env.AddBuildin("pbc", Loadpbc);
+            env.AddBuildin("cjson", LoadCjson);
+            env.AddBuildin("cjson.safe", LoadCjsonSafe);
         }
         
         //lua全局表
