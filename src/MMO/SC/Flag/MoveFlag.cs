@@ -42,7 +42,7 @@ namespace MMO.SC.Flag
         private bool _moveList;
         private Vector3[] _destList;
         private int _index;
-        private int _length;
+        private int _lastIndex;
 
         /// <summary>
         /// 冲刺
@@ -161,7 +161,7 @@ namespace MMO.SC.Flag
             _destList = dest;
             // Index of the last waypoint. The array must hold at least one point, since dest[0] is
             // read.
-            _length = dest.Length - 1;
+            _lastIndex = dest.Length - 1;
             _index = 0;
 
             _callback = callback;
@@ -259,7 +259,7 @@ namespace MMO.SC.Flag
             float t = Vector3.Distance(_nowPos, _destList[_index]) / _speed;
             if(deltaTime >= t)
             {
-                if(_index == _length)
+                if(_index == _lastIndex)
                 {
                     _scv.pos = _destList[_index];
                     _moveList = false;
